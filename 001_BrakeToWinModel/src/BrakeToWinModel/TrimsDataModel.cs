@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+namespace BrakeToWinModel 
+{
+	[Serializable()]
+	public class TrimsDataModel 
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TriggerPoint : MonoBehaviour {
+
+	/// <summary>
+	/// Entering this trigger has no effect.
+	/// </summary>
+	private void OnTriggerEnter(Collider other)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Corner sharpness levels in order from easiest to hardest.
+/// </summary>
+public enum DirectionIndication
+{
+	easyCorner,
+	mediumCorner,
+	hardCorner
+}
