@@ -91,7 +91,7 @@ public class BTWGA : MonoBehaviour {
 				game.CurrentMenuState == GameSystem.GameMenuState.loadingBackward)
 				return;
 			
-			if (game.CurrentState == GameSystem.GameState.raceInProgress)
+			if (game.CurrentState == GameSystem.GameSystemState.gameState)
 			{
 				tempString = game.CurrentRace.name + ": " + game.CurrentRace.opponentName;
 			}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BrakeToWinModel;
-using GameDataEditor;
 
 /// <summary>
 /// One popup card for a single reward. Its child objects must carry the exact names looked up in

@@ -56,7 +56,7 @@ public class LoadingController : MonoBehaviour {
 		// Once streaming finishes, the menu state is chosen by whether the game is racing,
 		// broadcast, and the screen hides a second later so the new scene can settle.
 		if(message.token == StreamingSystem.LEVEL_LOAD_COMPLETE){
-			if(game.CurrentState == GameSystem.GameState.racing){
+			if(game.CurrentState == GameSystem.GameSystemState.gameState){
 				game.CurrentMenuState = GameSystem.GameMenuState.preRace;
 			} else {
 				game.CurrentMenuState = GameSystem.GameMenuState.mainMenu;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BrakeToWinModel;
-using GameDataEditor;
 
 /// <summary>
 /// One queued reward card. For car rewards, name and desc both hold the car's display name.
@@ -133,7 +132,7 @@ public class PostRaceController : MonoBehaviour
 		switch (message.token)
 		{
 			// if we are changing to the next menu state..
-			case Common.MENU_STATE_CHANGE:
+			case string t when t == Common.MENU_STATE_CHANGE:
 			{
 				// switch to new game menu state
 				switch (game.CurrentMenuState)
@@ -176,7 +175,7 @@ public class PostRaceController : MonoBehaviour
 				break;
 			}
 			
-			case Common.NEW_LEVEL_FOR_PLAYER:
+			case string t when t == Common.NEW_LEVEL_FOR_PLAYER:
 			{
 				// This only sets a flag. The level-up card is built later, in
 				// ProcessRewardBonusOverlays, so the message has to arrive before the race results
@@ -185,7 +184,7 @@ public class PostRaceController : MonoBehaviour
 				break;
 			}
 			
-			case RaceResultsManager.RACE_RESULTS_COMPLETED:
+			case string t when t == RaceResultsManager.RACE_RESULTS_COMPLETED:
 			{
 				ShowRaceOver( (RaceResultsData)message.message );
 				break;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using BrakeToWinModel;
-using GameDataEditor;
 
 /// <summary>
 /// Pre-race screen. On entering preRace it runs the VS animation, then shows the best time and the
@@ -56,7 +55,7 @@ public class PreRaceController : MonoBehaviour
 		switch (message.token)
 		{
 			// if we are changing to the next menu state..
-			case Common.MENU_STATE_CHANGE:
+			case string t when t == Common.MENU_STATE_CHANGE:
 			{
 				// switch to new game menu state
 				switch (game.CurrentMenuState)

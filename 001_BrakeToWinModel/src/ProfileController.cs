@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using BrakeToWinModel;
-using BrakeToWinModel.Common;
+using Profiles = BrakeToWinModel.Common.Profiles;
 using System;
 using Common = BrakeToWinModel.Common;
 /// <summary>

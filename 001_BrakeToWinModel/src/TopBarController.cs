@@ -363,7 +363,7 @@ public class TopBarController : MonoBehaviour
             case GameSystem.GameMenuState.settings:
             {
                     
-                if(game.CurrentState == GameSystem.State.Paused)
+                if(game.CurrentState == GameSystem.GameSystemState.gameState)
                 {   
                     game.CurrentMenuState = GameSystem.GameMenuState.pauseMenu;
                     Message(Common.MENU_STATE_CHANGE, this, game.CurrentMenuState);

@@ -1,5 +1,5 @@
 using UnityEngine;
-using BrakeToWinModel.Common;
+using Profiles = BrakeToWinModel.Common.Profiles;
 
 /// <summary>
 /// Sits on each profile slot and passes its clicks to the ProfileController on the parent object.

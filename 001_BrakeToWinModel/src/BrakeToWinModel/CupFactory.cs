@@ -22,7 +22,7 @@ namespace BrakeToWinModel
 				// so each key gets its own copy of the same data.
 				switch (forCupType)
 				{
-				case Common.CupType.ONE:
+				case Common.CupType.desert:
 				default:
 					dataModel = CreateRaceDataModel();
 					break;

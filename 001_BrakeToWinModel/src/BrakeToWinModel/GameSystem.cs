@@ -48,7 +48,9 @@ namespace BrakeToWinModel
             race,
             pauseMenu,
             postRace,
-            raceSelect
+            raceSelect,
+            preGarage,
+            postGarage
         }
 
         public enum GameMode

@@ -22,7 +22,7 @@ namespace BrakeToWinModel
 
         public delegate void TickHandler(Object sender, EventArgs evt);
 
-        public void DispatchMessage(string token, Object sender, Object message)
+        public void DispatchMessage(string token, Object sender = null, Object message = null)
         {
             if (OnGenericMessage != null)
             {

@@ -1,0 +1,5 @@
+public class BrakeModel {
+
+	public float brakeForceFront;
+	public float brakeForceBack;
+}

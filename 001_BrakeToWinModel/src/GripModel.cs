@@ -1,0 +1,5 @@
+public class GripModel {
+
+	public float minimumDownForce;
+	public float slideLevel;
+}

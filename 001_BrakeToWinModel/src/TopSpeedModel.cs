@@ -1,0 +1,4 @@
+public class TopSpeedModel {
+
+	public float maximumSpeed;
+}
