@@ -19,6 +19,11 @@ namespace BrakeToWin.Tests
 		static readonly List<KeyValuePair<FieldInfo, object>> initialStatics = Snapshot();
 
 		protected readonly string dataPath;
+		/// <summary>Standard error of the test: the stand-in logs there what a message method threw.</summary>
+		protected readonly StringWriter errors = new StringWriter();
+		/// <summary>Set by a test whose path logs an exception on purpose.</summary>
+		protected bool exceptionsExpected;
+		readonly TextWriter standardError = Console.Error;
 
 		protected GameTest()
 		{
@@ -28,6 +33,7 @@ namespace BrakeToWin.Tests
 			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
 			FrameLoop.Reset();
 			Social.Reset();
+			Console.SetError(errors);
 			foreach (KeyValuePair<FieldInfo, object> entry in initialStatics)
 			{
 				if (entry.Value is IDictionary dictionary) dictionary.Clear();
@@ -39,7 +45,9 @@ namespace BrakeToWin.Tests
 		public virtual void Dispose()
 		{
 			FrameLoop.Reset();
+			Console.SetError(standardError);
 			try { Directory.Delete(dataPath, true); } catch (IOException) { }
+			if (!exceptionsExpected) Assert.DoesNotContain("Exception: ", errors.ToString());
 		}
 
 		static List<KeyValuePair<FieldInfo, object>> Snapshot()
