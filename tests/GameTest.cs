@@ -31,6 +31,7 @@ namespace BrakeToWin.Tests
 			Directory.CreateDirectory(dataPath);
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
 			Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+			Environment.SetEnvironmentVariable("UNITY_DEBUG_BUILD", null);
 			FrameLoop.Reset();
 			Social.Reset();
 			Console.SetError(errors);

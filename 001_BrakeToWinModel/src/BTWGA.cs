@@ -120,11 +120,6 @@ public class BTWGA : MonoBehaviour {
 		if(message.token == Common.SELECT_PROFILE)
 		{
 			m_ga.LogEvent("Profile", "Select", message.message.ToString(), 0);
-		}	
-		
-		if(message.token == Common.SELECT_PROFILE)
-		{
-			m_ga.LogEvent("Profile", "Select", message.message.ToString(), 0);
 		}		
 		if(message.token == GarageController.CAR_SELECTED)
 		{

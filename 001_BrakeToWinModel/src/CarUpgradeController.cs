@@ -375,10 +375,11 @@ public class CarUpgradeController : MonoBehaviour{
 		default:
 			break;
 		}
+		game.FreezePlayerData();
 		Message(Common.ANIMATE_CASH, this, null);
-		// currentLevel holds the level from before the increment, so this shows the same price
-		// again instead of the next level's.
-		DisplayPrices(listCount, (int)currentLevel);
+		// currentLevel holds the level from before the increment, so one is added to show the next
+		// level's price.
+		DisplayPrices(listCount, (int)currentLevel + 1);
 	}
 	
 	/// <summary>

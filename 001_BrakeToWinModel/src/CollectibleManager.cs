@@ -27,11 +27,10 @@ public class CollectibleManager : MonoBehaviour
 		m_messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
 	}
 	
-	/// <summary>
-	/// Receives every message and ignores all of them.
-	/// </summary>
 	private void HandleMessagingOnGenericMessage (Message message)
 	{
+		if(message.token == StandardItemPAlgorithm.ITEM_COLLECTED)
+			ItemCollected(message.message);
 	}
 	
 	private void ItemCollected(object ob)

@@ -10,14 +10,14 @@ public class Destructible : MonoBehaviour {
 	[HideInInspector]
 	public Quaternion oldRot;
 
-	private void OnEnable()
+	private void Awake()
 	{
 		EventManagerGameGUI.onResetDestructible += OnResetDestructible;
 		EventManagerGameGUI.onHideDestructible += OnHideDestructible;
 		EventManagerGameGUI.onShowDestructible += OnShowDestructible;
 	}
 	
-	private void OnDisable()
+	private void OnDestroy()
 	{
 		EventManagerGameGUI.onResetDestructible -= OnResetDestructible;
 		EventManagerGameGUI.onHideDestructible -= OnHideDestructible;
@@ -40,7 +40,6 @@ public class Destructible : MonoBehaviour {
 	
 	private void OnShowDestructible(bool isHidden)
 	{
-		// Deactivating unsubscribes all three handlers, so this object can't reactivate itself.
 		gameObject.SetActive(isHidden);	
 	}
 	

@@ -220,6 +220,7 @@ public class GameGUIController : MonoBehaviour {
 		
 		
 		Message(Common.FADE_OUT, this, this);
+		ResumeSimulation();
 		
 		game.GetRandomTip();
 		

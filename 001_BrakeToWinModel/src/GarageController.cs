@@ -569,6 +569,7 @@ public class GarageController : MonoBehaviour
 		default:
 			return;
 		}
+		game.FreezePlayerData ();
 		Message (UpgradePipManager.UPDATE_PIPS, this, upgradeType);
 		Message (BuyPanel.BUY_SUCCESSFUL, this, null);
 		// Prices are redisplayed for the new level, so the next purchase costs one step more.

@@ -129,13 +129,11 @@ public class MenuGUIController : MonoBehaviour {
 			for (int i = 0; i < allCars.Count; i++)
 			{
 								
-				// The (i + 1) bound means the last car in the list is never checked, even when the
-				// new level passes its unlock XP.
-				if (allCars[i].salesData.xpToUnlock < (int)message.message && (i + 1) < allCars.Count)
+				if (allCars[i].salesData.xpToUnlock < (int)message.message)
 				{
 					// Skip this car when the next one is also unlocked, so only the highest
 					// unlocked car gets its colour.
-					if (allCars[i + 1].salesData.xpToUnlock < (int)message.message) continue;
+					if ((i + 1) < allCars.Count && allCars[i + 1].salesData.xpToUnlock < (int)message.message) continue;
 					
 					//we are dealing with the max level
 					Guid colourID = allCars[i].currentColour;

@@ -10,7 +10,7 @@ public class Pickup : MonoBehaviour
 	public static string HIDE_COLLECTIBLE = "hideCollectible";
 	public CollectibleType collectibleType;
 	
-	private void OnEnable()
+	private void Awake()
 	{
 		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		
@@ -18,7 +18,7 @@ public class Pickup : MonoBehaviour
 		m_messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
 	}
 	
-	private void OnDisable()
+	private void OnDestroy()
 	{
 		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 
@@ -53,8 +53,6 @@ public class Pickup : MonoBehaviour
 	
 	private void ShowCollectible()
 	{
-		// Deactivating runs OnDisable, which unsubscribes. A hidden pickup therefore never hears
-		// SHOW_COLLECTIBLE and must be re-enabled by a direct call.
 		gameObject.SetActive (true);
 	}
 	

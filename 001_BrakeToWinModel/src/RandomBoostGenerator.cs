@@ -27,7 +27,7 @@ public static class RandomBoostGenerator {
     // keep within the limits so we are always in the car
 	private static void GenerateRandomNumberX() {
 		m_randomBoostX = Random.Range(0.2f, 0.6f);
-		m_numberOfXBoost = 0;
+		m_numberOfXBoost = -1;
 	}
 
 
@@ -46,6 +46,6 @@ public static class RandomBoostGenerator {
     // keep within the limits so we are always in the car
 	private static void GenerateRandomNumberY() {
 		m_randomBoostY = Random.Range(0.1f, 0.5f);
-		m_numberOfYBoost = 0;
+		m_numberOfYBoost = -1;
 	}
 }

@@ -92,7 +92,7 @@ public class SettingsController : MonoBehaviour
 		
 		// The object is activated first because a coroutine cannot start on an inactive
 		// GameObject. Restarting avoids two loaders running at once.
-		if(message.message as string == Common.PLAYER_CONFIGURED) {
+		if(message.token == Common.PLAYER_CONFIGURED) {
 			if(!thisGameObject.activeSelf) {
 				thisGameObject.SetActive(true);
 			}		
@@ -215,6 +215,9 @@ public class SettingsController : MonoBehaviour
 		}
 		
 		GameSettingsManager settings = ModelLocator.GetModelInstance<GameSettingsManager>() as GameSettingsManager;
+		// The saved levels are shown, since the loader is stopped when a menu change hides the panel.
+		MusicVolume.value = settings.GetMusicVolume();
+		SFXVolume.value = settings.GetSoundFXVolume();
 		// A muted channel is shown with its slider at 0.
 		if(settings.IsMusicMute()) {	
 			settings.MuteMusic();	

@@ -198,12 +198,11 @@ public class StandardItemPAlgorithm : MonoBehaviour {
             // Shuffling first means a different random set of pickups stays active on each run.
             standard_10List.Shuffle();
 
-            // When there are too few pickups, the count is set to -1 so the loop below starts at
-            // 0.
+            // When there are too few pickups, all of them stay enabled.
             if (activeStandard_10Number > standard_10List.Count) 
             {
                 Debug.Log("We need more objects of type " + standard_10List[0].collectibleType.ToString());
-                activeStandard_10Number = -1;
+                activeStandard_10Number = standard_10List.Count;
             }
 
             // Pickups with indexes from 0 to the count stay enabled. That keeps count+1 pickups,
@@ -221,7 +220,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
             if (activeStandard_25Number > standard_25List.Count) 
             {
                 Debug.Log("We need more objects of type " + standard_25List[0].collectibleType.ToString());
-                activeStandard_25Number = -1;
+                activeStandard_25Number = standard_25List.Count;
             }
 
             for (int i = (activeStandard_25Number + 1); i < standard_25List.Count; i++) 
@@ -237,7 +236,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
             if (activeStandard_50Number > standard_50List.Count) 
             {
                 Debug.Log("We need more objects of type " + standard_50List[0].collectibleType.ToString());
-                activeStandard_50Number = -1;
+                activeStandard_50Number = standard_50List.Count;
             }
 
             for (int i = (activeStandard_50Number + 1); i < standard_50List.Count; i++) 
@@ -253,7 +252,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
             if (activeStandard_100Number > standard_100List.Count) 
             {
                 Debug.Log("We need more objects of type " + standard_100List[0].collectibleType.ToString());
-                activeStandard_100Number = -1;
+                activeStandard_100Number = standard_100List.Count;
             }
 
             for (int i = (activeStandard_100Number + 1); i < standard_100List.Count; i++) 

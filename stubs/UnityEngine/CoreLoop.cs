@@ -287,7 +287,8 @@ namespace UnityEngine
 	/// <summary>
 	/// Stand-in only (not the engine's API): runs the game's frames. Each Step advances Time, finishes
 	/// level loads asked for on an earlier frame, runs pending Starts, Update, coroutines, due
-	/// invokes, LateUpdate, OnGUI, end-of-frame coroutines, and then the destruction of the frame.
+	/// invokes, the social service's answers, LateUpdate, OnGUI, end-of-frame coroutines, and then
+	/// the destruction of the frame.
 	/// </summary>
 	public static class FrameLoop
 	{
@@ -308,6 +309,7 @@ namespace UnityEngine
 			Engine.RunMessage("Update");
 			Engine.ResumeCoroutines(false);
 			Engine.RunInvokes();
+			Social.RunAnswers();
 			Engine.s_tick++;
 			Engine.RunMessage("LateUpdate");
 			Engine.s_tick++;

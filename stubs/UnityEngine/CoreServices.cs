@@ -376,7 +376,8 @@ namespace UnityEngine
 	/// <summary>Writes to the console: Log to standard output, warnings and errors to standard error.</summary>
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		/// <summary>True unless the environment variable UNITY_DEBUG_BUILD is "false" (a release build).</summary>
+		public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("UNITY_DEBUG_BUILD") != "false"; } }
 
 		public static void Log(object message)
 		{

@@ -223,11 +223,17 @@ namespace UnityEngine
 		public float steerAngle { get; set; }
 		public float suspensionDistance { get; set; }
 
-		/// <summary>No physics world runs, so the wheel never touches ground: false, and an empty hit.</summary>
+		/// <summary>
+		/// Stand-in only: no physics world runs, so the ground contact is what a host or a test
+		/// gives the wheel here; none (an empty hit) until then.
+		/// </summary>
+		public WheelHit groundHit { get; set; }
+
+		/// <summary>The ground contact set in groundHit: true when it has a collider.</summary>
 		public bool GetGroundHit(out WheelHit hit)
 		{
-			hit = new WheelHit();
-			return false;
+			hit = groundHit;
+			return hit.collider != null;
 		}
 	}
 

@@ -2,7 +2,8 @@
 // and UnityEngine.SocialPlatforms.GameCenter): a plain local sign-in and leaderboard service.
 // Sign-in always succeeds for one local user. Reported scores are kept in memory, one per user and
 // leaderboard id (the last value reported), and LoadScores gives them back ranked, the lowest value
-// first (the game reports times). Showing the leaderboard UI only logs. Callbacks run at once.
+// first (the game reports times). Showing the leaderboard UI only logs. As with the service, the
+// answer comes later: each callback runs on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -71,6 +72,8 @@ namespace UnityEngine
 		static readonly LocalUser s_localUser = new LocalUser();
 		// Leaderboard id -> user id -> the last value that user reported.
 		static readonly Dictionary<string, Dictionary<string, long>> s_boards = new Dictionary<string, Dictionary<string, long>>();
+		// The answers due on the next frame.
+		static readonly List<Action> s_answers = new List<Action>();
 
 		public static ILocalUser localUser { get { return s_localUser; } }
 
@@ -79,18 +82,21 @@ namespace UnityEngine
 		/// <summary>Keeps the score for the signed-in user; fails when nobody is signed in.</summary>
 		public static void ReportScore(long score, string board, Action<bool> callback)
 		{
-			bool success = s_localUser.authenticated;
-			if (success)
+			s_answers.Add(() =>
 			{
-				Dictionary<string, long> entries;
-				if (!s_boards.TryGetValue(board, out entries))
+				bool success = s_localUser.authenticated;
+				if (success)
 				{
-					entries = new Dictionary<string, long>();
-					s_boards[board] = entries;
+					Dictionary<string, long> entries;
+					if (!s_boards.TryGetValue(board, out entries))
+					{
+						entries = new Dictionary<string, long>();
+						s_boards[board] = entries;
+					}
+					entries[s_localUser.id] = score;
 				}
-				entries[s_localUser.id] = score;
-			}
-			if (callback != null) callback(success);
+				if (callback != null) callback(success);
+			});
 		}
 
 		public static void ShowLeaderboardUI()
@@ -102,7 +108,20 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			s_boards.Clear();
+			s_answers.Clear();
 			s_localUser.authenticated = false;
+		}
+
+		/// <summary>Run by the frame loop: the answers asked for on an earlier frame.</summary>
+		internal static void RunAnswers()
+		{
+			Action[] due = s_answers.ToArray();
+			s_answers.Clear();
+			foreach (Action answer in due)
+			{
+				try { answer(); }
+				catch (Exception e) { Debug.LogExceptionInternal(e); }
+			}
 		}
 
 		/// <summary>The entries of a leaderboard, lowest value first, ranked from 1.</summary>
@@ -124,8 +143,11 @@ namespace UnityEngine
 
 			public void Authenticate(Action<bool> callback)
 			{
-				authenticated = true;
-				if (callback != null) callback(true);
+				s_answers.Add(() =>
+				{
+					authenticated = true;
+					if (callback != null) callback(true);
+				});
 			}
 		}
 
@@ -157,12 +179,15 @@ namespace UnityEngine
 			/// </summary>
 			public void LoadScores(Action<bool> callback)
 			{
-				bool success = s_localUser.authenticated;
-				List<Score> ranked = success ? Ranked(id) : new List<Score>();
-				int skip = Math.Max(range.from, 1) - 1;
-				scores = ranked.Skip(skip).Take(Math.Max(range.count, 0)).ToArray();
-				localUserScore = ranked.FirstOrDefault(s => s.userID == s_localUser.id) ?? new Score(0, s_localUser.id, 0);
-				if (callback != null) callback(success);
+				s_answers.Add(() =>
+				{
+					bool success = s_localUser.authenticated;
+					List<Score> ranked = success ? Ranked(id) : new List<Score>();
+					int skip = Math.Max(range.from, 1) - 1;
+					scores = ranked.Skip(skip).Take(Math.Max(range.count, 0)).ToArray();
+					localUserScore = ranked.FirstOrDefault(s => s.userID == s_localUser.id) ?? new Score(0, s_localUser.id, 0);
+					if (callback != null) callback(success);
+				});
 			}
 		}
 	}

@@ -30,9 +30,7 @@ namespace BrakeToWinModel
 
         public static List<GhostModel> DeserialisFromString(string frozenData, string fileName)
         {
-            // The load path has no Assets/ prefix, unlike the save path, so it resolves relative
-            // to the working directory.
-            string load_path = "GhotstRecordings/" + fileName + ".bytes";
+            string load_path = "Assets/Resources/GhotstRecordings/" + fileName + ".bytes";
             Stream output = File.Open(load_path, FileMode.Open);
             System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
             List<GhostModel> deserializedData = (List<GhostModel>)(new BinaryFormatter() { 

@@ -142,8 +142,11 @@ namespace BrakeToWinModel
 
         IEnumerator checkIfCurrentTrackEnded()
         {
-            yield return m_audio.clip.length;
-            NextTrack();
+            do
+            {
+                yield return m_audio.clip.length;
+                NextTrack();
+            } while (m_isPlaying);
         }
 
         void updateVolumeEnvelope()

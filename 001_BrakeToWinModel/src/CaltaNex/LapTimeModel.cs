@@ -24,6 +24,7 @@ namespace CaltaNex{
 		public LapTimeModel () {
 			MessageSystem messaging = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 			messaging.OnGenericMessage += new MessageSystem.MessageHandler(HandleMessagingOnGenericMessage);
+			ResetAllTimes ();
 		}
 		
 

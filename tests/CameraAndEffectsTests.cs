@@ -1,0 +1,310 @@
+using System;
+using BrakeToWinModel;
+using UnityEngine;
+using Xunit;
+
+namespace BrakeToWin.Tests
+{
+	/// <summary>Job 26: cameras and effects; nothing is drawn, the state their code sets is checked.</summary>
+	public class CameraAndEffectsTests : GameTest
+	{
+		static float Dist(Vector3 a, Vector3 b)
+		{
+			return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
+		}
+
+		static void Near(Vector3 expected, Vector3 actual)
+		{
+			Assert.True(Dist(expected, actual) < 0.01f, "expected " + expected + " but was " + actual);
+		}
+
+		static void Dispatch(string token, object payload)
+		{
+			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).DispatchMessage(token, null, payload);
+		}
+
+		/// <summary>A prefab (out of the scene) holding a mesh renderer, as the effects' inspector fields do.</summary>
+		static GameObject MeshPrefab(string name)
+		{
+			GameObject prefab = Make(name);
+			prefab.AddComponent<MeshRenderer>();
+			Resources.Register(name, prefab);
+			return prefab;
+		}
+
+		[Fact]
+		public void OrbitCameraCirclesTheConfiguredCar()
+		{
+			GameObject cam = Make("Main Camera");
+			cam.SetActive(false);
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			cam.AddComponent<CamOrbit>();
+			cam.SetActive(true);
+			Frames(3);
+			Near(Vector3.zero, cam.transform.position);
+
+			GameObject car = Make("Player Car");
+			car.transform.position = new Vector3(10f, 0f, 5f);
+			Dispatch(Common.CAR_CONFIGURED, car);
+			Frames(5);
+			Vector3 first = cam.transform.position;
+			Frames(5);
+
+			Assert.Equal(4f, Dist(cam.transform.position, car.transform.position), 3);
+			Assert.True(Dist(cam.transform.position, first) > 0.01f);
+		}
+
+		[Fact]
+		public void CamControlSwitchesBetweenRaceAndPauseCameras()
+		{
+			GameObject rig = Make("Camera Rig");
+			rig.SetActive(false);
+			CamControl control = rig.AddComponent<CamControl>();
+			control.m_scrSmoothFollow = rig.AddComponent<CameraSmoothFollow>();
+			control.m_scrMouseOrbit = rig.AddComponent<CamOrbit>();
+			control.m_mainCam = Make("Main Camera", rig.transform).transform;
+			control.m_mainCam.localPosition = new Vector3(1f, 2f, 3f);
+			rig.SetActive(true);
+
+			EventManagerJavaScript.BroadcastCountDownStart();
+			Assert.True(control.m_scrSmoothFollow.enabled);
+			Assert.False(control.m_scrMouseOrbit.enabled);
+			Near(Vector3.zero, control.m_mainCam.localPosition);
+
+			EventManagerJavaScript.BroadcastPause(true);
+			Assert.True(control.m_scrMouseOrbit.enabled);
+			Assert.False(control.m_scrSmoothFollow.enabled);
+			EventManagerJavaScript.BroadcastPause(false);
+			Assert.True(control.m_scrSmoothFollow.enabled);
+			EventManagerJavaScript.BroadcastRaceFinished();
+			Assert.True(control.m_scrMouseOrbit.enabled);
+		}
+
+		[Fact]
+		public void FollowCameraLooksAtItsTargetAndDeathCamAtTheMainCamera()
+		{
+			GameObject main = Make("Main Camera");
+			main.tag = "MainCamera";
+			main.AddComponent<Camera>();
+			main.transform.position = new Vector3(0f, 0f, -10f);
+			GameObject target = Make("Target");
+			target.transform.position = new Vector3(5f, 0f, 0f);
+			GameObject follower = Make("Follower");
+			follower.SetActive(false);
+			follower.AddComponent<CameraFollow>().objToFollow = target.transform;
+			follower.SetActive(true);
+			GameObject death = Make("Death Cam");
+			death.SetActive(false);
+			death.tag = "Death";
+			death.AddComponent<CameraFollow>().objToFollow = target.transform;
+			death.SetActive(true);
+			Frames(1);
+
+			Near(Vector3.right, follower.transform.forward);
+			Near(new Vector3(0f, 0f, -1f), death.transform.forward);
+		}
+
+		[Fact]
+		public void MenuCameraPlaysItsClipsOnMenuMessages()
+		{
+			GameSystem game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
+			GameObject cam = Make("Main Camera");
+			cam.SetActive(false);
+			Animation animation = cam.AddComponent<Animation>();
+			animation["CarSetup"].length = 1.5f;
+			cam.AddComponent<CameraMenuBehaviour>();
+			cam.SetActive(true);
+
+			Dispatch(Common.CAR_MENU_OPENED, null);
+			Assert.Equal(1f, animation["CarSetup"].speed);
+			Assert.Equal(0f, animation["CarSetup"].time);
+			Dispatch(Common.CAR_MENU_CLOSED, null);
+			Assert.Equal(-1f, animation["CarSetup"].speed);
+			Assert.Equal(1.5f, animation["CarSetup"].time);
+
+			game.CurrentMenuState = GameSystem.GameMenuState.loadingBackward;
+			game.CurrentMenuState = GameSystem.GameMenuState.mainMenu;
+			Dispatch(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
+			Assert.Equal(0f, animation["Profile"].speed);
+			Assert.Equal(2f, animation["Profile"].time);
+
+			game.CurrentMenuState = GameSystem.GameMenuState.preProfile;
+			Dispatch(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
+			animation["Splash"].speed = 0f;
+			Seconds(2.1f);
+			Assert.Equal(1f, animation["Splash"].speed);
+		}
+
+		[Fact]
+		public void BoostFlameAndParticlesFollowTheBoost()
+		{
+			GameObject car = Make("Player Car");
+			car.SetActive(false);
+			BoostEffect flame = car.AddComponent<BoostEffect>();
+			flame.boostPrefab = MeshPrefab("Boost");
+			flame.numberOfFramesForInitialAnimation = 2;
+			flame.texture = new Texture[] { new Texture(), new Texture(), new Texture(), new Texture() };
+			ParticleSystem particles = car.AddComponent<ParticleSystem>();
+			car.AddComponent<BoostEffectParticle>();
+			car.SetActive(true);
+			Frames(1);
+			MeshRenderer boost = car.transform.GetChild(0).GetComponent<MeshRenderer>();
+			Assert.False(boost.enabled);
+
+			EventManagerJavaScript.BroadcastBoost(true);
+			Frames(3);
+			Assert.True(boost.enabled);
+			Assert.True(particles.isPlaying);
+			Assert.Contains(boost.material.mainTexture, flame.texture);
+
+			EventManagerJavaScript.BroadcastBoost(false);
+			Assert.False(boost.enabled);
+			Assert.False(particles.isPlaying);
+		}
+
+		[Fact]
+		public void BrakeLightsTintTheCarAndShowTheReflection()
+		{
+			GameObject car = Make("Player Car");
+			car.SetActive(false);
+			car.transform.position = new Vector3(0f, 0f, 4f);
+			car.AddComponent<MeshRenderer>();
+			BrakeLights lights = car.AddComponent<BrakeLights>();
+			lights.brakePrefab = MeshPrefab("Brake Light");
+			lights.distanceBehindTheCar = 0.5f;
+			car.SetActive(true);
+			Frames(1);
+			Transform reflection = car.transform.GetChild(0);
+			Near(new Vector3(0f, 0f, 3.5f), reflection.position);
+
+			EventManagerJavaScript.BroadcastBrake(true);
+			Assert.Equal(lights.brakeLightsColour, car.renderer.material.color);
+			Assert.True(reflection.GetComponent<MeshRenderer>().enabled);
+			EventManagerJavaScript.BroadcastBrake(false);
+			Assert.Equal(Color.white, car.renderer.material.color);
+			Assert.False(reflection.GetComponent<MeshRenderer>().enabled);
+
+			EventManagerJavaScript.BroadcastBrake(true);
+			EventManagerJavaScript.BroadcastStartExplosion();
+			Assert.Equal(Color.white, car.renderer.material.color);
+			Assert.False(reflection.GetComponent<MeshRenderer>().enabled);
+		}
+
+		[Fact]
+		public void WheelHangsFromItsColliderAndLaysSkidMarksOnTheRoad()
+		{
+			GameObject sounds = Make("Sound Manager");
+			sounds.SetActive(false);
+			for (int i = 0; i < 5; i++) sounds.AddComponent<AudioSource>();
+			AudioClip skid = new AudioClip();
+			skid.name = "skid_01";
+			SoundManagerContainer container = sounds.AddComponent<SoundManagerContainer>();
+			container.soundsInGame = new SoundDataModel[] { new SoundDataModel { audioClip = skid, typeOfClip = SoundManagerContainer.SoundType.carSounds } };
+			sounds.SetActive(true);
+			SkidMarks marks = Make("Skidmarks").AddComponent<SkidMarks>();
+			GameObject road = Make("Road");
+			road.tag = "road";
+			BoxCollider roadCollider = road.AddComponent<BoxCollider>();
+
+			GameObject body = Make("Car Body");
+			body.transform.position = new Vector3(0f, 1f, 0f);
+			WheelCollider collider = body.AddComponent<WheelCollider>();
+			collider.suspensionDistance = 0.25f;
+			collider.radius = 0.4f;
+			GameObject wheel = Make("Wheel FL");
+			wheel.SetActive(false);
+			WheelAlignment alignment = wheel.AddComponent<WheelAlignment>();
+			alignment.wheelID = 1;
+			alignment.wheelCollider = collider;
+			wheel.SetActive(true);
+			Frames(1);
+			Near(new Vector3(0f, 0.75f, 0f), wheel.transform.position);
+
+			collider.groundHit = new WheelHit { collider = roadCollider, sidewaysSlip = 15f, point = new Vector3(0f, 0f, 0f), normal = Vector3.up };
+			Frames(3);
+			Assert.Equal(3, marks.AddSkidMark(Vector3.zero, Vector3.up, 1f, -1));
+			Assert.True(container.audioSourceSkid.isPlaying);
+
+			collider.groundHit = new WheelHit { collider = roadCollider, sidewaysSlip = 2f };
+			Frames(1);
+			Assert.False(container.audioSourceSkid.isPlaying);
+		}
+
+		[Fact]
+		public void ShadowFollowsTheCarAndSquashesWithItsTilt()
+		{
+			GameObject car = Make("Player Car");
+			car.transform.position = new Vector3(3f, 1f, 2f);
+			car.transform.rotation = Quaternion.Euler(60f, 30f, 0f);
+			GameObject shadow = Make("Shadow", car.transform);
+			shadow.SetActive(false);
+			Projector projector = shadow.AddComponent<Projector>();
+			shadow.AddComponent<ShadowBehaviour>();
+			shadow.SetActive(true);
+			Frames(1);
+
+			Assert.Equal(1.5f, projector.aspectRatio, 3);
+			Near(new Vector3(3f, 1f + 10f - 7f / 3f, 2f), shadow.transform.position);
+			Near(new Vector3(0f, -1f, 0f), shadow.transform.forward);
+			Near(new Vector3(0.5f, 0f, (float)Math.Sqrt(3) / 2f), shadow.transform.up);
+		}
+
+		[Fact]
+		public void RagDollIsRemovedWhenTheCarHasExploded()
+		{
+			GameObject ragdoll = Make("Ragdoll");
+			ragdoll.AddComponent<RagDollBehaviour>();
+			Frames(1);
+			EventManagerJavaScript.BroadcastCarFinishedExploding();
+			Frames(1);
+			Assert.False(ragdoll);
+		}
+
+		[Fact]
+		public void AfterRaceJumpAddsDragOnlyAfterTheRace()
+		{
+			GameObject jump = Make("Jump");
+			AfterRaceJump trigger = jump.AddComponent<AfterRaceJump>();
+			float drag = 0f;
+			EventManagerJavaScript.onAirDrag += v => drag = v;
+
+			jump.SendMessage("OnTriggerEnter");
+			Assert.Equal(0f, drag);
+			Dispatch(Common.RACE_ENDED, null);
+			jump.SendMessage("OnTriggerEnter");
+			Assert.Equal(15f, drag);
+			trigger.slowDown = true;
+			jump.SendMessage("OnTriggerEnter");
+			Assert.Equal(25f, drag);
+
+			drag = 0f;
+			Dispatch(Common.RESTART_RACE, null);
+			jump.SendMessage("OnTriggerEnter");
+			Assert.Equal(0f, drag);
+		}
+
+		[Fact]
+		public void ScreenshotIsTakenOnTheKey()
+		{
+			Make("Screenshots").AddComponent<HiResScreenShotV2>();
+			Frames(1);
+			Assert.DoesNotContain("Screenshot saved", errors.ToString());
+			Input.SetKeyDown(KeyCode.L);
+			Frames(1);
+			Assert.Contains("Warning: Screenshot saved: " + Application.dataPath + "/screenshots/screen_", errors.ToString());
+		}
+
+		[Fact]
+		public void ExpensiveLayoutScriptsAreTurnedOff()
+		{
+			GameObject panel = Make("Panel");
+			UIAnchor anchor = Make("Anchor", panel.transform).AddComponent<UIAnchor>();
+			UIStretch stretch = Make("Background", Make("Body", panel.transform).transform).AddComponent<UIStretch>();
+
+			GUIUtils.TurnOffExpensiveScripts(panel.transform);
+			Assert.False(anchor.enabled);
+			Assert.False(stretch.enabled);
+		}
+	}
+}

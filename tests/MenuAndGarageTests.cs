@@ -1,0 +1,645 @@
+using System;
+using System.Collections.Generic;
+using BrakeToWinModel;
+using UnityEngine;
+using Xunit;
+
+namespace BrakeToWin.Tests
+{
+	/// <summary>Jobs 6 to 9: main menu and top bar, garage, upgrades, spray shop.</summary>
+	public class MenuAndGarageTests : GameTest
+	{
+		GameSystem game;
+		PlayerResourceManager prm;
+		MessageSystem messages;
+		GarageController garage;
+		UILabel buyLabel;
+		UIButton pipButton;
+
+		/// <summary>A loaded player, the way the profile screen loads one.</summary>
+		void LoadPlayer(int cash = 0, int xp = 0)
+		{
+			(ModelLocator.GetModelInstance<GameInitialiser>() as GameInitialiser).LoadProfile(Common.Profiles.profileOne);
+			game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
+			prm = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
+			messages = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+			if (cash > 0) prm.AddCash(cash);
+			if (xp > 0) prm.AddXP(xp);
+		}
+
+		/// <summary>A new start of the game: fresh models, the profile picked again and read from its save.</summary>
+		void Restart()
+		{
+			ModelLocator.Cleanup();
+			LoadPlayer();
+		}
+
+		void ChangeMenuState(GameSystem.GameMenuState state)
+		{
+			game.CurrentMenuState = state;
+			messages.DispatchMessage(Common.MENU_STATE_CHANGE, this, state);
+		}
+
+		static T Add<T>(Transform parent, string path) where T : Component
+		{
+			Transform t = parent;
+			foreach (string part in path.Split('/'))
+			{
+				Transform found = t.Find(part);
+				t = found != null ? found : Make(part, t).transform;
+			}
+			T existing = t.gameObject.GetComponent<T>();
+			return existing != null ? existing : t.gameObject.AddComponent<T>();
+		}
+
+		static GameObject Inactive(string name, Transform parent = null)
+		{
+			GameObject go = Make(name, parent);
+			go.SetActive(false);
+			return go;
+		}
+
+		static UICamera MakeUICamera()
+		{
+			GameObject go = Make("UI Camera");
+			go.tag = "UICamera";
+			return go.AddComponent<UICamera>();
+		}
+
+		static GameObject Prefab(string path, GameObject go)
+		{
+			Resources.Register(path, go);
+			return go;
+		}
+
+		static UIButton AlphaButton(Transform parent, string name)
+		{
+			Add<UISprite>(parent, name);
+			Add<AnimatedAlpha>(parent, name);
+			return Add<UIButton>(parent, name);
+		}
+
+		/// <summary>The garage screen as the menu scene holds it, with a buy panel and acceleration pips.</summary>
+		void BuildGarage()
+		{
+			MakeUICamera();
+			foreach (CarDataModel car in game.GetAllExistingCarsAsAList())
+			{
+				GameObject prefab = Make(car.prefabName + "_SprayShop");
+				prefab.AddComponent<Rigidbody>();
+				Add<MeshRenderer>(prefab.transform, "Body");
+				prefab.AddComponent<CarColourSettings>().carBody = new Transform[] { prefab.transform.Find("Body") };
+				prefab.AddComponent<SprayShopCarBehaviours>();
+				Resources.Register(car.prefabName + "_SprayShop", prefab);
+			}
+
+			GameObject item = Make("Colour Item");
+			ColourSelectItem colourItem = item.AddComponent<ColourSelectItem>();
+			colourItem.applyButton = AlphaButton(item.transform, "Apply");
+			colourItem.buyButton = AlphaButton(item.transform, "Buy");
+			colourItem.colorName = Add<UILabel>(item.transform, "Name");
+			colourItem.selected = Add<UISprite>(item.transform, "Selected");
+			Add<AnimatedAlpha>(item.transform, "Selected");
+
+			GameObject root = Inactive("Car Select Panel");
+			Transform t = root.transform;
+			root.AddComponent<UIPanel>();
+			Add<UILabel>(t, "XP Required");
+			Add<Transform>(t, "Right Side Anchor/Right Side Panel");
+			foreach (string button in new[] { "Get In Button", "Down Button", "Up Button" })
+				AlphaButton(t, button);
+			t.Find("Get In Button").gameObject.AddComponent<GetInCarButton>();
+			Add<UIPanel>(t, "Colours");
+			GameObject platform = Make("Platform", t);
+			Make("Position A", platform.transform).transform.localPosition = new Vector3(0, 1, 0);
+			Make("Position B", platform.transform).transform.localPosition = new Vector3(0, -1, 0);
+
+			garage = root.AddComponent<GarageController>();
+			garage.coloursGrid = Add<UIGrid>(t, "Colours/Grid");
+			garage.carPlatform = platform.transform;
+			garage.carNameLabel = Add<UILabel>(t, "Car Name");
+			garage.colourPrefab = Prefab("Colour Item", item);
+			garage.carPositions = new[] { platform.transform.GetChild(0).gameObject, platform.transform.GetChild(1).gameObject };
+			garage.buttonPanel = Add<UIPanel>(t, "Buttons");
+			Make("Menu GUI").AddComponent<MenuGUIController>();
+
+			Add<UIButton>(t, "Upgrades/Acceleration/Button");
+			UpgradePipManager pips = Add<UpgradePipManager>(t, "Upgrades/Acceleration/Pips");
+			pips.upgradeType = Common.UpgradeTypes.acceleration;
+			pips.grid = Add<UIGrid>(t, "Upgrades/Acceleration/Pips");
+			pips.pipPrefab = Prefab("Pip", Make("Pip"));
+			pips.pipPrefab.AddComponent<UISprite>().spriteName = "stat-pip-empty";
+			pips.garageController = garage;
+			pipButton = t.Find("Upgrades/Acceleration/Button").GetComponent<UIButton>();
+			Add<UIWidget>(t, "Upgrades");
+			UpgradeGUI upgrades = Add<UpgradeGUI>(t, "Upgrades");
+			upgrades.upgradeTab = AlphaButton(t, "Upgrades Tab");
+			upgrades.garageController = garage;
+
+			Add<UIPanel>(t, "Buy");
+			BuyPanel buyPanel = Add<BuyPanel>(t, "Buy/Panel");
+			Add<UISprite>(t, "Buy/Panel");
+			Add<UIButton>(t, "Buy/Panel");
+			Add<AudioSource>(t, "Buy/Panel");
+			buyPanel.cashLabel = buyLabel = Add<UILabel>(t, "Buy/Panel/Price");
+			Make("Background").AddComponent<UISprite>().gameObject.AddComponent<ScreenBackgroundColour>();
+			root.SetActive(true);
+			Frames(1);
+		}
+
+		void OpenGarage()
+		{
+			ChangeMenuState(GameSystem.GameMenuState.garage);
+			Seconds(0.5f);
+		}
+
+		Transform Platform { get { return garage.carPlatform; } }
+
+		bool BuyPanelSaysNotEnough
+		{
+			get { return buyLabel.transform.parent.GetComponent<UIButton>().normalSprite.Contains("not enough"); }
+		}
+
+		// ---- Job 6: main menu and top bar ----
+
+		TopBarController MakeTopBar()
+		{
+			GameObject bar = Inactive("Top Bar");
+			Transform t = bar.transform;
+			bar.AddComponent<UIPanel>();
+			Add<UISlider>(t, "XP Bar");
+			Add<UISprite>(t, "XP Bar/XP Icon");
+			Add<UILabel>(t, "XP Bar/XP Level");
+			Add<UILabel>(t, "XP Bar/XP Percentage");
+			Add<UIWidget>(t, "Wallet");
+			Add<UISprite>(t, "Wallet/Cash Icon");
+			Add<UILabel>(t, "Wallet/Cash Amount");
+			Add<UILabel>(t, "Races Complete Label");
+			TopBarController controller = bar.AddComponent<TopBarController>();
+			controller.backButton = Add<UISprite>(t, "Back Button");
+			bar.SetActive(true);
+			return controller;
+		}
+
+		HomePanelController MakeHomePanel()
+		{
+			Make("SM_Trophy");
+			GameObject panel = Inactive("Home Panel");
+			panel.AddComponent<UIPanel>();
+			Add<UISprite>(panel.transform, "Right Side Panel Anchor/Right Side Panel/Game Center Button");
+			Add<UISprite>(panel.transform, "Right Side Panel Anchor/Right Side Panel/bg sprite - body");
+			Add<UISprite>(panel.transform, "Change Car Button");
+			Add<UIButton>(panel.transform, "Change Car Button");
+			HomePanelController home = panel.AddComponent<HomePanelController>();
+			panel.SetActive(true);
+			return home;
+		}
+
+		static string Text(TopBarController bar, string path)
+		{
+			return bar.transform.Find(path).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void MainMenuOpensScreensGoesBackAndRacesNow()
+		{
+			LoadPlayer(cash: 700);
+			RaceFactory.GetRaceDataModel(game.CurrentCup.races[1]).isLocked = false;
+			UICamera uiCamera = MakeUICamera();
+			TopBarController bar = MakeTopBar();
+			HomePanelController home = MakeHomePanel();
+			Transform rightPanel = home.transform.Find("Right Side Panel Anchor/Right Side Panel");
+			Make("Menu GUI").AddComponent<MenuGUIController>();
+			Seconds(0.5f);
+
+			Assert.Equal(game.CurrentCup.races[1], game.CurrentRace.modelID);
+			Assert.Equal("$700", Text(bar, "Wallet/Cash Amount"));
+			Assert.Equal("LVL 0", Text(bar, "XP Bar/XP Level"));
+			Assert.True(bar.gameObject.activeSelf);
+			Assert.Equal(0f, rightPanel.localPosition.x);
+			Assert.Equal(1f, home.GetComponent<UIPanel>().alpha);
+
+			home.OpenCarSelect();
+			Seconds(0.3f);
+			Assert.Equal(GameSystem.GameMenuState.garage, game.CurrentMenuState);
+			Assert.Equal(400f, rightPanel.localPosition.x);
+			Assert.Equal(0f, home.GetComponent<UIPanel>().alpha);
+			Assert.False(home.transform.Find("Change Car Button").GetComponent<UIButton>().isEnabled);
+			Assert.Equal(1f, bar.backButton.alpha);
+
+			bar.Back();
+			Frames(2);
+			Assert.Equal(GameSystem.GameMenuState.mainMenu, game.CurrentMenuState);
+			Assert.False(uiCamera.useTouch);
+			Seconds(0.5f);
+			Assert.True(uiCamera.useTouch);
+			Assert.Equal(0f, rightPanel.localPosition.x);
+
+			prm.AddCash(300);
+			messages.DispatchMessage(Common.ANIMATE_CASH, this, null);
+			Seconds(0.6f);
+			Assert.Equal("$1000", Text(bar, "Wallet/Cash Amount"));
+
+			home.RaceNow();
+			Frames(1);
+			Assert.Equal(GameSystem.GameMenuState.loadingForward, game.CurrentMenuState);
+			Assert.Contains(game.GetCurrentTip(), game.tips);
+			Assert.False(bar.gameObject.activeSelf);
+		}
+
+		[Theory]
+		[InlineData("mainMenu", false, "profile")]
+		[InlineData("garage", false, "mainMenu")]
+		[InlineData("raceSelect", false, "mainMenu")]
+		[InlineData("settings", false, "mainMenu")]
+		[InlineData("settings", true, "pauseMenu")]
+		public void BackReturnsToTheScreenBefore(string fromName, bool inRace, string toName)
+		{
+			GameSystem.GameMenuState from = Enum.Parse<GameSystem.GameMenuState>(fromName);
+			GameSystem.GameMenuState to = Enum.Parse<GameSystem.GameMenuState>(toName);
+			LoadPlayer();
+			TopBarController bar = MakeTopBar();
+			Frames(1);
+			if (inRace) game.CurrentState = GameSystem.GameSystemState.gameState;
+			ChangeMenuState(from);
+			GameSystem.GameMenuState heard = from;
+			messages.OnGenericMessage += m => { if (m.token == Common.MENU_STATE_CHANGE) heard = (GameSystem.GameMenuState)m.message; };
+
+			bar.Back();
+
+			Assert.Equal(to, game.CurrentMenuState);
+			Assert.Equal(to, heard);
+		}
+
+		[Fact]
+		public void XpBarFillsAndRefillsOnLevelUp()
+		{
+			LoadPlayer(xp: 50);
+			TopBarController bar = MakeTopBar();
+			Frames(1);
+			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
+			Assert.Equal("50%", Text(bar, "XP Bar/XP Percentage"));
+
+			prm.AddXP(125);
+			messages.DispatchMessage(Common.ANIMATE_XP, this, null);
+			Seconds(0.3f);
+			Assert.Equal("LVL 0", Text(bar, "XP Bar/XP Level"));
+			Seconds(1f);
+
+			Assert.Equal("LVL 1", Text(bar, "XP Bar/XP Level"));
+			Assert.Equal("50%", Text(bar, "XP Bar/XP Percentage"));
+			Assert.Equal(0.5f, bar.transform.Find("XP Bar").GetComponent<UISlider>().value, 3);
+		}
+
+		[Fact]
+		public void NewTopLevelOwnsTheLastCarsColour()
+		{
+			LoadPlayer();
+			Make("Menu GUI").AddComponent<MenuGUIController>();
+			Frames(1);
+			List<CarDataModel> cars = game.GetAllExistingCarsAsAList();
+			Guid lastColour = cars[cars.Count - 1].currentColour;
+			Assert.False(game.GetColourFromGuid(lastColour).isOwned);
+
+			prm.AddXP(100000);
+
+			Assert.True(game.GetColourFromGuid(lastColour).isOwned);
+		}
+
+		[Fact]
+		public void CurtainFadesToBlackAndBack()
+		{
+			LoadPlayer();
+			GameObject curtain = Make("Curtain");
+			UIPanel panel = curtain.AddComponent<UIPanel>();
+			curtain.AddComponent<CurtainController>();
+			Frames(1);
+			Assert.False(curtain.activeSelf);
+
+			messages.DispatchMessage(Common.FADE, this, this);
+			Seconds(Common.FADE_TIME * 1.5f);
+			Assert.Equal(1f, panel.alpha);
+			Seconds(Common.FADE_TIME * 2f);
+			Assert.Equal(0f, panel.alpha);
+			Assert.False(curtain.activeSelf);
+		}
+
+		[Fact]
+		public void ModalPopupShowsTheTypeAskedAndHides()
+		{
+			LoadPlayer();
+			GameObject go = Inactive("Modal");
+			go.AddComponent<UIPanel>();
+			ModalPopup popup = go.AddComponent<ModalPopup>();
+			popup.descriptionLabel = Add<UILabel>(go.transform, "Description");
+			popup.titleLabel = Add<UILabel>(go.transform, "Title");
+			popup.xLabel = Add<UILabel>(go.transform, "X");
+			popup.icon = Add<UISprite>(go.transform, "Icon");
+			popup.background = Add<UISprite>(go.transform, "Background");
+			popup.processingBackground = Add<UISprite>(go.transform, "Processing Background");
+			popup.processingIcon = Add<UISprite>(go.transform, "Processing Icon");
+			Add<Animation>(go.transform, "Processing Icon");
+			popup.closeButton = Add<UIButton>(go.transform, "Close");
+			Add<UIButtonMessage>(go.transform, "Close");
+			go.SetActive(true);
+			Frames(1);
+			Assert.False(go.activeSelf);
+
+			messages.DispatchMessage(ModalPopup.SHOW_MODAL, this, (int)ModalPopup.ModalType.purchaseSuccess);
+			messages.DispatchMessage(ModalPopup.SET_DESCRIPTION, this, "paid");
+			Assert.True(go.activeSelf);
+			Assert.Equal("purchase success", popup.titleLabel.text);
+			Assert.Equal("tick-icon", popup.icon.spriteName);
+			Assert.Equal("HideModal", popup.closeButton.GetComponent<UIButtonMessage>().functionName);
+			Assert.Equal("paid", popup.descriptionLabel.text);
+
+			messages.DispatchMessage(ModalPopup.HIDE_MODAL, this, null);
+			Assert.False(go.activeSelf);
+			Assert.Equal("", popup.descriptionLabel.text);
+		}
+
+		[Fact]
+		public void AnnouncementShowsTheNumberThenFades()
+		{
+			LoadPlayer();
+			GameObject go = Inactive("Announcement");
+			UIPanel panel = go.AddComponent<UIPanel>();
+			AnnouncementGUI announcement = go.AddComponent<AnnouncementGUI>();
+			announcement.lapNumberSprite = Add<UISprite>(go.transform, "Number");
+			go.SetActive(true);
+			Frames(1);
+
+			ChangeMenuState(GameSystem.GameMenuState.race);
+			messages.DispatchMessage(AnnouncementGUI.SHOW_ANNOUNCEMENT, this, 2);
+			Assert.Equal("countdown-2", announcement.lapNumberSprite.spriteName);
+			Assert.Equal(1f, panel.alpha);
+			Assert.True(panel.enabled);
+			Seconds(1.2f);
+			Assert.Equal(0f, panel.alpha);
+			Assert.False(panel.enabled);
+		}
+
+		// ---- Job 7: garage ----
+
+		[Fact]
+		public void GarageBrowsesWrapsAndGetsIntoAnUnlockedCar()
+		{
+			LoadPlayer(xp: 100);
+			List<CarDataModel> cars = game.GetAllExistingCarsAsAList();
+			BuildGarage();
+			OpenGarage();
+			UILabel xpRequired = garage.transform.Find("XP Required").GetComponent<UILabel>();
+			UIButton getIn = garage.transform.Find("Get In Button").GetComponent<UIButton>();
+			Assert.Equal(cars[0].name, garage.carNameLabel.text);
+			Assert.Equal(new Color(200f / 255f, 62f / 255f, 62f / 255f, 1f), GameObject.Find("Background").GetComponent<UISprite>().color);
+			Assert.Equal(1, Platform.childCount - 2);
+
+			Quaternion before = Platform.rotation;
+			garage.MoveUp();
+			garage.MoveUp();
+			CarDataModel last = cars[cars.Count - 1];
+			Assert.Equal(last.modelID, garage.selectedCar);
+			Assert.Equal(last.name, garage.carNameLabel.text);
+			Assert.Equal("Unlocked at level " + last.salesData.xpToUnlock, xpRequired.text);
+			Assert.True(xpRequired.gameObject.activeSelf);
+			Assert.False(getIn.isEnabled);
+			garage.GetIn();
+			Assert.Equal(GameSystem.GameMenuState.garage, game.CurrentMenuState);
+			Seconds(1f);
+			Assert.NotEqual(before, Platform.rotation);
+			Assert.Equal(1, Platform.childCount - 2);
+			Assert.StartsWith(last.prefabName + "_SprayShop", Platform.GetChild(2).name);
+			Assert.False(Platform.GetChild(2).GetComponent<CarColourSettings>().enabled);
+
+			garage.MoveDown();
+			Seconds(1f);
+			Assert.Equal(cars[0].modelID, garage.selectedCar);
+			garage.MoveDown();
+			Seconds(1f);
+			Assert.False(xpRequired.gameObject.activeSelf);
+			Assert.True(getIn.isEnabled);
+			garage.GetIn();
+
+			Assert.Equal(cars[1].modelID, game.CurrentCar);
+			Assert.Equal(GameSystem.GameMenuState.mainMenu, game.CurrentMenuState);
+			Restart();
+			Assert.Equal(cars[1].modelID, game.CurrentCar);
+		}
+
+		[Fact]
+		public void GarageCameraAndShowroomCarFollowTheGarage()
+		{
+			LoadPlayer();
+			GameObject cameraObject = Inactive("Main Camera");
+			Animation clips = cameraObject.AddComponent<Animation>();
+			cameraObject.AddComponent<CameraMenuBehaviour>();
+			cameraObject.AddComponent<CarRotationInputController>();
+			cameraObject.SetActive(true);
+			BuildGarage();
+			OpenGarage();
+			Assert.Equal(1f, clips["CarSetup"].speed);
+			Transform car = Platform.GetChild(2);
+			float heading = car.eulerAngles.y;
+
+			Input.mousePosition = new Vector3(200, 0, 0);
+			cameraObject.GetComponent<CarRotationInputController>().ButtonDown();
+			Input.mousePosition = new Vector3(100, 0, 0);
+			Frames(1);
+			Assert.Equal((heading + 35f) % 360f, car.eulerAngles.y, 2);
+
+			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
+			Assert.Equal(-1f, clips["CarSetup"].speed);
+		}
+
+		// ---- Job 8: upgrades ----
+
+		[Fact]
+		public void UpgradeIsPricedBoughtShownAndSaved()
+		{
+			LoadPlayer(cash: 1500);
+			BuildGarage();
+			OpenGarage();
+			Transform pips = garage.transform.Find("Upgrades/Acceleration/Pips");
+			Assert.Equal(5, pips.childCount);
+
+			UIButton.current = pipButton;
+			garage.transform.Find("Upgrades").GetComponent<UpgradeGUI>().UpgradePressed();
+			garage.AccelerationBuyOptions();
+			Assert.Equal(1f, buyLabel.transform.parent.parent.GetComponent<UIPanel>().alpha);
+			Assert.Equal("$1000", buyLabel.text);
+			Assert.False(BuyPanelSaysNotEnough);
+
+			garage.BuyUpgradeCash();
+			Frames(1);
+			CarDataModel car = CarFactory.GetCarDataModel(game.CurrentCar);
+			Assert.Equal(500, prm.GetCash());
+			Assert.Equal(2, car.accelerationLevel);
+			Assert.Equal("$1500", buyLabel.text);
+			Assert.True(BuyPanelSaysNotEnough);
+			Assert.Equal(5, pips.childCount);
+			Assert.Equal(2, Array.FindAll(pips.GetComponentsInChildren<UISprite>(), s => s.spriteName == "stat-pip-acceleration").Length);
+
+			Restart();
+			Assert.Equal(500, prm.GetCash());
+			Assert.Equal(2, CarFactory.GetCarDataModel(game.CurrentCar).accelerationLevel);
+		}
+
+		[Fact]
+		public void PriceRisesEachLevelAndNothingIsChargedAtTheTop()
+		{
+			LoadPlayer(cash: 10000);
+			BuildGarage();
+			OpenGarage();
+			CarDataModel car = CarFactory.GetCarDataModel(game.CurrentCar);
+			int step = (car.salesData.cashRangeMax - car.salesData.cashRangeMin) / (car.boostList.Count - 1);
+			garage.BoostBuyOptions();
+			for (int level = 1; level < car.boostList.Count; level++)
+			{
+				int price = car.salesData.cashRangeMin + step * level;
+				Assert.Equal("$" + price, buyLabel.text);
+				int cash = prm.GetCash();
+				garage.BuyUpgradeCash();
+				Assert.Equal(cash - price, prm.GetCash());
+				Assert.Equal(level + 1, car.boostLevel);
+			}
+			int left = prm.GetCash();
+
+			garage.BuyUpgradeCash();
+
+			Assert.Equal(left, prm.GetCash());
+			Assert.Equal(car.boostList.Count, car.boostLevel);
+		}
+
+		[Fact]
+		public void TooLittleCashChargesNothing()
+		{
+			LoadPlayer(cash: 999);
+			BuildGarage();
+			OpenGarage();
+
+			garage.GripBuyOptions();
+			Assert.True(BuyPanelSaysNotEnough);
+			garage.BuyUpgradeCash();
+
+			Assert.Equal(999, prm.GetCash());
+			Assert.Equal(1, CarFactory.GetCarDataModel(game.CurrentCar).gripLevel);
+		}
+
+		[Fact]
+		public void LockedCarCannotBeUpgraded()
+		{
+			LoadPlayer(cash: 5000);
+			BuildGarage();
+			OpenGarage();
+			garage.TopSpeedBuyOptions();
+			garage.MoveDown();
+			Seconds(1f);
+			CarDataModel locked = CarFactory.GetCarDataModel(garage.selectedCar);
+			Assert.True(locked.salesData.xpToUnlock > game.GetPlayerLevel());
+			Assert.False(pipButton.isEnabled);
+
+			garage.TopSpeedBuyOptions();
+			garage.BuyUpgradeCash();
+
+			Assert.Equal(5000, prm.GetCash());
+			Assert.Equal(1, locked.topSpeedLevel);
+		}
+
+		[Fact]
+		public void CarUpgradeControllerChargesTheNextLevelsPriceNext()
+		{
+			LoadPlayer(cash: 3000);
+			GameObject go = Inactive("Upgrade Panel");
+			go.AddComponent<UIPanel>();
+			CarUpgradeController upgrades = go.AddComponent<CarUpgradeController>();
+			Add<UIPanel>(go.transform, "Colours");
+			upgrades.coloursGrid = Add<UIGrid>(go.transform, "Colours/Grid");
+			upgrades.buyButton = Add<UIPanel>(go.transform, "Buy Button");
+			go.SetActive(true);
+			Frames(1);
+
+			upgrades.BrakesBuyOptions();
+			upgrades.BuyUpgradeCash();
+			upgrades.BuyUpgradeCash();
+
+			Assert.Equal(3000 - 1000 - 1500, prm.GetCash());
+			Assert.Equal(3, CarFactory.GetCarDataModel(game.CurrentCar).brakeLevel);
+			Restart();
+			Assert.Equal(3, CarFactory.GetCarDataModel(game.CurrentCar).brakeLevel);
+		}
+
+		// ---- Job 9: spray shop ----
+
+		ColourSelectItem Item(int index)
+		{
+			return garage.coloursGrid.transform.GetChild(index).GetComponent<ColourSelectItem>();
+		}
+
+		[Fact]
+		public void ColourIsBoughtAppliedAndSaved()
+		{
+			LoadPlayer(cash: 1000);
+			List<ColourDataModel> colours = game.GetAllExistingColoursAsAList();
+			CarDataModel car = CarFactory.GetCarDataModel(game.CurrentCar);
+			Guid fitted = car.currentColour;
+			int pick = colours.FindIndex(c => c.priceCash > 0 && c.priceCash <= 1000);
+			ColourDataModel colour = colours[pick];
+			BuildGarage();
+			OpenGarage();
+
+			garage.OpenColours();
+			Frames(1);
+			Assert.Equal(colours.Count, garage.coloursGrid.transform.childCount);
+			ColourSelectItem fittedItem = Item(colours.FindIndex(c => c.modelID == fitted));
+			Assert.True(game.GetColourFromGuid(fitted).isOwned);
+			Assert.Equal(1f, fittedItem.applyButton.GetComponent<AnimatedAlpha>().alpha);
+			Assert.Equal(colour.name, Item(pick).colorName.text);
+
+			UIButton.current = Item(pick).buyButton;
+			Item(pick).BuyColour();
+			Assert.Equal("$" + colour.priceCash, buyLabel.text);
+			garage.BuyColourCash();
+			Frames(1);
+
+			Assert.Equal(1000 - colour.priceCash, prm.GetCash());
+			Assert.True(colour.isOwned);
+			Assert.Equal(colour.modelID, car.currentColour);
+			Color painted = Platform.GetChild(2).Find("Body").renderer.material.color;
+			Assert.Equal(new Color(colour.r, colour.g, colour.b, 1), painted);
+
+			fittedItem.UseColour();
+			Assert.Equal(fitted, car.currentColour);
+			garage.OpenColours();
+			Frames(1);
+			Assert.Equal(colours.Count, garage.coloursGrid.transform.childCount);
+			Assert.Equal(1f, Item(pick).applyButton.GetComponent<AnimatedAlpha>().alpha);
+			Assert.Equal(0f, Item(pick).buyButton.GetComponent<AnimatedAlpha>().alpha);
+
+			Restart();
+			Assert.True(game.GetColourFromGuid(colour.modelID).isOwned);
+			Assert.Equal(fitted, CarFactory.GetCarDataModel(game.CurrentCar).currentColour);
+			Assert.Equal(1000 - colour.priceCash, prm.GetCash());
+		}
+
+		[Fact]
+		public void ColourTooDearIsNotBought()
+		{
+			LoadPlayer(cash: 100);
+			List<ColourDataModel> colours = game.GetAllExistingColoursAsAList();
+			int pick = colours.FindIndex(c => c.priceCash > 100);
+			BuildGarage();
+			OpenGarage();
+			garage.OpenColours();
+			Frames(1);
+
+			UIButton.current = Item(pick).buyButton;
+			Item(pick).BuyColour();
+			Assert.True(BuyPanelSaysNotEnough);
+			garage.BuyColourCash();
+
+			Assert.Equal(100, prm.GetCash());
+			Assert.False(colours[pick].isOwned);
+			Assert.NotEqual(colours[pick].modelID, CarFactory.GetCarDataModel(game.CurrentCar).currentColour);
+		}
+	}
+}
