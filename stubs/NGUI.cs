@@ -59,7 +59,7 @@ public class UITexture : UIBasicSprite
 
 public class UIPanel : UIRect
 {
-	public enum Clipping { None, SoftClip }
+	public enum Clipping { None }
 
 	public float alpha = 1f;
 	public Clipping clipping = Clipping.None;
@@ -67,11 +67,9 @@ public class UIPanel : UIRect
 	public Vector2 clipOffset;
 	public Vector2 clipSoftness;
 
-	// The size of the clip region, or of the screen when the panel does not clip.
+	// No panel clips here, so the view is the screen.
 	public Vector2 GetViewSize()
 	{
-		if (clipping != Clipping.None)
-			return new Vector2(baseClipRegion.z, baseClipRegion.w);
 		return new Vector2(Screen.width, Screen.height);
 	}
 }

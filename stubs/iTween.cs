@@ -12,7 +12,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, easeOutQuad }
 
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, pingPong }
 
 	enum Kind { Value, Move, Rotate, Color, PunchScale }
 
@@ -132,13 +132,12 @@ public class iTween : MonoBehaviour
 			return;
 		}
 
-		if (loopType != LoopType.none && duration > 0f)
+		if (loopType == LoopType.pingPong && duration > 0f)
 		{
 			while (elapsed >= duration)
 			{
 				elapsed -= duration;
-				if (loopType == LoopType.pingPong)
-					reverse = !reverse;
+				reverse = !reverse;
 			}
 			t = elapsed / duration;
 			Apply(Ease(reverse ? 1f - t : t));

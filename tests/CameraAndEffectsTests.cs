@@ -8,21 +8,6 @@ namespace BrakeToWin.Tests
 	/// <summary>Job 26: cameras and effects; nothing is drawn, the state their code sets is checked.</summary>
 	public class CameraAndEffectsTests : GameTest
 	{
-		static float Dist(Vector3 a, Vector3 b)
-		{
-			return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
-		}
-
-		static void Near(Vector3 expected, Vector3 actual)
-		{
-			Assert.True(Dist(expected, actual) < 0.01f, "expected " + expected + " but was " + actual);
-		}
-
-		static void Dispatch(string token, object payload)
-		{
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).DispatchMessage(token, null, payload);
-		}
-
 		/// <summary>A prefab (out of the scene) holding a mesh renderer, as the effects' inspector fields do.</summary>
 		static GameObject MeshPrefab(string name)
 		{
@@ -35,8 +20,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void OrbitCameraCirclesTheConfiguredCar()
 		{
-			GameObject cam = Make("Main Camera");
-			cam.SetActive(false);
+			GameObject cam = Inactive("Main Camera");
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();
 			cam.AddComponent<CamOrbit>();
@@ -46,20 +30,19 @@ namespace BrakeToWin.Tests
 
 			GameObject car = Make("Player Car");
 			car.transform.position = new Vector3(10f, 0f, 5f);
-			Dispatch(Common.CAR_CONFIGURED, car);
+			Send(Common.CAR_CONFIGURED, car);
 			Frames(5);
 			Vector3 first = cam.transform.position;
 			Frames(5);
 
-			Assert.Equal(4f, Dist(cam.transform.position, car.transform.position), 3);
-			Assert.True(Dist(cam.transform.position, first) > 0.01f);
+			Assert.Equal(4f, Vector3.Magnitude(cam.transform.position - car.transform.position), 3);
+			Assert.True(Vector3.Magnitude(cam.transform.position - first) > 0.01f);
 		}
 
 		[Fact]
 		public void CamControlSwitchesBetweenRaceAndPauseCameras()
 		{
-			GameObject rig = Make("Camera Rig");
-			rig.SetActive(false);
+			GameObject rig = Inactive("Camera Rig");
 			CamControl control = rig.AddComponent<CamControl>();
 			control.m_scrSmoothFollow = rig.AddComponent<CameraSmoothFollow>();
 			control.m_scrMouseOrbit = rig.AddComponent<CamOrbit>();
@@ -90,12 +73,10 @@ namespace BrakeToWin.Tests
 			main.transform.position = new Vector3(0f, 0f, -10f);
 			GameObject target = Make("Target");
 			target.transform.position = new Vector3(5f, 0f, 0f);
-			GameObject follower = Make("Follower");
-			follower.SetActive(false);
+			GameObject follower = Inactive("Follower");
 			follower.AddComponent<CameraFollow>().objToFollow = target.transform;
 			follower.SetActive(true);
-			GameObject death = Make("Death Cam");
-			death.SetActive(false);
+			GameObject death = Inactive("Death Cam");
 			death.tag = "Death";
 			death.AddComponent<CameraFollow>().objToFollow = target.transform;
 			death.SetActive(true);
@@ -108,29 +89,25 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void MenuCameraPlaysItsClipsOnMenuMessages()
 		{
-			GameSystem game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
-			GameObject cam = Make("Main Camera");
-			cam.SetActive(false);
+			GameObject cam = Inactive("Main Camera");
 			Animation animation = cam.AddComponent<Animation>();
 			animation["CarSetup"].length = 1.5f;
 			cam.AddComponent<CameraMenuBehaviour>();
 			cam.SetActive(true);
 
-			Dispatch(Common.CAR_MENU_OPENED, null);
+			Send(Common.CAR_MENU_OPENED);
 			Assert.Equal(1f, animation["CarSetup"].speed);
 			Assert.Equal(0f, animation["CarSetup"].time);
-			Dispatch(Common.CAR_MENU_CLOSED, null);
+			Send(Common.CAR_MENU_CLOSED);
 			Assert.Equal(-1f, animation["CarSetup"].speed);
 			Assert.Equal(1.5f, animation["CarSetup"].time);
 
-			game.CurrentMenuState = GameSystem.GameMenuState.loadingBackward;
-			game.CurrentMenuState = GameSystem.GameMenuState.mainMenu;
-			Dispatch(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
+			Game.CurrentMenuState = GameSystem.GameMenuState.loadingBackward;
+			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
 			Assert.Equal(0f, animation["Profile"].speed);
 			Assert.Equal(2f, animation["Profile"].time);
 
-			game.CurrentMenuState = GameSystem.GameMenuState.preProfile;
-			Dispatch(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
+			ChangeMenuState(GameSystem.GameMenuState.preProfile);
 			animation["Splash"].speed = 0f;
 			Seconds(2.1f);
 			Assert.Equal(1f, animation["Splash"].speed);
@@ -139,8 +116,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void BoostFlameAndParticlesFollowTheBoost()
 		{
-			GameObject car = Make("Player Car");
-			car.SetActive(false);
+			GameObject car = Inactive("Player Car");
 			BoostEffect flame = car.AddComponent<BoostEffect>();
 			flame.boostPrefab = MeshPrefab("Boost");
 			flame.numberOfFramesForInitialAnimation = 2;
@@ -166,8 +142,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void BrakeLightsTintTheCarAndShowTheReflection()
 		{
-			GameObject car = Make("Player Car");
-			car.SetActive(false);
+			GameObject car = Inactive("Player Car");
 			car.transform.position = new Vector3(0f, 0f, 4f);
 			car.AddComponent<MeshRenderer>();
 			BrakeLights lights = car.AddComponent<BrakeLights>();
@@ -194,14 +169,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void WheelHangsFromItsColliderAndLaysSkidMarksOnTheRoad()
 		{
-			GameObject sounds = Make("Sound Manager");
-			sounds.SetActive(false);
-			for (int i = 0; i < 5; i++) sounds.AddComponent<AudioSource>();
-			AudioClip skid = new AudioClip();
-			skid.name = "skid_01";
-			SoundManagerContainer container = sounds.AddComponent<SoundManagerContainer>();
-			container.soundsInGame = new SoundDataModel[] { new SoundDataModel { audioClip = skid, typeOfClip = SoundManagerContainer.SoundType.carSounds } };
-			sounds.SetActive(true);
+			SoundManagerContainer container = MakeSoundContainer(Clip("skid_01"), SoundManagerContainer.SoundType.carSounds)[0].GetComponent<SoundManagerContainer>();
 			SkidMarks marks = Make("Skidmarks").AddComponent<SkidMarks>();
 			GameObject road = Make("Road");
 			road.tag = "road";
@@ -212,8 +180,7 @@ namespace BrakeToWin.Tests
 			WheelCollider collider = body.AddComponent<WheelCollider>();
 			collider.suspensionDistance = 0.25f;
 			collider.radius = 0.4f;
-			GameObject wheel = Make("Wheel FL");
-			wheel.SetActive(false);
+			GameObject wheel = Inactive("Wheel FL");
 			WheelAlignment alignment = wheel.AddComponent<WheelAlignment>();
 			alignment.wheelID = 1;
 			alignment.wheelCollider = collider;
@@ -237,8 +204,7 @@ namespace BrakeToWin.Tests
 			GameObject car = Make("Player Car");
 			car.transform.position = new Vector3(3f, 1f, 2f);
 			car.transform.rotation = Quaternion.Euler(60f, 30f, 0f);
-			GameObject shadow = Make("Shadow", car.transform);
-			shadow.SetActive(false);
+			GameObject shadow = Inactive("Shadow", car.transform);
 			Projector projector = shadow.AddComponent<Projector>();
 			shadow.AddComponent<ShadowBehaviour>();
 			shadow.SetActive(true);
@@ -271,7 +237,7 @@ namespace BrakeToWin.Tests
 
 			jump.SendMessage("OnTriggerEnter");
 			Assert.Equal(0f, drag);
-			Dispatch(Common.RACE_ENDED, null);
+			Send(Common.RACE_ENDED);
 			jump.SendMessage("OnTriggerEnter");
 			Assert.Equal(15f, drag);
 			trigger.slowDown = true;
@@ -279,7 +245,7 @@ namespace BrakeToWin.Tests
 			Assert.Equal(25f, drag);
 
 			drag = 0f;
-			Dispatch(Common.RESTART_RACE, null);
+			Send(Common.RESTART_RACE);
 			jump.SendMessage("OnTriggerEnter");
 			Assert.Equal(0f, drag);
 		}
@@ -299,8 +265,8 @@ namespace BrakeToWin.Tests
 		public void ExpensiveLayoutScriptsAreTurnedOff()
 		{
 			GameObject panel = Make("Panel");
-			UIAnchor anchor = Make("Anchor", panel.transform).AddComponent<UIAnchor>();
-			UIStretch stretch = Make("Background", Make("Body", panel.transform).transform).AddComponent<UIStretch>();
+			UIAnchor anchor = Part<UIAnchor>("Anchor", panel.transform);
+			UIStretch stretch = Part<UIStretch>("Body/Background", panel.transform);
 
 			GUIUtils.TurnOffExpensiveScripts(panel.transform);
 			Assert.False(anchor.enabled);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using BrakeToWinModel;
 using BriteNex;
-using CaltaNex;
 using UnityEngine;
 using Xunit;
 
@@ -14,27 +13,10 @@ namespace BrakeToWin.Tests
 	{
 		static readonly Vector3[] Lap = { new Vector3(0, 0, 0), new Vector3(0, 0, 50), new Vector3(50, 0, 50), new Vector3(50, 0, 0), new Vector3(0, 0, 0) };
 
-		static GameSystem Game { get { return ModelLocator.GetModelInstance<GameSystem>() as GameSystem; } }
-		static MessageSystem Messages { get { return ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem; } }
-		static LapTimeModel Laps { get { return ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel; } }
-
-		static List<Message> Listen()
-		{
-			List<Message> heard = new List<Message>();
-			Messages.OnGenericMessage += m => heard.Add(m);
-			return heard;
-		}
-
-		static void Near(Vector3 expected, Vector3 actual, float within = 0.01f)
-		{
-			Assert.True((expected - actual).sqrMagnitude < within * within, "expected " + expected + ", got " + actual);
-		}
-
 		/// <summary>The player's car as the race scene holds it: its body tagged Player, in the level registry.</summary>
 		static GameObject Car(Vector3 at, string name = "Car")
 		{
-			GameObject car = Make(name);
-			car.SetActive(false);
+			GameObject car = Inactive(name);
 			car.tag = "Player";
 			car.AddComponent<Rigidbody>();
 			car.AddComponent<BoxCollider>();
@@ -47,8 +29,7 @@ namespace BrakeToWin.Tests
 		/// <summary>The track's path object (named Path, tagged path) with its nodes and a rabbit.</summary>
 		static Component Track(Type rabbit)
 		{
-			GameObject path = Make("Path");
-			path.SetActive(false);
+			GameObject path = Inactive("Path");
 			path.tag = "path";
 			iTweenPath nodes = path.AddComponent<iTweenPath>();
 			nodes.pathName = "Lap";
@@ -63,8 +44,7 @@ namespace BrakeToWin.Tests
 		{
 			Car(Vector3.zero);
 			Track(typeof(RabbitBehaviour));
-			GameObject prefab = Make("GhostCar");
-			prefab.SetActive(false);
+			GameObject prefab = Inactive("GhostCar");
 			prefab.AddComponent<MeshRenderer>();
 			prefab.AddComponent<GhostMovement>();
 			Make("Wheels", prefab.transform);
@@ -80,9 +60,9 @@ namespace BrakeToWin.Tests
 		/// <summary>What LapTime sends when the race's first lap starts.</summary>
 		static void StartFirstLap()
 		{
-			Laps.SetLapNumber(1);
-			Laps.SetLapTime(0f);
-			Messages.DispatchMessage(Common.TIMES_UPDATED, null, null);
+			LapTimes.SetLapNumber(1);
+			LapTimes.SetLapTime(0f);
+			Send(Common.TIMES_UPDATED);
 		}
 
 		[Fact]
@@ -91,7 +71,7 @@ namespace BrakeToWin.Tests
 			GhostManager manager = GhostScene();
 			List<Message> heard = Listen();
 
-			Messages.DispatchMessage(Common.GAME_MODE_SET, null, null);
+			Send(Common.GAME_MODE_SET);
 
 			GhostMovement ghost = GameObject.Find("GhostCar(Clone)").GetComponent<GhostMovement>();
 			Assert.Contains(heard, m => m.token == Common.GHOST_GENERATED && (string)m.message == "Ghost_Race1");
@@ -102,7 +82,7 @@ namespace BrakeToWin.Tests
 			Assert.Equal(Game.CurrentRace.opponentGhostTime, samples[4].GetTime(), 3);
 
 			StartFirstLap();
-			Laps.SetLapTime((samples[1].GetTime() + samples[2].GetTime()) / 2f);
+			LapTimes.SetLapTime((samples[1].GetTime() + samples[2].GetTime()) / 2f);
 			Frames(60);
 
 			Near(new Vector3(25, 0, 50), ghost.transform.position);
@@ -114,18 +94,18 @@ namespace BrakeToWin.Tests
 		public void GhostHidesAfterItsRecordingAndWaitsAtTheStartAfterARestart()
 		{
 			GhostScene();
-			Messages.DispatchMessage(Common.GAME_MODE_SET, null, null);
+			Send(Common.GAME_MODE_SET);
 			GameObject ghost = GameObject.Find("GhostCar(Clone)");
 			StartFirstLap();
 
-			Laps.SetLapTime(Game.CurrentRace.opponentGhostTime + 1f);
+			LapTimes.SetLapTime(Game.CurrentRace.opponentGhostTime + 1f);
 			Frames(1);
 			Near(Vector3.zero, ghost.transform.position);
 			Assert.False(ghost.GetComponent<MeshRenderer>().enabled);
 			Assert.False(ghost.transform.GetChild(0).gameObject.activeSelf);
 
-			Messages.DispatchMessage(Common.RESTART_RACE, null, null);
-			Laps.SetLapTime(20f);
+			Send(Common.RESTART_RACE);
+			LapTimes.SetLapTime(20f);
 			Frames(10);
 			Near(new Vector3(-2, 0, -4), ghost.transform.position);
 			Assert.True(ghost.GetComponent<MeshRenderer>().enabled);
@@ -136,13 +116,13 @@ namespace BrakeToWin.Tests
 		public void SameGhostReloadsTheNextRaceRecording()
 		{
 			GhostScene();
-			Messages.DispatchMessage(Common.GAME_MODE_SET, null, null);
+			Send(Common.GAME_MODE_SET);
 			GhostMovement ghost = GameObject.Find("GhostCar(Clone)").GetComponent<GhostMovement>();
 			Game.UnlockNextRace();
 			Game.NextRace();
 			List<Message> heard = Listen();
 
-			Messages.DispatchMessage(Common.GAME_MODE_SET, null, null);
+			Send(Common.GAME_MODE_SET);
 
 			Assert.Single(GameObject.FindObjectsOfType(typeof(GhostMovement)));
 			Assert.Contains(heard, m => m.token == Common.GHOST_UPDATED && (string)m.message == "Ghost_Race2");
@@ -159,7 +139,7 @@ namespace BrakeToWin.Tests
 			{
 				if (i == 4) recorder.Record(false);
 				car.transform.position = new Vector3(i + 0.5f, 0.5f, -i * 2f);
-				Laps.SetLapTime(i * 0.25f);
+				LapTimes.SetLapTime(i * 0.25f);
 				for (int frame = 0; frame < 10; frame++)
 				{
 					Frames(1);
@@ -228,15 +208,14 @@ namespace BrakeToWin.Tests
 			float share = (float)rabbitType.GetMethod("GetPathProcentage").Invoke(rabbit, null);
 			Assert.InRange(share, 0.59f, 0.62f);
 			Assert.Equal(160, (int)rabbitType.GetMethod("GetTrackPartition").Invoke(rabbit, null));
-			Assert.Contains(heard, m => m.token == Common.ACTIVATE_FINISH_LINE && m.sender == rabbit);
+			Assert.Contains(heard, m => m.token == Common.ACTIVATE_FINISH_LINE && m.sender == (object)rabbit);
 			Near(car.transform.position, GameObject.Find("Rabbit").transform.position, 3f);
 		}
 
 		[Fact]
 		public void PathTweenMovesItsObjectToAndFroAlongItsPath()
 		{
-			GameObject path = Make("PathHolder");
-			path.SetActive(false);
+			GameObject path = Inactive("PathHolder");
 			path.AddComponent<iTweenPath>().pathName = "myPath";
 			path.GetComponent<iTweenPath>().nodes.AddRange(new[] { new Vector3(0, 0, 0), new Vector3(10, 0, 0), new Vector3(20, 0, 0) });
 			path.SetActive(true);
@@ -259,8 +238,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void MinimapFollowsThePlayerAndPlacesTheOpponentDotDuringTheRace()
 		{
-			GameObject map = Make("MinimapCamera");
-			map.SetActive(false);
+			GameObject map = Inactive("MinimapCamera");
 			map.AddComponent<Camera>();
 			MinimapCamera minimap = map.AddComponent<MinimapCamera>();
 			minimap.track = Dot("Track");
@@ -272,7 +250,7 @@ namespace BrakeToWin.Tests
 			car.transform.rotation = Quaternion.Euler(0, 90, 0);
 			Make(Game.CurrentRace.opponentGhostPrefab + "(Clone)").transform.position = new Vector3(100, 0, 200);
 
-			Messages.DispatchMessage(GameGUIController.START_RACE, null, null);
+			Send(GameGUIController.START_RACE);
 			Frames(1);
 
 			Assert.Equal(3f, map.transform.localPosition.x, 3);
@@ -284,7 +262,7 @@ namespace BrakeToWin.Tests
 			Assert.Equal(1f, minimap.playerIcon.renderer.material.color.a);
 			Assert.Equal(0.5f, minimap.opponentIcon.renderer.material.color.a);
 
-			Messages.DispatchMessage(Common.RACE_ENDED, null, null);
+			Send(Common.RACE_ENDED);
 			Assert.Equal(0f, minimap.playerIcon.renderer.material.color.a);
 		}
 	}
@@ -294,13 +272,10 @@ namespace BrakeToWin.Tests
 	{
 		static readonly CollectibleType[] CoinValues = { CollectibleType.Standard_10, CollectibleType.Standard_25, CollectibleType.Standard_50, CollectibleType.Standard_100 };
 
-		static MessageSystem Messages { get { return ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem; } }
-
 		/// <summary>The coins' parent as a track holds it: pickups with trigger colliders under the algorithm.</summary>
 		static StandardItemPAlgorithm Coins(int perValue)
 		{
-			GameObject parent = Make("Collectibles");
-			parent.SetActive(false);
+			GameObject parent = Inactive("Collectibles");
 			StandardItemPAlgorithm algorithm = parent.AddComponent<StandardItemPAlgorithm>();
 			foreach (CollectibleType value in CoinValues)
 			{
@@ -337,7 +312,7 @@ namespace BrakeToWin.Tests
 			CollectibleManager manager = Make("CollectibleManager").AddComponent<CollectibleManager>();
 			StandardItemPAlgorithm coins = Coins(20);
 
-			Messages.DispatchMessage(StandardItemPAlgorithm.RESET_COLLECTIBLES, null, null);
+			Send(StandardItemPAlgorithm.RESET_COLLECTIBLES);
 
 			// 30 active coins shared by the coin frequencies of CoinModel.xml: 40, 30, 20 and 10 %.
 			Assert.Equal(new[] { 12, 9, 6, 3 }, Array.ConvertAll(CoinValues, value => Active(coins, value)));
@@ -355,7 +330,7 @@ namespace BrakeToWin.Tests
 		public void TooFewCoinsOfAValueAreAllKept()
 		{
 			StandardItemPAlgorithm coins = Coins(2);
-			Messages.DispatchMessage(StandardItemPAlgorithm.RESET_COLLECTIBLES, null, null);
+			Send(StandardItemPAlgorithm.RESET_COLLECTIBLES);
 			Assert.Equal(new[] { 2, 2, 2, 2 }, Array.ConvertAll(CoinValues, value => Active(coins, value)));
 		}
 
@@ -363,15 +338,15 @@ namespace BrakeToWin.Tests
 		public void RaceEndClosesTheCoinsAndResetStartsThemOver()
 		{
 			StandardItemPAlgorithm coins = Coins(20);
-			Messages.DispatchMessage(StandardItemPAlgorithm.RESET_COLLECTIBLES, null, null);
+			Send(StandardItemPAlgorithm.RESET_COLLECTIBLES);
 			Pickup coin = coins.GetComponentsInChildren<Pickup>()[0];
 			coin.SendMessage("OnTriggerEnter", CarBody());
 
-			Messages.DispatchMessage(Common.RACE_ENDED, null, null);
+			Send(Common.RACE_ENDED);
 			foreach (Transform child in coins.transform)
 				Assert.False(child.collider.enabled);
 
-			Messages.DispatchMessage(StandardItemPAlgorithm.RESET_COLLECTIBLES, null, null);
+			Send(StandardItemPAlgorithm.RESET_COLLECTIBLES);
 			Assert.Equal(0, StandardItemPAlgorithm.COLLECTIBLE_COUNT);
 			Assert.Empty(coins.collectedItems);
 			Assert.Equal(new[] { 12, 9, 6, 3 }, Array.ConvertAll(CoinValues, value => Active(coins, value)));
@@ -385,17 +360,16 @@ namespace BrakeToWin.Tests
 			GameObject coin = Make("Coin");
 			coin.AddComponent<Pickup>();
 
-			Messages.DispatchMessage(Pickup.HIDE_COLLECTIBLE, null, null);
+			Send(Pickup.HIDE_COLLECTIBLE);
 			Assert.False(coin.activeSelf);
-			Messages.DispatchMessage(Pickup.SHOW_COLLECTIBLE, null, null);
+			Send(Pickup.SHOW_COLLECTIBLE);
 			Assert.True(coin.activeSelf);
 		}
 
 		[Fact]
 		public void HitCactusFallsApartAndIsPutBackOnReset()
 		{
-			GameObject cactus = Make("Cactus");
-			cactus.SetActive(false);
+			GameObject cactus = Inactive("Cactus");
 			cactus.transform.position = new Vector3(10, 0, 10);
 			cactus.AddComponent<BoxCollider>();
 			cactus.AddComponent<AudioSource>();
@@ -404,8 +378,7 @@ namespace BrakeToWin.Tests
 			piece.AddComponent<Rigidbody>().isKinematic = true;
 			cactus.AddComponent<CactusRagBehaviour>();
 			cactus.SetActive(true);
-			GameObject managerObject = Make("Destructibles");
-			managerObject.SetActive(false);
+			GameObject managerObject = Inactive("Destructibles");
 			managerObject.AddComponent<DestructibleManager>().cactuses = new[] { cactus };
 			managerObject.SetActive(true);
 			Frames(1);
@@ -429,8 +402,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void CrateSoundsWhenHitAndIsRestoredHiddenAndShownThroughTheGuiEvents()
 		{
-			GameObject crate = Make("Crate");
-			crate.SetActive(false);
+			GameObject crate = Inactive("Crate");
 			crate.transform.position = new Vector3(5, 1, 5);
 			crate.AddComponent<Rigidbody>();
 			crate.AddComponent<MeshRenderer>();

@@ -9,22 +9,16 @@ namespace BrakeToWin.Tests
 	/// <summary>Jobs 6 to 9: main menu and top bar, garage, upgrades, spray shop.</summary>
 	public class MenuAndGarageTests : GameTest
 	{
-		GameSystem game;
-		PlayerResourceManager prm;
-		MessageSystem messages;
 		GarageController garage;
 		UILabel buyLabel;
 		UIButton pipButton;
 
 		/// <summary>A loaded player, the way the profile screen loads one.</summary>
-		void LoadPlayer(int cash = 0, int xp = 0)
+		static void LoadPlayer(int cash = 0, int xp = 0)
 		{
-			(ModelLocator.GetModelInstance<GameInitialiser>() as GameInitialiser).LoadProfile(Common.Profiles.profileOne);
-			game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
-			prm = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
-			messages = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
-			if (cash > 0) prm.AddCash(cash);
-			if (xp > 0) prm.AddXP(xp);
+			LoadProfile();
+			if (cash > 0) PlayerResources.AddCash(cash);
+			if (xp > 0) PlayerResources.AddXP(xp);
 		}
 
 		/// <summary>A new start of the game: fresh models, the profile picked again and read from its save.</summary>
@@ -32,38 +26,6 @@ namespace BrakeToWin.Tests
 		{
 			ModelLocator.Cleanup();
 			LoadPlayer();
-		}
-
-		void ChangeMenuState(GameSystem.GameMenuState state)
-		{
-			game.CurrentMenuState = state;
-			messages.DispatchMessage(Common.MENU_STATE_CHANGE, this, state);
-		}
-
-		static T Add<T>(Transform parent, string path) where T : Component
-		{
-			Transform t = parent;
-			foreach (string part in path.Split('/'))
-			{
-				Transform found = t.Find(part);
-				t = found != null ? found : Make(part, t).transform;
-			}
-			T existing = t.gameObject.GetComponent<T>();
-			return existing != null ? existing : t.gameObject.AddComponent<T>();
-		}
-
-		static GameObject Inactive(string name, Transform parent = null)
-		{
-			GameObject go = Make(name, parent);
-			go.SetActive(false);
-			return go;
-		}
-
-		static UICamera MakeUICamera()
-		{
-			GameObject go = Make("UI Camera");
-			go.tag = "UICamera";
-			return go.AddComponent<UICamera>();
 		}
 
 		static GameObject Prefab(string path, GameObject go)
@@ -74,20 +36,20 @@ namespace BrakeToWin.Tests
 
 		static UIButton AlphaButton(Transform parent, string name)
 		{
-			Add<UISprite>(parent, name);
-			Add<AnimatedAlpha>(parent, name);
-			return Add<UIButton>(parent, name);
+			Part<UISprite>(name, parent);
+			Part<AnimatedAlpha>(name, parent);
+			return Part<UIButton>(name, parent);
 		}
 
 		/// <summary>The garage screen as the menu scene holds it, with a buy panel and acceleration pips.</summary>
 		void BuildGarage()
 		{
 			MakeUICamera();
-			foreach (CarDataModel car in game.GetAllExistingCarsAsAList())
+			foreach (CarDataModel car in Game.GetAllExistingCarsAsAList())
 			{
 				GameObject prefab = Make(car.prefabName + "_SprayShop");
 				prefab.AddComponent<Rigidbody>();
-				Add<MeshRenderer>(prefab.transform, "Body");
+				Part<MeshRenderer>("Body", prefab.transform);
 				prefab.AddComponent<CarColourSettings>().carBody = new Transform[] { prefab.transform.Find("Body") };
 				prefab.AddComponent<SprayShopCarBehaviours>();
 				Resources.Register(car.prefabName + "_SprayShop", prefab);
@@ -97,51 +59,51 @@ namespace BrakeToWin.Tests
 			ColourSelectItem colourItem = item.AddComponent<ColourSelectItem>();
 			colourItem.applyButton = AlphaButton(item.transform, "Apply");
 			colourItem.buyButton = AlphaButton(item.transform, "Buy");
-			colourItem.colorName = Add<UILabel>(item.transform, "Name");
-			colourItem.selected = Add<UISprite>(item.transform, "Selected");
-			Add<AnimatedAlpha>(item.transform, "Selected");
+			colourItem.colorName = Part<UILabel>("Name", item.transform);
+			colourItem.selected = Part<UISprite>("Selected", item.transform);
+			Part<AnimatedAlpha>("Selected", item.transform);
 
 			GameObject root = Inactive("Car Select Panel");
 			Transform t = root.transform;
 			root.AddComponent<UIPanel>();
-			Add<UILabel>(t, "XP Required");
-			Add<Transform>(t, "Right Side Anchor/Right Side Panel");
+			Part<UILabel>("XP Required", t);
+			Part<Transform>("Right Side Anchor/Right Side Panel", t);
 			foreach (string button in new[] { "Get In Button", "Down Button", "Up Button" })
 				AlphaButton(t, button);
 			t.Find("Get In Button").gameObject.AddComponent<GetInCarButton>();
-			Add<UIPanel>(t, "Colours");
+			Part<UIPanel>("Colours", t);
 			GameObject platform = Make("Platform", t);
 			Make("Position A", platform.transform).transform.localPosition = new Vector3(0, 1, 0);
 			Make("Position B", platform.transform).transform.localPosition = new Vector3(0, -1, 0);
 
 			garage = root.AddComponent<GarageController>();
-			garage.coloursGrid = Add<UIGrid>(t, "Colours/Grid");
+			garage.coloursGrid = Part<UIGrid>("Colours/Grid", t);
 			garage.carPlatform = platform.transform;
-			garage.carNameLabel = Add<UILabel>(t, "Car Name");
+			garage.carNameLabel = Part<UILabel>("Car Name", t);
 			garage.colourPrefab = Prefab("Colour Item", item);
 			garage.carPositions = new[] { platform.transform.GetChild(0).gameObject, platform.transform.GetChild(1).gameObject };
-			garage.buttonPanel = Add<UIPanel>(t, "Buttons");
+			garage.buttonPanel = Part<UIPanel>("Buttons", t);
 			Make("Menu GUI").AddComponent<MenuGUIController>();
 
-			Add<UIButton>(t, "Upgrades/Acceleration/Button");
-			UpgradePipManager pips = Add<UpgradePipManager>(t, "Upgrades/Acceleration/Pips");
+			Part<UIButton>("Upgrades/Acceleration/Button", t);
+			UpgradePipManager pips = Part<UpgradePipManager>("Upgrades/Acceleration/Pips", t);
 			pips.upgradeType = Common.UpgradeTypes.acceleration;
-			pips.grid = Add<UIGrid>(t, "Upgrades/Acceleration/Pips");
+			pips.grid = Part<UIGrid>("Upgrades/Acceleration/Pips", t);
 			pips.pipPrefab = Prefab("Pip", Make("Pip"));
 			pips.pipPrefab.AddComponent<UISprite>().spriteName = "stat-pip-empty";
 			pips.garageController = garage;
 			pipButton = t.Find("Upgrades/Acceleration/Button").GetComponent<UIButton>();
-			Add<UIWidget>(t, "Upgrades");
-			UpgradeGUI upgrades = Add<UpgradeGUI>(t, "Upgrades");
+			Part<UIWidget>("Upgrades", t);
+			UpgradeGUI upgrades = Part<UpgradeGUI>("Upgrades", t);
 			upgrades.upgradeTab = AlphaButton(t, "Upgrades Tab");
 			upgrades.garageController = garage;
 
-			Add<UIPanel>(t, "Buy");
-			BuyPanel buyPanel = Add<BuyPanel>(t, "Buy/Panel");
-			Add<UISprite>(t, "Buy/Panel");
-			Add<UIButton>(t, "Buy/Panel");
-			Add<AudioSource>(t, "Buy/Panel");
-			buyPanel.cashLabel = buyLabel = Add<UILabel>(t, "Buy/Panel/Price");
+			Part<UIPanel>("Buy", t);
+			BuyPanel buyPanel = Part<BuyPanel>("Buy/Panel", t);
+			Part<UISprite>("Buy/Panel", t);
+			Part<UIButton>("Buy/Panel", t);
+			Part<AudioSource>("Buy/Panel", t);
+			buyPanel.cashLabel = buyLabel = Part<UILabel>("Buy/Panel/Price", t);
 			Make("Background").AddComponent<UISprite>().gameObject.AddComponent<ScreenBackgroundColour>();
 			root.SetActive(true);
 			Frames(1);
@@ -167,44 +129,25 @@ namespace BrakeToWin.Tests
 			GameObject bar = Inactive("Top Bar");
 			Transform t = bar.transform;
 			bar.AddComponent<UIPanel>();
-			Add<UISlider>(t, "XP Bar");
-			Add<UISprite>(t, "XP Bar/XP Icon");
-			Add<UILabel>(t, "XP Bar/XP Level");
-			Add<UILabel>(t, "XP Bar/XP Percentage");
-			Add<UIWidget>(t, "Wallet");
-			Add<UISprite>(t, "Wallet/Cash Icon");
-			Add<UILabel>(t, "Wallet/Cash Amount");
-			Add<UILabel>(t, "Races Complete Label");
+			Part<UISlider>("XP Bar", t);
+			Part<UISprite>("XP Bar/XP Icon", t);
+			Part<UILabel>("XP Bar/XP Level", t);
+			Part<UILabel>("XP Bar/XP Percentage", t);
+			Part<UIWidget>("Wallet", t);
+			Part<UISprite>("Wallet/Cash Icon", t);
+			Part<UILabel>("Wallet/Cash Amount", t);
+			Part<UILabel>("Races Complete Label", t);
 			TopBarController controller = bar.AddComponent<TopBarController>();
-			controller.backButton = Add<UISprite>(t, "Back Button");
+			controller.backButton = Part<UISprite>("Back Button", t);
 			bar.SetActive(true);
 			return controller;
-		}
-
-		HomePanelController MakeHomePanel()
-		{
-			Make("SM_Trophy");
-			GameObject panel = Inactive("Home Panel");
-			panel.AddComponent<UIPanel>();
-			Add<UISprite>(panel.transform, "Right Side Panel Anchor/Right Side Panel/Game Center Button");
-			Add<UISprite>(panel.transform, "Right Side Panel Anchor/Right Side Panel/bg sprite - body");
-			Add<UISprite>(panel.transform, "Change Car Button");
-			Add<UIButton>(panel.transform, "Change Car Button");
-			HomePanelController home = panel.AddComponent<HomePanelController>();
-			panel.SetActive(true);
-			return home;
-		}
-
-		static string Text(TopBarController bar, string path)
-		{
-			return bar.transform.Find(path).GetComponent<UILabel>().text;
 		}
 
 		[Fact]
 		public void MainMenuOpensScreensGoesBackAndRacesNow()
 		{
 			LoadPlayer(cash: 700);
-			RaceFactory.GetRaceDataModel(game.CurrentCup.races[1]).isLocked = false;
+			RaceFactory.GetRaceDataModel(Game.CurrentCup.races[1]).isLocked = false;
 			UICamera uiCamera = MakeUICamera();
 			TopBarController bar = MakeTopBar();
 			HomePanelController home = MakeHomePanel();
@@ -212,7 +155,7 @@ namespace BrakeToWin.Tests
 			Make("Menu GUI").AddComponent<MenuGUIController>();
 			Seconds(0.5f);
 
-			Assert.Equal(game.CurrentCup.races[1], game.CurrentRace.modelID);
+			Assert.Equal(Game.CurrentCup.races[1], Game.CurrentRace.modelID);
 			Assert.Equal("$700", Text(bar, "Wallet/Cash Amount"));
 			Assert.Equal("LVL 0", Text(bar, "XP Bar/XP Level"));
 			Assert.True(bar.gameObject.activeSelf);
@@ -221,7 +164,7 @@ namespace BrakeToWin.Tests
 
 			home.OpenCarSelect();
 			Seconds(0.3f);
-			Assert.Equal(GameSystem.GameMenuState.garage, game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.garage, Game.CurrentMenuState);
 			Assert.Equal(400f, rightPanel.localPosition.x);
 			Assert.Equal(0f, home.GetComponent<UIPanel>().alpha);
 			Assert.False(home.transform.Find("Change Car Button").GetComponent<UIButton>().isEnabled);
@@ -229,21 +172,21 @@ namespace BrakeToWin.Tests
 
 			bar.Back();
 			Frames(2);
-			Assert.Equal(GameSystem.GameMenuState.mainMenu, game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.mainMenu, Game.CurrentMenuState);
 			Assert.False(uiCamera.useTouch);
 			Seconds(0.5f);
 			Assert.True(uiCamera.useTouch);
 			Assert.Equal(0f, rightPanel.localPosition.x);
 
-			prm.AddCash(300);
-			messages.DispatchMessage(Common.ANIMATE_CASH, this, null);
+			PlayerResources.AddCash(300);
+			Send(Common.ANIMATE_CASH);
 			Seconds(0.6f);
 			Assert.Equal("$1000", Text(bar, "Wallet/Cash Amount"));
 
 			home.RaceNow();
 			Frames(1);
-			Assert.Equal(GameSystem.GameMenuState.loadingForward, game.CurrentMenuState);
-			Assert.Contains(game.GetCurrentTip(), game.tips);
+			Assert.Equal(GameSystem.GameMenuState.loadingForward, Game.CurrentMenuState);
+			Assert.Contains(Game.GetCurrentTip(), Game.tips);
 			Assert.False(bar.gameObject.activeSelf);
 		}
 
@@ -260,14 +203,14 @@ namespace BrakeToWin.Tests
 			LoadPlayer();
 			TopBarController bar = MakeTopBar();
 			Frames(1);
-			if (inRace) game.CurrentState = GameSystem.GameSystemState.gameState;
+			if (inRace) Game.CurrentState = GameSystem.GameSystemState.gameState;
 			ChangeMenuState(from);
 			GameSystem.GameMenuState heard = from;
-			messages.OnGenericMessage += m => { if (m.token == Common.MENU_STATE_CHANGE) heard = (GameSystem.GameMenuState)m.message; };
+			Messages.OnGenericMessage += m => { if (m.token == Common.MENU_STATE_CHANGE) heard = (GameSystem.GameMenuState)m.message; };
 
 			bar.Back();
 
-			Assert.Equal(to, game.CurrentMenuState);
+			Assert.Equal(to, Game.CurrentMenuState);
 			Assert.Equal(to, heard);
 		}
 
@@ -280,8 +223,8 @@ namespace BrakeToWin.Tests
 			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
 			Assert.Equal("50%", Text(bar, "XP Bar/XP Percentage"));
 
-			prm.AddXP(125);
-			messages.DispatchMessage(Common.ANIMATE_XP, this, null);
+			PlayerResources.AddXP(125);
+			Send(Common.ANIMATE_XP);
 			Seconds(0.3f);
 			Assert.Equal("LVL 0", Text(bar, "XP Bar/XP Level"));
 			Seconds(1f);
@@ -297,13 +240,13 @@ namespace BrakeToWin.Tests
 			LoadPlayer();
 			Make("Menu GUI").AddComponent<MenuGUIController>();
 			Frames(1);
-			List<CarDataModel> cars = game.GetAllExistingCarsAsAList();
+			List<CarDataModel> cars = Game.GetAllExistingCarsAsAList();
 			Guid lastColour = cars[cars.Count - 1].currentColour;
-			Assert.False(game.GetColourFromGuid(lastColour).isOwned);
+			Assert.False(Game.GetColourFromGuid(lastColour).isOwned);
 
-			prm.AddXP(100000);
+			PlayerResources.AddXP(100000);
 
-			Assert.True(game.GetColourFromGuid(lastColour).isOwned);
+			Assert.True(Game.GetColourFromGuid(lastColour).isOwned);
 		}
 
 		[Fact]
@@ -316,7 +259,7 @@ namespace BrakeToWin.Tests
 			Frames(1);
 			Assert.False(curtain.activeSelf);
 
-			messages.DispatchMessage(Common.FADE, this, this);
+			Send(Common.FADE, this);
 			Seconds(Common.FADE_TIME * 1.5f);
 			Assert.Equal(1f, panel.alpha);
 			Seconds(Common.FADE_TIME * 2f);
@@ -331,29 +274,29 @@ namespace BrakeToWin.Tests
 			GameObject go = Inactive("Modal");
 			go.AddComponent<UIPanel>();
 			ModalPopup popup = go.AddComponent<ModalPopup>();
-			popup.descriptionLabel = Add<UILabel>(go.transform, "Description");
-			popup.titleLabel = Add<UILabel>(go.transform, "Title");
-			popup.xLabel = Add<UILabel>(go.transform, "X");
-			popup.icon = Add<UISprite>(go.transform, "Icon");
-			popup.background = Add<UISprite>(go.transform, "Background");
-			popup.processingBackground = Add<UISprite>(go.transform, "Processing Background");
-			popup.processingIcon = Add<UISprite>(go.transform, "Processing Icon");
-			Add<Animation>(go.transform, "Processing Icon");
-			popup.closeButton = Add<UIButton>(go.transform, "Close");
-			Add<UIButtonMessage>(go.transform, "Close");
+			popup.descriptionLabel = Part<UILabel>("Description", go.transform);
+			popup.titleLabel = Part<UILabel>("Title", go.transform);
+			popup.xLabel = Part<UILabel>("X", go.transform);
+			popup.icon = Part<UISprite>("Icon", go.transform);
+			popup.background = Part<UISprite>("Background", go.transform);
+			popup.processingBackground = Part<UISprite>("Processing Background", go.transform);
+			popup.processingIcon = Part<UISprite>("Processing Icon", go.transform);
+			Part<Animation>("Processing Icon", go.transform);
+			popup.closeButton = Part<UIButton>("Close", go.transform);
+			Part<UIButtonMessage>("Close", go.transform);
 			go.SetActive(true);
 			Frames(1);
 			Assert.False(go.activeSelf);
 
-			messages.DispatchMessage(ModalPopup.SHOW_MODAL, this, (int)ModalPopup.ModalType.purchaseSuccess);
-			messages.DispatchMessage(ModalPopup.SET_DESCRIPTION, this, "paid");
+			Send(ModalPopup.SHOW_MODAL, (int)ModalPopup.ModalType.purchaseSuccess);
+			Send(ModalPopup.SET_DESCRIPTION, "paid");
 			Assert.True(go.activeSelf);
 			Assert.Equal("purchase success", popup.titleLabel.text);
 			Assert.Equal("tick-icon", popup.icon.spriteName);
 			Assert.Equal("HideModal", popup.closeButton.GetComponent<UIButtonMessage>().functionName);
 			Assert.Equal("paid", popup.descriptionLabel.text);
 
-			messages.DispatchMessage(ModalPopup.HIDE_MODAL, this, null);
+			Send(ModalPopup.HIDE_MODAL);
 			Assert.False(go.activeSelf);
 			Assert.Equal("", popup.descriptionLabel.text);
 		}
@@ -365,12 +308,12 @@ namespace BrakeToWin.Tests
 			GameObject go = Inactive("Announcement");
 			UIPanel panel = go.AddComponent<UIPanel>();
 			AnnouncementGUI announcement = go.AddComponent<AnnouncementGUI>();
-			announcement.lapNumberSprite = Add<UISprite>(go.transform, "Number");
+			announcement.lapNumberSprite = Part<UISprite>("Number", go.transform);
 			go.SetActive(true);
 			Frames(1);
 
 			ChangeMenuState(GameSystem.GameMenuState.race);
-			messages.DispatchMessage(AnnouncementGUI.SHOW_ANNOUNCEMENT, this, 2);
+			Send(AnnouncementGUI.SHOW_ANNOUNCEMENT, 2);
 			Assert.Equal("countdown-2", announcement.lapNumberSprite.spriteName);
 			Assert.Equal(1f, panel.alpha);
 			Assert.True(panel.enabled);
@@ -385,7 +328,7 @@ namespace BrakeToWin.Tests
 		public void GarageBrowsesWrapsAndGetsIntoAnUnlockedCar()
 		{
 			LoadPlayer(xp: 100);
-			List<CarDataModel> cars = game.GetAllExistingCarsAsAList();
+			List<CarDataModel> cars = Game.GetAllExistingCarsAsAList();
 			BuildGarage();
 			OpenGarage();
 			UILabel xpRequired = garage.transform.Find("XP Required").GetComponent<UILabel>();
@@ -404,7 +347,7 @@ namespace BrakeToWin.Tests
 			Assert.True(xpRequired.gameObject.activeSelf);
 			Assert.False(getIn.isEnabled);
 			garage.GetIn();
-			Assert.Equal(GameSystem.GameMenuState.garage, game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.garage, Game.CurrentMenuState);
 			Seconds(1f);
 			Assert.NotEqual(before, Platform.rotation);
 			Assert.Equal(1, Platform.childCount - 2);
@@ -420,10 +363,10 @@ namespace BrakeToWin.Tests
 			Assert.True(getIn.isEnabled);
 			garage.GetIn();
 
-			Assert.Equal(cars[1].modelID, game.CurrentCar);
-			Assert.Equal(GameSystem.GameMenuState.mainMenu, game.CurrentMenuState);
+			Assert.Equal(cars[1].modelID, Game.CurrentCar);
+			Assert.Equal(GameSystem.GameMenuState.mainMenu, Game.CurrentMenuState);
 			Restart();
-			Assert.Equal(cars[1].modelID, game.CurrentCar);
+			Assert.Equal(cars[1].modelID, Game.CurrentCar);
 		}
 
 		[Fact]
@@ -471,8 +414,8 @@ namespace BrakeToWin.Tests
 
 			garage.BuyUpgradeCash();
 			Frames(1);
-			CarDataModel car = CarFactory.GetCarDataModel(game.CurrentCar);
-			Assert.Equal(500, prm.GetCash());
+			CarDataModel car = CarFactory.GetCarDataModel(Game.CurrentCar);
+			Assert.Equal(500, PlayerResources.GetCash());
 			Assert.Equal(2, car.accelerationLevel);
 			Assert.Equal("$1500", buyLabel.text);
 			Assert.True(BuyPanelSaysNotEnough);
@@ -480,8 +423,8 @@ namespace BrakeToWin.Tests
 			Assert.Equal(2, Array.FindAll(pips.GetComponentsInChildren<UISprite>(), s => s.spriteName == "stat-pip-acceleration").Length);
 
 			Restart();
-			Assert.Equal(500, prm.GetCash());
-			Assert.Equal(2, CarFactory.GetCarDataModel(game.CurrentCar).accelerationLevel);
+			Assert.Equal(500, PlayerResources.GetCash());
+			Assert.Equal(2, CarFactory.GetCarDataModel(Game.CurrentCar).accelerationLevel);
 		}
 
 		[Fact]
@@ -490,23 +433,23 @@ namespace BrakeToWin.Tests
 			LoadPlayer(cash: 10000);
 			BuildGarage();
 			OpenGarage();
-			CarDataModel car = CarFactory.GetCarDataModel(game.CurrentCar);
+			CarDataModel car = CarFactory.GetCarDataModel(Game.CurrentCar);
 			int step = (car.salesData.cashRangeMax - car.salesData.cashRangeMin) / (car.boostList.Count - 1);
 			garage.BoostBuyOptions();
 			for (int level = 1; level < car.boostList.Count; level++)
 			{
 				int price = car.salesData.cashRangeMin + step * level;
 				Assert.Equal("$" + price, buyLabel.text);
-				int cash = prm.GetCash();
+				int cash = PlayerResources.GetCash();
 				garage.BuyUpgradeCash();
-				Assert.Equal(cash - price, prm.GetCash());
+				Assert.Equal(cash - price, PlayerResources.GetCash());
 				Assert.Equal(level + 1, car.boostLevel);
 			}
-			int left = prm.GetCash();
+			int left = PlayerResources.GetCash();
 
 			garage.BuyUpgradeCash();
 
-			Assert.Equal(left, prm.GetCash());
+			Assert.Equal(left, PlayerResources.GetCash());
 			Assert.Equal(car.boostList.Count, car.boostLevel);
 		}
 
@@ -521,8 +464,8 @@ namespace BrakeToWin.Tests
 			Assert.True(BuyPanelSaysNotEnough);
 			garage.BuyUpgradeCash();
 
-			Assert.Equal(999, prm.GetCash());
-			Assert.Equal(1, CarFactory.GetCarDataModel(game.CurrentCar).gripLevel);
+			Assert.Equal(999, PlayerResources.GetCash());
+			Assert.Equal(1, CarFactory.GetCarDataModel(Game.CurrentCar).gripLevel);
 		}
 
 		[Fact]
@@ -535,13 +478,13 @@ namespace BrakeToWin.Tests
 			garage.MoveDown();
 			Seconds(1f);
 			CarDataModel locked = CarFactory.GetCarDataModel(garage.selectedCar);
-			Assert.True(locked.salesData.xpToUnlock > game.GetPlayerLevel());
+			Assert.True(locked.salesData.xpToUnlock > Game.GetPlayerLevel());
 			Assert.False(pipButton.isEnabled);
 
 			garage.TopSpeedBuyOptions();
 			garage.BuyUpgradeCash();
 
-			Assert.Equal(5000, prm.GetCash());
+			Assert.Equal(5000, PlayerResources.GetCash());
 			Assert.Equal(1, locked.topSpeedLevel);
 		}
 
@@ -552,9 +495,9 @@ namespace BrakeToWin.Tests
 			GameObject go = Inactive("Upgrade Panel");
 			go.AddComponent<UIPanel>();
 			CarUpgradeController upgrades = go.AddComponent<CarUpgradeController>();
-			Add<UIPanel>(go.transform, "Colours");
-			upgrades.coloursGrid = Add<UIGrid>(go.transform, "Colours/Grid");
-			upgrades.buyButton = Add<UIPanel>(go.transform, "Buy Button");
+			Part<UIPanel>("Colours", go.transform);
+			upgrades.coloursGrid = Part<UIGrid>("Colours/Grid", go.transform);
+			upgrades.buyButton = Part<UIPanel>("Buy Button", go.transform);
 			go.SetActive(true);
 			Frames(1);
 
@@ -562,10 +505,10 @@ namespace BrakeToWin.Tests
 			upgrades.BuyUpgradeCash();
 			upgrades.BuyUpgradeCash();
 
-			Assert.Equal(3000 - 1000 - 1500, prm.GetCash());
-			Assert.Equal(3, CarFactory.GetCarDataModel(game.CurrentCar).brakeLevel);
+			Assert.Equal(3000 - 1000 - 1500, PlayerResources.GetCash());
+			Assert.Equal(3, CarFactory.GetCarDataModel(Game.CurrentCar).brakeLevel);
 			Restart();
-			Assert.Equal(3, CarFactory.GetCarDataModel(game.CurrentCar).brakeLevel);
+			Assert.Equal(3, CarFactory.GetCarDataModel(Game.CurrentCar).brakeLevel);
 		}
 
 		// ---- Job 9: spray shop ----
@@ -579,8 +522,8 @@ namespace BrakeToWin.Tests
 		public void ColourIsBoughtAppliedAndSaved()
 		{
 			LoadPlayer(cash: 1000);
-			List<ColourDataModel> colours = game.GetAllExistingColoursAsAList();
-			CarDataModel car = CarFactory.GetCarDataModel(game.CurrentCar);
+			List<ColourDataModel> colours = Game.GetAllExistingColoursAsAList();
+			CarDataModel car = CarFactory.GetCarDataModel(Game.CurrentCar);
 			Guid fitted = car.currentColour;
 			int pick = colours.FindIndex(c => c.priceCash > 0 && c.priceCash <= 1000);
 			ColourDataModel colour = colours[pick];
@@ -591,7 +534,7 @@ namespace BrakeToWin.Tests
 			Frames(1);
 			Assert.Equal(colours.Count, garage.coloursGrid.transform.childCount);
 			ColourSelectItem fittedItem = Item(colours.FindIndex(c => c.modelID == fitted));
-			Assert.True(game.GetColourFromGuid(fitted).isOwned);
+			Assert.True(Game.GetColourFromGuid(fitted).isOwned);
 			Assert.Equal(1f, fittedItem.applyButton.GetComponent<AnimatedAlpha>().alpha);
 			Assert.Equal(colour.name, Item(pick).colorName.text);
 
@@ -601,7 +544,7 @@ namespace BrakeToWin.Tests
 			garage.BuyColourCash();
 			Frames(1);
 
-			Assert.Equal(1000 - colour.priceCash, prm.GetCash());
+			Assert.Equal(1000 - colour.priceCash, PlayerResources.GetCash());
 			Assert.True(colour.isOwned);
 			Assert.Equal(colour.modelID, car.currentColour);
 			Color painted = Platform.GetChild(2).Find("Body").renderer.material.color;
@@ -616,16 +559,16 @@ namespace BrakeToWin.Tests
 			Assert.Equal(0f, Item(pick).buyButton.GetComponent<AnimatedAlpha>().alpha);
 
 			Restart();
-			Assert.True(game.GetColourFromGuid(colour.modelID).isOwned);
-			Assert.Equal(fitted, CarFactory.GetCarDataModel(game.CurrentCar).currentColour);
-			Assert.Equal(1000 - colour.priceCash, prm.GetCash());
+			Assert.True(Game.GetColourFromGuid(colour.modelID).isOwned);
+			Assert.Equal(fitted, CarFactory.GetCarDataModel(Game.CurrentCar).currentColour);
+			Assert.Equal(1000 - colour.priceCash, PlayerResources.GetCash());
 		}
 
 		[Fact]
 		public void ColourTooDearIsNotBought()
 		{
 			LoadPlayer(cash: 100);
-			List<ColourDataModel> colours = game.GetAllExistingColoursAsAList();
+			List<ColourDataModel> colours = Game.GetAllExistingColoursAsAList();
 			int pick = colours.FindIndex(c => c.priceCash > 100);
 			BuildGarage();
 			OpenGarage();
@@ -637,9 +580,9 @@ namespace BrakeToWin.Tests
 			Assert.True(BuyPanelSaysNotEnough);
 			garage.BuyColourCash();
 
-			Assert.Equal(100, prm.GetCash());
+			Assert.Equal(100, PlayerResources.GetCash());
 			Assert.False(colours[pick].isOwned);
-			Assert.NotEqual(colours[pick].modelID, CarFactory.GetCarDataModel(game.CurrentCar).currentColour);
+			Assert.NotEqual(colours[pick].modelID, CarFactory.GetCarDataModel(Game.CurrentCar).currentColour);
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace BrakeToWin.Tests
 {
 	public class ProfileAndSaveTests : GameTest
 	{
-		readonly List<string> tokens = new List<string>();
+		List<Message> heard;
 		Transform panel;
 
 		/// <summary>
@@ -21,42 +21,23 @@ namespace BrakeToWin.Tests
 		/// </summary>
 		void OpenProfileScreen()
 		{
-			GameSystem game = Game();
-			game.CurrentMenuState = GameSystem.GameMenuState.preProfile;
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).OnGenericMessage += m => tokens.Add(m.token);
-			GameObject menu = Make("Menu");
-			menu.SetActive(false);
+			Game.CurrentMenuState = GameSystem.GameMenuState.preProfile;
+			heard = Listen();
+			GameObject menu = Inactive("Menu");
 			menu.AddComponent<MenuGUIController>();
 			panel = Make("Profile Panel", menu.transform).transform;
 			panel.gameObject.AddComponent<UIPanel>();
 			panel.gameObject.AddComponent<ProfileController>();
-			foreach (Profiles profile in Enum.GetValues(typeof(Profiles)))
-			{
-				Transform slot = Make(profile.ToString(), panel).transform;
-				slot.gameObject.AddComponent<profileGUIItem>().profile = profile;
-				Transform button = Make("Profile Button", slot).transform;
-				button.gameObject.AddComponent<UISprite>();
-				button.gameObject.AddComponent<UIButton>();
-				Make("Label", button).AddComponent<UILabel>();
-				Transform stats = Make("Stats", slot).transform;
-				Make("Cash Label", stats).AddComponent<UILabel>();
-				Make("XP Label", stats).AddComponent<UILabel>();
-				Make("Delete Button", slot);
-			}
-			Make("Delete Profile Modal", panel).AddComponent<UISprite>();
+			MakeProfileSlots(panel);
 			menu.SetActive(true);
 			Seconds(3.1f);
-			Assert.Equal(GameSystem.GameMenuState.profile, game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.profile, Game.CurrentMenuState);
 		}
-
-		static GameSystem Game() { return ModelLocator.GetModelInstance<GameSystem>() as GameSystem; }
 
 		static PlayerDataModel Player(GameSystem game)
 		{
 			return (PlayerDataModel)typeof(GameSystem).GetField("m_player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
 		}
-
-		static PlayerResourceManager Purse() { return ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager; }
 
 		profileGUIItem Slot(Profiles profile) { return panel.FindChild(profile.ToString()).GetComponent<profileGUIItem>(); }
 
@@ -67,7 +48,6 @@ namespace BrakeToWin.Tests
 		/// <summary>The game started again: nothing of the last run is left but its files.</summary>
 		void Relaunch()
 		{
-			tokens.Clear();
 			FrameLoop.Reset();
 			ModelLocator.Cleanup();
 			((IDictionary<Profiles, ProfileGameDataModel>)typeof(ProfileFactory).GetField("cache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -87,12 +67,11 @@ namespace BrakeToWin.Tests
 			}
 
 			Slot(Profiles.profileTwo).SelectProfile();
-			GameSystem game = Game();
-			Assert.Contains(Common.CREATE_PROFILE, tokens);
-			Assert.Contains(Common.PLAYER_PREFS_NOT_FOUND, tokens);
+			Assert.Contains(heard, m => m.token == Common.CREATE_PROFILE);
+			Assert.Contains(heard, m => m.token == Common.PLAYER_PREFS_NOT_FOUND);
 			Assert.Equal(Profiles.profileTwo, (ModelLocator.GetModelInstance<ProfileGameModel>() as ProfileGameModel).currentProfile);
-			Assert.Equal(GameSystem.GameMenuState.mainMenu, game.CurrentMenuState);
-			Assert.True(MenuGUIController.profileSet && game.playerInitialized);
+			Assert.Equal(GameSystem.GameMenuState.mainMenu, Game.CurrentMenuState);
+			Assert.True(MenuGUIController.profileSet && Game.playerInitialized);
 			Assert.False(panel.gameObject.activeSelf);
 			Assert.Equal("Profile Two", Label(Profiles.profileTwo, "Profile Button/Label"));
 			Assert.True(File.Exists(SavePath(Common.GAME_PROFILE_ALL_PATH)));
@@ -134,25 +113,25 @@ namespace BrakeToWin.Tests
 		{
 			OpenProfileScreen();
 			Slot(Profiles.profileOne).SelectProfile();
-			Purse().AddCash(700);
-			Purse().AddXP(300);
-			int level = Purse().GetPlayerLevel();
+			PlayerResources.AddCash(700);
+			PlayerResources.AddXP(300);
+			int level = PlayerResources.GetPlayerLevel();
 			Assert.True(level > 0);
 
 			Slot(Profiles.profileThree).SelectProfile();
-			Assert.Contains(Common.SWITCHING_PROFILE, tokens);
-			Assert.Contains(Common.PLAYER_PREFS_NOT_FOUND, tokens);
-			Assert.Equal(0, Purse().GetCash());
-			Assert.Equal(0, Purse().GetXP());
+			Assert.Contains(heard, m => m.token == Common.SWITCHING_PROFILE);
+			Assert.Contains(heard, m => m.token == Common.PLAYER_PREFS_NOT_FOUND);
+			Assert.Equal(0, PlayerResources.GetCash());
+			Assert.Equal(0, PlayerResources.GetXP());
 
-			tokens.Clear();
+			heard.Clear();
 			Slot(Profiles.profileOne).SelectProfile();
-			Assert.Contains(Common.SELECT_PROFILE, tokens);
-			Assert.DoesNotContain(Common.CREATE_PROFILE, tokens);
-			Assert.DoesNotContain(Common.PLAYER_PREFS_NOT_FOUND, tokens);
-			Assert.Equal(700, Purse().GetCash());
-			Assert.Equal(300, Purse().GetXP());
-			Assert.Equal(level, Game().GetPlayerLevel());
+			Assert.Contains(heard, m => m.token == Common.SELECT_PROFILE);
+			Assert.DoesNotContain(heard, m => m.token == Common.CREATE_PROFILE);
+			Assert.DoesNotContain(heard, m => m.token == Common.PLAYER_PREFS_NOT_FOUND);
+			Assert.Equal(700, PlayerResources.GetCash());
+			Assert.Equal(300, PlayerResources.GetXP());
+			Assert.Equal(level, Game.GetPlayerLevel());
 			Assert.Equal("700", Label(Profiles.profileOne, "Stats/Cash Label"));
 		}
 
@@ -161,7 +140,7 @@ namespace BrakeToWin.Tests
 		{
 			OpenProfileScreen();
 			Slot(Profiles.profileOne).SelectProfile();
-			Purse().AddCash(400);
+			PlayerResources.AddCash(400);
 			GameObject modal = panel.FindChild("Delete Profile Modal").gameObject;
 
 			Slot(Profiles.profileOne).DeleteProfile();
@@ -171,14 +150,14 @@ namespace BrakeToWin.Tests
 			Assert.False(modal.activeSelf);
 			Assert.True(Slot(Profiles.profileOne).gameObject.activeSelf);
 			Assert.True(File.Exists(SavePath(Common.GAME_PROFILE_ONE_PATH)));
-			Assert.Equal(400, Purse().GetCash());
+			Assert.Equal(400, PlayerResources.GetCash());
 
 			Slot(Profiles.profileOne).DeleteProfile();
 			panel.GetComponent<ProfileController>().confirmProfileDelete();
-			Assert.Contains(Common.DELETE_PROFILE, tokens);
+			Assert.Contains(heard, m => m.token == Common.DELETE_PROFILE);
 			Assert.False(File.Exists(SavePath(Common.GAME_PROFILE_ONE_PATH)));
 			Assert.Equal("New Profile", Label(Profiles.profileOne, "Profile Button/Label"));
-			Assert.Equal(0, Player(Game()).playerSavedData.ownedGameCurrency);
+			Assert.Equal(0, Player(Game).playerSavedData.ownedGameCurrency);
 			ProfileGameModel stored = Serialiser.DeserialisFromString(SavePath(Common.GAME_PROFILE_ALL_PATH)) as ProfileGameModel;
 			Assert.Equal("New Game", stored.gameProfileList[0].buttonName);
 			Assert.Equal(0, stored.gameProfileList[0].playerCash);
@@ -191,8 +170,7 @@ namespace BrakeToWin.Tests
 		{
 			OpenProfileScreen();
 			Slot(Profiles.profileTwo).SelectProfile();
-			GameSystem game = Game();
-			PlayerDataModel player = Player(game);
+			PlayerDataModel player = Player(Game);
 			player.playerSavedData.ownedGameCurrency = 5100;
 			player.playerSavedData.ownedPremiumCurrency = 12;
 			player.playerSavedData.xp = 640;
@@ -204,23 +182,22 @@ namespace BrakeToWin.Tests
 			settings.recordVideo = false;
 			settings.tutorialPlayed = true;
 			settings.totalTutorialsList[1].viewed = true;
-			CupDataModel cup = game.CurrentCup;
+			CupDataModel cup = Game.CurrentCup;
 			cup.raceInstances[1].isLocked = false;
 			cup.raceInstances[1].bestLapMS = 31000f;
 			cup.raceInstances[1].bestRaceMS = 95000f;
-			game.SelectRace(cup.raceInstances[1].modelID);
-			CarDataModel car = game.GetAllExistingCarsAsAList()[3];
-			car.currentColour = game.GetAllExistingColoursAsAList()[5].modelID;
+			Game.SelectRace(cup.raceInstances[1].modelID);
+			CarDataModel car = Game.GetAllExistingCarsAsAList()[3];
+			car.currentColour = Game.GetAllExistingColoursAsAList()[5].modelID;
 			car.topSpeedLevel = 2; car.accelerationLevel = 3; car.boostLevel = 4; car.brakeLevel = 5; car.gripLevel = 6;
-			game.SetColourToOwned(game.GetAllExistingColoursAsAList()[7].modelID);
-			game.SelectCar(car.modelID);
+			Game.SetColourToOwned(Game.GetAllExistingColoursAsAList()[7].modelID);
+			Game.SelectCar(car.modelID);
 
 			Relaunch();
 			OpenProfileScreen();
 			Assert.Equal("5100", Label(Profiles.profileTwo, "Stats/Cash Label"));
 			Slot(Profiles.profileTwo).SelectProfile();
-			game = Game();
-			player = Player(game);
+			player = Player(Game);
 			Assert.Equal(5100, player.playerSavedData.ownedGameCurrency);
 			Assert.Equal(12, player.playerSavedData.ownedPremiumCurrency);
 			Assert.Equal(640, player.playerSavedData.xp);
@@ -228,19 +205,19 @@ namespace BrakeToWin.Tests
 			Assert.Equal(new object[] { 0.25f, 0.5f, true, true, false, true, false, true },
 				new object[] { settings.volumeMusic, settings.volumeSoundFX, settings.volumeMusicMute, settings.volumeSoundFXMute,
 					settings.recordVideo, settings.tutorialPlayed, settings.totalTutorialsList[0].viewed, settings.totalTutorialsList[1].viewed });
-			Assert.Equal(1, game.CurrentCup.currentRace);
-			Assert.Equal(cup.raceInstances[1].modelID, game.CurrentRace.modelID);
-			Assert.False(game.CurrentRace.isLocked);
-			Assert.True(game.CurrentCup.raceInstances[2].isLocked);
-			Assert.Equal(31000f, game.CurrentRace.bestLapMS);
-			Assert.Equal(95000f, game.CurrentRace.bestRaceMS);
-			CarDataModel restored = game.GetAllExistingCarsAsAList()[3];
+			Assert.Equal(1, Game.CurrentCup.currentRace);
+			Assert.Equal(cup.raceInstances[1].modelID, Game.CurrentRace.modelID);
+			Assert.False(Game.CurrentRace.isLocked);
+			Assert.True(Game.CurrentCup.raceInstances[2].isLocked);
+			Assert.Equal(31000f, Game.CurrentRace.bestLapMS);
+			Assert.Equal(95000f, Game.CurrentRace.bestRaceMS);
+			CarDataModel restored = Game.GetAllExistingCarsAsAList()[3];
 			Assert.Equal(car.currentColour, restored.currentColour);
 			Assert.Equal(new[] { 2, 3, 4, 5, 6 }, new[] { restored.topSpeedLevel, restored.accelerationLevel, restored.boostLevel, restored.brakeLevel, restored.gripLevel });
-			Assert.Equal(car.modelID, game.CurrentCar);
-			Assert.True(game.GetAllExistingColoursAsAList()[7].isOwned);
-			Assert.False(game.GetAllExistingColoursAsAList()[6].isOwned);
-			Assert.Same(player.totalCupsList[0], game.CurrentCup);
+			Assert.Equal(car.modelID, Game.CurrentCar);
+			Assert.True(Game.GetAllExistingColoursAsAList()[7].isOwned);
+			Assert.False(Game.GetAllExistingColoursAsAList()[6].isOwned);
+			Assert.Same(player.totalCupsList[0], Game.CurrentCup);
 		}
 
 		/// <summary>A save holding fewer cars, or another car at a position, restores only the entries whose id matches.</summary>
@@ -249,18 +226,18 @@ namespace BrakeToWin.Tests
 		{
 			OpenProfileScreen();
 			Slot(Profiles.profileOne).SelectProfile();
-			List<CarDataModel> cars = Player(Game()).totalCarList;
+			List<CarDataModel> cars = Player(Game).totalCarList;
 			cars[0].gripLevel = 3;
 			cars[2].gripLevel = 5;
 			cars.RemoveAt(1);
 			cars.RemoveRange(2, cars.Count - 2);
-			Game().FreezePlayerData();
+			Game.FreezePlayerData();
 
 			Relaunch();
 			OpenProfileScreen();
 			Slot(Profiles.profileOne).SelectProfile();
-			Assert.DoesNotContain(Common.PLAYER_PREFS_NOT_FOUND, tokens);
-			List<CarDataModel> restored = Game().GetAllExistingCarsAsAList();
+			Assert.DoesNotContain(heard, m => m.token == Common.PLAYER_PREFS_NOT_FOUND);
+			List<CarDataModel> restored = Game.GetAllExistingCarsAsAList();
 			Assert.Equal(new[] { 3, 1, 1, 1 }, new[] { restored[0].gripLevel, restored[1].gripLevel, restored[2].gripLevel, restored[3].gripLevel });
 		}
 	}

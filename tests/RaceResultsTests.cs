@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using BrakeToWinModel;
-using CaltaNex;
 using UnityEngine;
 using Xunit;
 
@@ -12,26 +11,22 @@ namespace BrakeToWin.Tests
 	{
 		static readonly Guid CarAtLevelOne = new Guid("bf9fb77f-bfa3-4931-bb3e-63628e4d6f6f");
 
-		GameSystem game;
 		RaceResultsData results;
 
 		/// <summary>Loads profile one as the profile screen does; the results manager, already made, gets the game on PLAYER_CONFIGURED.</summary>
-		void LoadProfile()
+		void LoadProfileAndHearTheResults()
 		{
 			ModelLocator.GetModelInstance<RaceResultsManager>();
-			MessageSystem messages = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
-			messages.OnGenericMessage += m => { if (m.token == RaceResultsManager.RACE_RESULTS_COMPLETED) results = (RaceResultsData)m.message; };
-			(ModelLocator.GetModelInstance<GameInitialiser>() as GameInitialiser).LoadProfile(Common.Profiles.profileOne);
-			game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
+			Messages.OnGenericMessage += m => { if (m.token == RaceResultsManager.RACE_RESULTS_COMPLETED) results = (RaceResultsData)m.message; };
+			LoadProfile();
 		}
 
 		/// <summary>The race's end as LapTime sends it: the total and best lap in LapTimeModel, then RACE_ENDED.</summary>
 		static void EndRace(float raceTime, float bestLap = 30f)
 		{
-			LapTimeModel times = ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel;
-			times.SetLastRace(raceTime);
-			times.SetBestLapThisSession(bestLap);
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).DispatchMessage(Common.RACE_ENDED, null, null);
+			LapTimes.SetLastRace(raceTime);
+			LapTimes.SetBestLapThisSession(bestLap);
+			Send(Common.RACE_ENDED);
 		}
 
 		static PlayerDataModel Saved()
@@ -40,16 +35,10 @@ namespace BrakeToWin.Tests
 			return Serialiser.DeserialisFromString(ProfileFactory.GetProfileDataModel(profiles.currentProfile).pathToSaveTo) as PlayerDataModel;
 		}
 
-		static T Part<T>(string name, Transform parent) where T : Component
-		{
-			return Make(name, parent).AddComponent<T>();
-		}
-
 		/// <summary>The race scene's GUI root and its results panel, with the children the controllers look up.</summary>
 		static PostRaceController BuildRaceScene()
 		{
-			GameObject gui = Make("GUI");
-			gui.SetActive(false);
+			GameObject gui = Inactive("GUI");
 			gui.AddComponent<RaceControls>();
 			gui.AddComponent<GameGUIController>();
 			Part<UICamera>("Camera", gui.transform);
@@ -83,31 +72,21 @@ namespace BrakeToWin.Tests
 			return post;
 		}
 
-		static string Text(PostRaceController post, string path)
-		{
-			return post.transform.Find(path).GetComponent<UILabel>().text;
-		}
-
 		/// <summary>The persistent context (update tick, sound), profile one, then the race's level streamed in and its GUI built.</summary>
 		PostRaceController StartRace(int raceIndex = 0)
 		{
-			GameObject context = Make("ContextLauncher");
-			context.SetActive(false);
-			context.AddComponent<LaunchContextBehaviour>();
-			for (int i = 0; i < 5; i++) context.AddComponent<AudioSource>();
-			context.AddComponent<SoundManagerContainer>().soundsInGame = new SoundDataModel[0];
-			context.SetActive(true);
-			Frames(1);
-			LoadProfile();
+			MakeLauncher();
+			MakeSoundContainer();
+			LoadProfileAndHearTheResults();
 			if (raceIndex > 0)
 			{
-				game.UnlockAllRaces();
-				game.SelectRace(game.CurrentCup.races[raceIndex]);
+				Game.UnlockAllRaces();
+				Game.SelectRace(Game.CurrentCup.races[raceIndex]);
 			}
 			Application.levelsInBuild.UnionWith(new[] { "Desert_01", "Desert_02", "Desert_03", Common.END_GAME_SCENE_NAME });
-			game.GotoGameState();
+			Game.GotoGameState();
 			Frames(2);
-			Assert.Equal(game.CurrentRace.sceneName, Application.loadedLevelName);
+			Assert.Equal(Game.CurrentRace.sceneName, Application.loadedLevelName);
 			return BuildRaceScene();
 		}
 
@@ -126,7 +105,7 @@ namespace BrakeToWin.Tests
 			Assert.False(post.gameObject.activeSelf);
 
 			EndRace(85.5f, 27.25f);
-			Assert.Equal(GameSystem.GameMenuState.postRace, game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.postRace, Game.CurrentMenuState);
 			Assert.True(post.gameObject.activeSelf);
 			Assert.Equal("1st-place", post.transform.Find("Position").GetComponent<UISprite>().spriteName);
 			Seconds(2.1f);
@@ -149,7 +128,7 @@ namespace BrakeToWin.Tests
 
 			Assert.Equal(300, Saved().playerSavedData.ownedGameCurrency);
 			Assert.Equal(100, Saved().playerSavedData.xp);
-			Assert.False(game.GetRaceWithGuid(game.CurrentCup.races[1]).isLocked);
+			Assert.False(Game.GetRaceWithGuid(Game.CurrentCup.races[1]).isLocked);
 		}
 
 		/// <summary>Race 1's opponent ghost takes 90 s: only a lower time wins; cars come with a win only.</summary>
@@ -158,8 +137,8 @@ namespace BrakeToWin.Tests
 		[InlineData(90f, false, 100, 115)]
 		public void OpponentTimeDecidesTheRewardAndATieLoses(float raceTime, bool won, int cash, int xp)
 		{
-			LoadProfile();
-			PlayerResourceManager resources = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
+			LoadProfileAndHearTheResults();
+			PlayerResourceManager resources = PlayerResources;
 			resources.AddXP(90);
 
 			EndRace(raceTime);
@@ -168,7 +147,7 @@ namespace BrakeToWin.Tests
 			Assert.Equal(90f, results.opponentRaceTime);
 			Assert.Equal(cash, resources.GetCash());
 			Assert.Equal(xp, resources.GetXP());
-			Assert.Equal(1, game.GetPlayerLevel());
+			Assert.Equal(1, Game.GetPlayerLevel());
 			Assert.Equal(won ? new[] { CarAtLevelOne } : new Guid[0], results.rewardCars.ToArray());
 			Assert.Equal(cash, Saved().playerSavedData.ownedGameCurrency);
 			Assert.Equal(xp, Saved().playerSavedData.xp);
@@ -177,8 +156,8 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void ReplayedRaceWhoseNextRaceIsOpenPaysAFifth()
 		{
-			LoadProfile();
-			game.UnlockNextRace();
+			LoadProfileAndHearTheResults();
+			Game.UnlockNextRace();
 
 			EndRace(80f);
 
@@ -192,35 +171,35 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void LevelUpSendsTheNewLevelAndListsOnlyTheCarsCrossed()
 		{
-			LoadProfile();
+			LoadProfileAndHearTheResults();
 			GameObject menu = Make("Menu");
 			menu.AddComponent<MenuGUIController>();
 			Frames(1);
 			int newLevel = 0;
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).OnGenericMessage += m => { if (m.token == Common.NEW_LEVEL_FOR_PLAYER) newLevel = (int)m.message; };
-			PlayerResourceManager resources = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
+			Messages.OnGenericMessage += m => { if (m.token == Common.NEW_LEVEL_FOR_PLAYER) newLevel = (int)m.message; };
+			PlayerResourceManager resources = PlayerResources;
 			resources.AddXP(690);
 			Assert.Equal(3, newLevel);
-			Assert.True(game.GetColourFromGuid(game.GetAllExistingCarsAsAList()[2].currentColour).isOwned);
+			Assert.True(Game.GetColourFromGuid(Game.GetAllExistingCarsAsAList()[2].currentColour).isOwned);
 
 			EndRace(80f);
 
 			Assert.Equal(4, newLevel);
-			Assert.Equal(4, game.GetPlayerLevel());
-			Assert.Equal(new[] { game.GetAllExistingCarsAsAList()[4].modelID }, results.rewardCars.ToArray());
+			Assert.Equal(4, Game.GetPlayerLevel());
+			Assert.Equal(new[] { Game.GetAllExistingCarsAsAList()[4].modelID }, results.rewardCars.ToArray());
 			Assert.Equal(30, resources.GetXPPercentage());
 		}
 
 		[Fact]
 		public void ResourcesRefuseChangesBeforeTheProfileAndBelowZero()
 		{
-			PlayerResourceManager early = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
+			PlayerResourceManager early = PlayerResources;
 			early.AddCash(500);
 			Assert.Equal(-1, early.GetCash());
 			Assert.Empty(Directory.GetFiles(dataPath));
 
-			LoadProfile();
-			PlayerResourceManager resources = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
+			LoadProfileAndHearTheResults();
+			PlayerResourceManager resources = PlayerResources;
 			resources.AddCash(50);
 			Assert.False(resources.RemoveCash(51));
 			Assert.False(resources.RemoveXP(1));
@@ -234,18 +213,18 @@ namespace BrakeToWin.Tests
 			PostRaceController post = StartRace();
 			Make("Player").tag = "Player";
 			bool restarted = false;
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).OnGenericMessage += m => { if (m.token == Common.RESTART_RACE) restarted = true; };
+			Messages.OnGenericMessage += m => { if (m.token == Common.RESTART_RACE) restarted = true; };
 			EndRace(95f);
 			Assert.Equal("2nd-place", post.transform.Find("Position").GetComponent<UISprite>().spriteName);
 			ConfirmCards(post, 0);
 			Assert.Equal("$100", Text(post, "Cash Reward/Cash Amount"));
 			Assert.False(post.transform.Find("Next Race Button").gameObject.activeSelf);
 			Assert.True(post.transform.Find("Rerace Button").gameObject.activeSelf);
-			Assert.True(game.GetRaceWithGuid(game.CurrentCup.races[1]).isLocked);
+			Assert.True(Game.GetRaceWithGuid(Game.CurrentCup.races[1]).isLocked);
 
 			post.onReraceButton();
 
-			Assert.Equal(GameSystem.GameMenuState.preRace, game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.preRace, Game.CurrentMenuState);
 			Assert.True(restarted);
 			Assert.False(post.gameObject.activeSelf);
 		}
@@ -261,18 +240,18 @@ namespace BrakeToWin.Tests
 			post.OnNextRaceButton();
 			Seconds(1f);
 
-			Assert.Equal(1, game.GetCurrentRaceIndex());
-			Assert.Equal(game.CurrentCup.races[1], game.CurrentRace.modelID);
+			Assert.Equal(1, Game.GetCurrentRaceIndex());
+			Assert.Equal(Game.CurrentCup.races[1], Game.CurrentRace.modelID);
 			Assert.Equal("Desert_02", Application.loadedLevelName);
-			Assert.Equal(game.CurrentCup.races[1], Saved().currentRace.modelID);
+			Assert.Equal(Game.CurrentCup.races[1], Saved().currentRace.modelID);
 		}
 
 		[Fact]
 		public void BeatingTheLastRaceEndsTheCareerAndLoadsTheEndGame()
 		{
 			PostRaceController post = StartRace(2);
-			Assert.False(game.HasFinishedCareer());
-			(ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel).SetBestRace(100f, true);
+			Assert.False(Game.HasFinishedCareer());
+			LapTimes.SetBestRace(100f, true);
 			EndRace(100f);
 			Assert.Equal(500, results.rewardCash);
 			Assert.True(results.playerNewBestRace);
@@ -283,23 +262,15 @@ namespace BrakeToWin.Tests
 			Frames(2);
 
 			Assert.Equal(Common.END_GAME_SCENE_NAME, Application.loadedLevelName);
-			Assert.True(game.HasFinishedCareer());
+			Assert.True(Game.HasFinishedCareer());
 			Assert.Equal(500, Saved().playerSavedData.ownedGameCurrency);
 			Assert.Equal(100f, Saved().currentRace.bestRaceMS);
 
-			GameObject trophy = Make("SM_Trophy");
-			Make("UI Camera").AddComponent<UICamera>().tag = "UICamera";
-			GameObject home = Make("Home Panel");
-			home.SetActive(false);
-			home.AddComponent<UIPanel>();
-			Transform side = Make("Right Side Panel", Make("Right Side Panel Anchor", home.transform).transform).transform;
-			Make("Game Center Button", side);
-			Make("bg sprite - body", side);
-			Make("Change Car Button", home.transform).AddComponent<UISprite>().gameObject.AddComponent<UIButton>();
-			home.AddComponent<HomePanelController>();
-			home.SetActive(true);
+			MakeUICamera();
+			MakeHomePanel();
+			GameObject trophy = GameObject.Find("SM_Trophy");
 			trophy.SetActive(false);
-			(ModelLocator.GetModelInstance<GameInitialiser>() as GameInitialiser).LoadProfile(Common.Profiles.profileOne);
+			LoadProfile();
 			Assert.True(trophy.activeSelf);
 		}
 
@@ -310,10 +281,10 @@ namespace BrakeToWin.Tests
 		[InlineData(1, 50f, false)]
 		public void CareerIsFinishedByABestTimeUnderTheLastOpponent(int raceIndex, float best, bool finished)
 		{
-			LoadProfile();
-			game.SelectRace(game.CurrentCup.races[raceIndex]);
-			game.CurrentRace.bestRaceMS = best;
-			Assert.Equal(finished, game.HasFinishedCareer());
+			LoadProfileAndHearTheResults();
+			Game.SelectRace(Game.CurrentCup.races[raceIndex]);
+			Game.CurrentRace.bestRaceMS = best;
+			Assert.Equal(finished, Game.HasFinishedCareer());
 		}
 
 		/// <summary>The leaderboard button is offered and opens the race's board on the device that has one.</summary>

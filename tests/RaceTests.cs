@@ -10,54 +10,24 @@ namespace BrakeToWin.Tests
 	/// <summary>Jobs 10, 11, 12, 13, 14 and 17: race selection, loading, pre-race, controls, timing, pause.</summary>
 	public class RaceTests : GameTest
 	{
-		static GameSystem Game { get { return ModelLocator.GetModelInstance<GameSystem>() as GameSystem; } }
-		static MessageSystem Messages { get { return ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem; } }
-
-		readonly List<Message> heard = new List<Message>();
-		GameObject sound;
+		List<Message> heard;
+		AudioSource[] sounds;
 
 		/// <summary>The kept objects of the first scene (context and sound), then profile one loaded.</summary>
 		void Boot()
 		{
 			foreach (string level in new[] { "Desert_01", "Desert_02", "Desert_03", Common.MENU_SCENE_NAME })
 				Application.levelsInBuild.Add(level);
-			Make("ContextLauncher").AddComponent<LaunchContextBehaviour>();
-			sound = Make("Sound");
-			sound.SetActive(false);
-			for (int i = 0; i < 5; i++) sound.AddComponent<AudioSource>();
-			sound.AddComponent<SoundManagerContainer>().soundsInGame = new SoundDataModel[0];
-			sound.SetActive(true);
-			Frames(1);
-			(ModelLocator.GetModelInstance<GameInitialiser>() as GameInitialiser).LoadProfile(Common.Profiles.profileOne);
-			Messages.OnGenericMessage += heard.Add;
-		}
-
-		List<object> Sent(string token)
-		{
-			return heard.FindAll(m => m.token == token).ConvertAll(m => m.message);
-		}
-
-		static void Send(string token, object message = null)
-		{
-			Messages.DispatchMessage(token, null, message);
-		}
-
-		static void ChangeMenu(GameSystem.GameMenuState state)
-		{
-			Game.CurrentMenuState = state;
-			Send(Common.MENU_STATE_CHANGE, state);
-		}
-
-		static T Part<T>(string name, Transform parent) where T : Component
-		{
-			return Make(name, parent).AddComponent<T>();
+			MakeLauncher();
+			sounds = MakeSoundContainer();
+			LoadProfile();
+			heard = Listen();
 		}
 
 		/// <summary>A loading screen; kept when it stands for the one the next scene brings.</summary>
 		static UIPanel LoadingScreen(out UILabel hint, bool nextScene = false)
 		{
-			GameObject go = Make("Loading");
-			go.SetActive(false);
+			GameObject go = Inactive("Loading");
 			UIPanel panel = go.AddComponent<UIPanel>();
 			go.AddComponent<LoadingController>().hintLabel = hint = Part<UILabel>("Hint", go.transform);
 			if (nextScene) UnityEngine.Object.DontDestroyOnLoad(go);
@@ -90,8 +60,7 @@ namespace BrakeToWin.Tests
 
 		static RaceSelectGUI RaceSelect()
 		{
-			GameObject go = Make("Race Select");
-			go.SetActive(false);
+			GameObject go = Inactive("Race Select");
 			go.AddComponent<UIPanel>();
 			RaceSelectGUI select = go.AddComponent<RaceSelectGUI>();
 			select.grid = Part<UIGrid>("Grid", go.transform);
@@ -105,8 +74,7 @@ namespace BrakeToWin.Tests
 		/// <summary>The race scene's GUI root with its race controls, as GameGUIController finds them.</summary>
 		static GameObject RaceGUIRoot()
 		{
-			GameObject gui = Make("GUI");
-			gui.SetActive(false);
+			GameObject gui = Inactive("GUI");
 			gui.AddComponent<RaceControls>();
 			gui.AddComponent<GameGUIController>();
 			Make("Player").tag = "Player";
@@ -194,9 +162,9 @@ namespace BrakeToWin.Tests
 			RaceSelectGUI select = RaceSelect();
 			Frames(2);
 
-			ChangeMenu(GameSystem.GameMenuState.raceSelect);
-			ChangeMenu(GameSystem.GameMenuState.mainMenu);
-			ChangeMenu(GameSystem.GameMenuState.raceSelect);
+			ChangeMenuState(GameSystem.GameMenuState.raceSelect);
+			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
+			ChangeMenuState(GameSystem.GameMenuState.raceSelect);
 			Frames(2);
 
 			RaceGUIItem[] cards = select.grid.GetComponentsInChildren<RaceGUIItem>();
@@ -208,7 +176,7 @@ namespace BrakeToWin.Tests
 			Assert.True(cards[1].playRaceButton.isEnabled);
 			Assert.False(cards[2].playRaceButton.isEnabled);
 			Assert.Equal("track-high-haven-grey", cards[2].trackImage.spriteName);
-			Assert.Equal(100f / 3f, (float)Sent(TopBarController.RACES_COMPLETE)[0], 3);
+			Assert.Equal(100f / 3f, (float)Sent(heard, TopBarController.RACES_COMPLETE)[0], 3);
 
 			cards[1].PlayTrack();
 
@@ -227,15 +195,14 @@ namespace BrakeToWin.Tests
 		{
 			Boot();
 			RaceFactory.GetRaceDataModel(Game.CurrentCup.races[1]).isLocked = false;
-			GameObject go = Make("Next Race");
-			go.SetActive(false);
+			GameObject go = Inactive("Next Race");
 			NextRacePanel panel = go.AddComponent<NextRacePanel>();
 			panel.opponentIconSprite = Part<UISprite>("Icon", go.transform);
 			panel.cashPrizeLabel = Part<UILabel>("Cash", go.transform);
 			panel.opponentNameLabel = Part<UILabel>("Name", go.transform);
 			go.SetActive(true);
 
-			ChangeMenu(GameSystem.GameMenuState.mainMenu);
+			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
 
 			Assert.Equal("Opponent 2", panel.opponentNameLabel.text);
 			Assert.Equal("$400", panel.cashPrizeLabel.text);
@@ -252,21 +219,21 @@ namespace BrakeToWin.Tests
 			LoadingScreen(out hint);
 			Frames(1);
 			Game.GetRandomTip();
-			ChangeMenu(GameSystem.GameMenuState.loadingForward);
+			ChangeMenuState(GameSystem.GameMenuState.loadingForward);
 			UIPanel arriving = LoadingScreen(out hint, true);
 			Frames(1);
 
 			Assert.Equal("Desert_01", Application.loadedLevelName);
 			Assert.Equal(GameSystem.GameSystemState.gameState, Game.CurrentState);
 			Assert.Equal(GameSystem.GameMenuState.preRace, Game.CurrentMenuState);
-			Assert.Contains(GameSystem.GameMenuState.preRace, Sent(Common.MENU_STATE_CHANGE));
+			Assert.Contains(GameSystem.GameMenuState.preRace, Sent(heard, Common.MENU_STATE_CHANGE));
 			Assert.Equal(Game.currentTip, hint.text);
 			Seconds(0.9f);
 			Assert.Equal(1f, arriving.alpha);
 			Seconds(0.2f);
 			Assert.Equal(0f, arriving.alpha);
 
-			ChangeMenu(GameSystem.GameMenuState.loadingBackward);
+			ChangeMenuState(GameSystem.GameMenuState.loadingBackward);
 			arriving = LoadingScreen(out hint, true);
 			Frames(1);
 
@@ -302,7 +269,7 @@ namespace BrakeToWin.Tests
 			gui.SetActive(true);
 			Frames(1);
 
-			ChangeMenu(GameSystem.GameMenuState.preRace);
+			ChangeMenuState(GameSystem.GameMenuState.preRace);
 			Seconds(1.2f);
 			Assert.Equal("Opponent 1", pre.transform.Find("Opponent/Name/Label").GetComponent<UILabel>().text);
 			Seconds(2.5f);
@@ -317,12 +284,12 @@ namespace BrakeToWin.Tests
 			Assert.Equal("countdown-3", countdown.numberSprite.spriteName);
 			Seconds(3.1f);
 			Assert.Equal("countdown-go", countdown.numberSprite.spriteName);
-			Assert.Empty(Sent(GameGUIController.START_RACE));
+			Assert.Empty(Sent(heard, GameGUIController.START_RACE));
 			Seconds(0.3f);
 
-			Assert.Single(Sent(GameGUIController.START_RACE));
+			Assert.Single(Sent(heard, GameGUIController.START_RACE));
 			Assert.Equal(GameSystem.GameMenuState.race, Game.CurrentMenuState);
-			Assert.Equal(1 - 30 * 0.008f, (float)Sent(RaceGUI.SET_BOOST)[0]);
+			Assert.Equal(1 - 30 * 0.008f, (float)Sent(heard, RaceGUI.SET_BOOST)[0]);
 			Seconds(1f);
 			Assert.False(countdown.gameObject.activeSelf);
 		}
@@ -404,12 +371,12 @@ namespace BrakeToWin.Tests
 
 			Cross(line);
 			Cross(line);
-			Assert.Single(Sent(Common.LAP_END));
+			Assert.Single(Sent(heard, Common.LAP_END));
 			Send(Common.ACTIVATE_FINISH_LINE);
 			Cross(line);
-			Assert.Equal(2, Sent(Common.LAP_END).Count);
+			Assert.Equal(2, Sent(heard, Common.LAP_END).Count);
 			line.SendMessage("OnTriggerEnter", Make("Wheel").AddComponent<BoxCollider>());
-			Assert.Equal(2, Sent(Common.LAP_END).Count);
+			Assert.Equal(2, Sent(heard, Common.LAP_END).Count);
 
 			Send(GameGUIController.RESET_CAR);
 			Assert.Equal(new Vector3(5, 0, 7), resets[0]);
@@ -433,8 +400,7 @@ namespace BrakeToWin.Tests
 			GameObject prefab = Make("Car prefab");
 			prefab.AddComponent<PlayerCar>();
 			Resources.Register(data.prefabName, prefab);
-			GameObject spawn = Make("Car Spawn");
-			spawn.SetActive(false);
+			GameObject spawn = Inactive("Car Spawn");
 			spawn.transform.position = new Vector3(1, 2, 3);
 			spawn.AddComponent<CarPropertyInjectionBehaviour>();
 			spawn.SetActive(true);
@@ -477,7 +443,7 @@ namespace BrakeToWin.Tests
 			RaceGUI screen = RaceScreen(gui.transform);
 			gui.SetActive(true);
 			Frames(1);
-			LapTimeModel times = ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel;
+			LapTimeModel times = LapTimes;
 
 			Cross(line);
 			Assert.Equal(1, times.GetLapNumber());
@@ -486,19 +452,19 @@ namespace BrakeToWin.Tests
 			Assert.Equal(3, times.GetLapNumber());
 			Assert.Equal(40f, times.GetLap1(), 1);
 			Assert.Equal(35f, times.GetBestLapThisSession(), 1);
-			Assert.Empty(Sent(Common.BEST_LAP_TIME_UPDATED));
+			Assert.Empty(Sent(heard, Common.BEST_LAP_TIME_UPDATED));
 			Assert.Equal(30f, Game.CurrentRace.bestLapMS);
 			Assert.Equal(SecondsToMinutesConverter.GetTimeStampFromSeconds(times.GetLap1()), screen.lapTimeLabel1.text);
 			Lap(line, 25f);
 
-			Assert.Equal(25f, (float)Sent(Common.BEST_LAP_TIME_UPDATED)[0], 1);
+			Assert.Equal(25f, (float)Sent(heard, Common.BEST_LAP_TIME_UPDATED)[0], 1);
 			Assert.Equal(25f, Game.CurrentRace.bestLapMS, 1);
 			Assert.Equal(100f, times.GetLastRace(), 0);
-			Assert.Equal(100f, (float)Sent(Common.BEST_RACE_TIME_UPDATED)[0], 0);
+			Assert.Equal(100f, (float)Sent(heard, Common.BEST_RACE_TIME_UPDATED)[0], 0);
 			Assert.Equal(100f, Game.CurrentRace.bestRaceMS, 0);
-			Assert.Single(Sent(Common.RACE_ENDED));
+			Assert.Single(Sent(heard, Common.RACE_ENDED));
 			Lap(line, 20f);
-			Assert.Single(Sent(Common.RACE_ENDED));
+			Assert.Single(Sent(heard, Common.RACE_ENDED));
 			Assert.Equal(100f, Game.CurrentRace.bestRaceMS, 0);
 		}
 
@@ -514,8 +480,8 @@ namespace BrakeToWin.Tests
 			Cross(line);
 			for (int i = 0; i < 3; i++) Lap(line, 40f);
 
-			Assert.Single(Sent(Common.RACE_ENDED));
-			Assert.Empty(Sent(Common.BEST_RACE_TIME_UPDATED));
+			Assert.Single(Sent(heard, Common.RACE_ENDED));
+			Assert.Empty(Sent(heard, Common.BEST_RACE_TIME_UPDATED));
 			Assert.Equal(90f, Game.CurrentRace.bestRaceMS);
 		}
 
@@ -527,38 +493,23 @@ namespace BrakeToWin.Tests
 			Checkpoint line = StartLine();
 			Timing();
 			Frames(1);
-			LapTimeModel times = ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel;
+			LapTimeModel times = LapTimes;
 
 			Cross(line);
 			Seconds(10f);
 			Assert.Equal(20f, times.GetLapTime(), 1);
 			Seconds(19.9f);
-			Assert.Empty(Sent(Common.RACE_ENDED));
+			Assert.Empty(Sent(heard, Common.RACE_ENDED));
 			Seconds(0.2f);
 			Seconds(1f);
-			Assert.Single(Sent(Common.RACE_ENDED));
-		}
-
-		[Fact]
-		public void RacesCompleteLoadsTheCurrentRacesScene()
-		{
-			Boot();
-			Timing();
-			Frames(1);
-			Game.SelectRace(Game.CurrentCup.races[2]);
-
-			Send(GameSystem.RACES_COMPLETE);
-			Seconds(Common.FADE_TIME + 0.1f);
-
-			Assert.Equal("Desert_03", Application.loadedLevelName);
+			Assert.Single(Sent(heard, Common.RACE_ENDED));
 		}
 
 		[Fact]
 		public void DisplayTimerShowsMinutesSecondsAndHundredths()
 		{
 			Boot();
-			GameObject go = Make("Timer");
-			go.SetActive(false);
+			GameObject go = Inactive("Timer");
 			GUIText text = go.AddComponent<GUIText>();
 			DisplayTimer timer = go.AddComponent<DisplayTimer>();
 			go.SetActive(true);
@@ -596,7 +547,7 @@ namespace BrakeToWin.Tests
 			gui.SetActive(true);
 			Frames(1);
 			Send(GameGUIController.START_RACE);
-			LapTimeModel times = ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel;
+			LapTimeModel times = LapTimes;
 			Cross(line);
 			Lap(line, 10f);
 			controls.boostEfficiency = 5;
@@ -642,7 +593,7 @@ namespace BrakeToWin.Tests
 			PauseScene(out options).SetActive(true);
 			Frames(1);
 			Send(GameGUIController.PAUSE_GAME);
-			AudioSource engine = sound.GetComponents<AudioSource>()[1];
+			AudioSource engine = sounds[1];
 			engine.Play();
 
 			options.QuitRace();

@@ -17,7 +17,7 @@ namespace BrakeToWin.Tests
 	{
 		readonly StringWriter output = new StringWriter();
 		readonly TextWriter standardOutput = Console.Out;
-		readonly List<Message> sent = new List<Message>();
+		List<Message> heard;
 
 		public ServicesTests()
 		{
@@ -34,14 +34,10 @@ namespace BrakeToWin.Tests
 		/// <summary>The persistent root of the first scene, started; the game's messages are recorded.</summary>
 		GameSystem Boot(bool analytics = false)
 		{
-			GameObject root = Make("ContextLauncher");
-			root.SetActive(false);
-			root.AddComponent<LaunchContextBehaviour>();
-			if (analytics) root.AddComponent<BTWGA>().googleAnalytics = root.AddComponent<GoogleAnalyticsV3>();
-			root.SetActive(true);
+			MakeLauncher(analytics);
 			Frames(1);
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).OnGenericMessage += m => sent.Add(m);
-			return ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
+			heard = Listen();
+			return Game;
 		}
 
 		/// <summary>
@@ -63,13 +59,6 @@ namespace BrakeToWin.Tests
 			return leaderboard.localUserScore.value;
 		}
 
-		static void Dispatch(string token, object payload)
-		{
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).DispatchMessage(token, null, payload);
-		}
-
-		int Count(string token) { return sent.FindAll(m => m.token == token).Count; }
-
 		// ---- Job 22: leaderboards ----
 
 		[Fact]
@@ -81,7 +70,7 @@ namespace BrakeToWin.Tests
 			Frames(20);
 			Assert.True(Social.localUser.authenticated);
 
-			LapTimeModel times = ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel;
+			LapTimeModel times = LapTimes;
 			times.SetBestRace(83.5f, true);
 			times.SetBestLap(27.25f);
 			Frames(2);
@@ -127,7 +116,7 @@ namespace BrakeToWin.Tests
 		{
 			ListenLeaderboards();
 			GameSystem game = Boot();
-			LapTimeModel times = ModelLocator.GetModelInstance<LapTimeModel>() as LapTimeModel;
+			LapTimeModel times = LapTimes;
 			times.SetBestRace(83.5f, true);
 			GameCenterAPI.Instance.ShowLeaderboardUI();
 			Frames(20);
@@ -173,19 +162,19 @@ namespace BrakeToWin.Tests
 			Assert.Contains("category=Installation action=Valid label=False value=0 dimension1=True", log);
 
 			game.CurrentMenuState = GameSystem.GameMenuState.settings;
-			Dispatch(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
+			Send(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
 			game.CurrentMenuState = GameSystem.GameMenuState.loadingForward;
-			Dispatch(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
+			Send(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
 			game.CurrentState = GameSystem.GameSystemState.gameState;
 			game.CurrentMenuState = GameSystem.GameMenuState.preRace;
-			Dispatch(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
-			Dispatch(Common.CREATE_PROFILE, Common.Profiles.profileTwo);
-			Dispatch(Common.SELECT_PROFILE, Common.Profiles.profileTwo);
-			Dispatch(Common.DELETE_PROFILE, Common.Profiles.profileTwo);
+			Send(Common.MENU_STATE_CHANGE, game.CurrentMenuState);
+			Send(Common.CREATE_PROFILE, Common.Profiles.profileTwo);
+			Send(Common.SELECT_PROFILE, Common.Profiles.profileTwo);
+			Send(Common.DELETE_PROFILE, Common.Profiles.profileTwo);
 			CarDataModel car = game.GetAllExistingCarsAsAList()[1];
-			Dispatch(GarageController.CAR_SELECTED, car.modelID);
+			Send(GarageController.CAR_SELECTED, car.modelID);
 			ColourDataModel colour = game.GetAllExistingColoursAsAList()[2];
-			Dispatch(GarageController.SET_CAR_COLOUR, colour.modelID);
+			Send(GarageController.SET_CAR_COLOUR, colour.modelID);
 
 			log = output.ToString();
 			Assert.Contains("screen: Main Menu - settings", log);
@@ -260,13 +249,13 @@ namespace BrakeToWin.Tests
 			{
 				StreamingSystem streamer = ModelLocator.GetModelInstance<StreamingSystem>() as StreamingSystem;
 				streamer.PreLoadNextScene(server.url);
-				Assert.True(RunUntil(() => Count(StreamingSystem.ASSET_DOWNLOAD_PROGRESS) > 0));
+				Assert.True(RunUntil(() => Sent(heard, StreamingSystem.ASSET_DOWNLOAD_PROGRESS).Count > 0));
 				server.release.Set();
-				Assert.True(RunUntil(() => Count(StreamingSystem.ASSET_DOWNLOAD_COMPLETE) > 0));
+				Assert.True(RunUntil(() => Sent(heard, StreamingSystem.ASSET_DOWNLOAD_COMPLETE).Count > 0));
 			}
 			Frames(3);
-			Assert.Equal(1, Count(StreamingSystem.ASSET_DOWNLOAD_COMPLETE));
-			Assert.Equal(1f, (float)sent.Find(m => m.token == StreamingSystem.ASSET_DOWNLOAD_COMPLETE).message);
+			Assert.Single(Sent(heard, StreamingSystem.ASSET_DOWNLOAD_COMPLETE));
+			Assert.Equal(1f, (float)Sent(heard, StreamingSystem.ASSET_DOWNLOAD_COMPLETE)[0]);
 			Assert.Contains("Warning: no table of contents found...", errors.ToString());
 		}
 
@@ -281,7 +270,7 @@ namespace BrakeToWin.Tests
 				(ModelLocator.GetModelInstance<StreamingSystem>() as StreamingSystem).PreLoadNextScene(server.url);
 				Assert.True(RunUntil(() => errors.ToString().Contains("WWW download had an error:404")));
 			}
-			Assert.Equal(0, Count(StreamingSystem.ASSET_DOWNLOAD_COMPLETE));
+			Assert.Empty(Sent(heard, StreamingSystem.ASSET_DOWNLOAD_COMPLETE));
 		}
 
 		[Fact]
@@ -299,8 +288,8 @@ namespace BrakeToWin.Tests
 
 			Assert.True(loaded);
 			Assert.Same(clip, loader.Asset);
-			Assert.Equal(1, Count(StreamingSystem.ASSET_LOAD_PROGRESS));
-			Assert.Same(clip, sent.Find(m => m.token == StreamingSystem.ASSET_LOAD_COMPLETE).message);
+			Assert.Single(Sent(heard, StreamingSystem.ASSET_LOAD_PROGRESS));
+			Assert.Same(clip, Sent(heard, StreamingSystem.ASSET_LOAD_COMPLETE)[0]);
 		}
 
 		// ---- Job 25: developer console ----
@@ -308,23 +297,9 @@ namespace BrakeToWin.Tests
 		/// <summary>The main menu's home panel and menu controller as the menu scene holds them.</summary>
 		HomePanelController HomePanel()
 		{
-			GameObject uiCamera = Make("UI Camera");
-			uiCamera.tag = "UICamera";
-			uiCamera.AddComponent<UICamera>();
-			Make("SM_Trophy");
-			GameObject panel = Make("Home Panel");
-			panel.SetActive(false);
-			panel.AddComponent<UIPanel>();
-			Transform side = Make("Right Side Panel", Make("Right Side Panel Anchor", panel.transform).transform).transform;
-			Make("Game Center Button", side);
-			Make("bg sprite - body", side);
-			GameObject garage = Make("Change Car Button", panel.transform);
-			garage.AddComponent<UISprite>();
-			garage.AddComponent<UIButton>();
-			Make("Developer Console", panel.transform);
-			HomePanelController home = panel.AddComponent<HomePanelController>();
+			MakeUICamera();
+			HomePanelController home = MakeHomePanel();
 			Make("Menu GUI").AddComponent<MenuGUIController>();
-			panel.SetActive(true);
 			Frames(1);
 			return home;
 		}
@@ -335,7 +310,7 @@ namespace BrakeToWin.Tests
 			GameSystem game = Boot();
 			Application.levelsInBuild.Add(Common.END_GAME_SCENE_NAME);
 			game.InitialisePlayerProfile();
-			PlayerResourceManager resources = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
+			PlayerResourceManager resources = PlayerResources;
 			int cash = resources.GetCash();
 			int xp = resources.GetXP();
 			HomePanelController home = HomePanel();
@@ -346,7 +321,7 @@ namespace BrakeToWin.Tests
 			Assert.Equal(cash + 10000, resources.GetCash());
 			Assert.Equal(xp + 500, resources.GetXP());
 			Assert.All(game.GetAllExistingCupsAsAList()[0].raceInstances, r => Assert.False(r.isLocked));
-			Assert.Equal(1, Count(Common.RACES_UNLOCKED));
+			Assert.Single(Sent(heard, Common.RACES_UNLOCKED));
 
 			home.WinGame();
 			Frames(3);
@@ -368,7 +343,7 @@ namespace BrakeToWin.Tests
 		public void DevConsoleSlidersRelayTuningValues()
 		{
 			GameObject slider = Make("Top Speed Slider");
-			UILabel label = Make("Label", slider.transform).AddComponent<UILabel>();
+			UILabel label = Part<UILabel>("Label", slider.transform);
 			UIProgressBar.current = slider.AddComponent<UISlider>();
 			UIProgressBar.current.value = 0.5f;
 			DevConsole console = Make("Developer Console").AddComponent<DevConsole>();

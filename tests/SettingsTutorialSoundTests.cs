@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using BrakeToWinModel;
 using UnityEngine;
@@ -10,88 +9,31 @@ namespace BrakeToWin.Tests
 	/// <summary>Jobs 19 (settings), 20 (tutorial) and 21 (sound and music).</summary>
 	public class SettingsTutorialSoundTests : GameTest
 	{
-		static GameSystem Game { get { return ModelLocator.GetModelInstance<GameSystem>() as GameSystem; } }
-
 		static GameSettingsManager Settings { get { return ModelLocator.GetModelInstance<GameSettingsManager>() as GameSettingsManager; } }
 
 		static SoundManager Sound { get { return ModelLocator.GetModelInstance<SoundManager>() as SoundManager; } }
 
-		static void LoadProfile(Common.Profiles profile = Common.Profiles.profileOne)
-		{
-			(ModelLocator.GetModelInstance<GameInitialiser>() as GameInitialiser).LoadProfile(profile);
-		}
-
-		static void Send(string token, object message)
-		{
-			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).DispatchMessage(token, null, message);
-		}
-
-		static void SetMenuState(GameSystem.GameMenuState state)
-		{
-			Game.CurrentMenuState = state;
-			Send(Common.MENU_STATE_CHANGE, state);
-		}
-
-		static AudioClip Clip(string name, float length = 60f)
-		{
-			AudioClip clip = new AudioClip();
-			clip.name = name;
-			clip.length = length;
-			return clip;
-		}
-
-		/// <summary>The persistent launcher whose Update drives the update tick.</summary>
-		static void MakeLauncher()
-		{
-			GameObject root = Make("ContextLauncher");
-			root.SetActive(false);
-			root.AddComponent<LaunchContextBehaviour>();
-			root.SetActive(true);
-		}
-
-		/// <summary>The splash scene's sound object: five sources and the sounds of its inspector list.</summary>
-		static AudioSource[] MakeSoundContainer(params object[] clipsAndTypes)
-		{
-			GameObject go = Make("SoundManager");
-			go.SetActive(false);
-			for (int i = 0; i < 5; i++) go.AddComponent<AudioSource>();
-			SoundManagerContainer container = go.AddComponent<SoundManagerContainer>();
-			container.trackTransitionVolume = 0.3f;
-			container.soundsInGame = new SoundDataModel[clipsAndTypes.Length / 2];
-			for (int i = 0; i < container.soundsInGame.Length; i++)
-			{
-				container.soundsInGame[i] = new SoundDataModel();
-				container.soundsInGame[i].audioClip = (AudioClip)clipsAndTypes[2 * i];
-				container.soundsInGame[i].typeOfClip = (SoundType)clipsAndTypes[2 * i + 1];
-			}
-			go.SetActive(true);
-			Frames(1);
-			return go.GetComponents<AudioSource>();
-		}
-
 		static SettingsController MakeSettings()
 		{
-			GameObject go = Make("Settings Panel");
-			go.SetActive(false);
+			GameObject go = Inactive("Settings Panel");
 			go.AddComponent<UIPanel>();
 			Make("Quad", go.transform);
 			SettingsController settings = go.AddComponent<SettingsController>();
-			settings.MusicVolume = Make("Music Slider", go.transform).AddComponent<UISlider>();
-			settings.SFXVolume = Make("SFX Slider", go.transform).AddComponent<UISlider>();
-			settings.MusicToggle = Make("Music Toggle", go.transform).AddComponent<UIToggle>();
-			settings.SoundFXToggle = Make("SFX Toggle", go.transform).AddComponent<UIToggle>();
+			settings.MusicVolume = Part<UISlider>("Music Slider", go.transform);
+			settings.SFXVolume = Part<UISlider>("SFX Slider", go.transform);
+			settings.MusicToggle = Part<UIToggle>("Music Toggle", go.transform);
+			settings.SoundFXToggle = Part<UIToggle>("SFX Toggle", go.transform);
 			go.SetActive(true);
 			return settings;
 		}
 
 		static TutorialController MakeTutorial()
 		{
-			GameObject go = Make("Tutorial Panel");
-			go.SetActive(false);
+			GameObject go = Inactive("Tutorial Panel");
 			go.AddComponent<UIPanel>();
 			foreach (string child in new[] { "Previous", "Next", "Quad" }) Make(child, go.transform);
-			Make("Slide", go.transform).AddComponent<UITexture>();
-			Make("Instruction", go.transform).AddComponent<UILabel>();
+			Part<UITexture>("Slide", go.transform);
+			Part<UILabel>("Instruction", go.transform);
 			TutorialController tutorial = go.AddComponent<TutorialController>();
 			go.SetActive(true);
 			for (int i = 1; i <= 5; i++)
@@ -106,22 +48,9 @@ namespace BrakeToWin.Tests
 		/// <summary>The profile screen: a slot per profile with the children its GUI update fills.</summary>
 		static ProfileController MakeProfiles()
 		{
-			GameObject go = Make("Profile Panel");
-			go.SetActive(false);
+			GameObject go = Inactive("Profile Panel");
 			go.AddComponent<UIPanel>();
-			Make("Delete Profile Modal", go.transform);
-			foreach (Common.Profiles profile in Enum.GetValues(typeof(Common.Profiles)))
-			{
-				Transform slot = Make(profile.ToString(), go.transform).transform;
-				GameObject button = Make("Profile Button", slot);
-				button.AddComponent<UISprite>();
-				button.AddComponent<UIButton>();
-				Make("Label", button.transform).AddComponent<UILabel>();
-				Transform stats = Make("Stats", slot).transform;
-				Make("Cash Label", stats).AddComponent<UILabel>();
-				Make("XP Label", stats).AddComponent<UILabel>();
-				Make("Delete Button", slot);
-			}
+			MakeProfileSlots(go.transform);
 			ProfileController controller = go.AddComponent<ProfileController>();
 			go.SetActive(true);
 			Frames(1);
@@ -148,7 +77,7 @@ namespace BrakeToWin.Tests
 			Frames(1);
 			LoadProfile();
 			Assert.False(controller.gameObject.activeSelf);
-			SetMenuState(GameSystem.GameMenuState.settings);
+			ChangeMenuState(GameSystem.GameMenuState.settings);
 			Assert.True(controller.gameObject.activeSelf);
 			Assert.Equal(0.75f, controller.MusicVolume.value);
 			Assert.Equal(1f, controller.SFXVolume.value);
@@ -161,14 +90,14 @@ namespace BrakeToWin.Tests
 			Assert.Equal(0.9f, controller.SFXVolume.value, 4);
 			foreach (AudioSource effects in new[] { sources[1], sources[2], sources[3], sources[4] })
 				Assert.Equal(0.9f, effects.volume, 4);
-			SetMenuState(GameSystem.GameMenuState.mainMenu);
+			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
 			Assert.False(controller.gameObject.activeSelf);
 
 			LoadProfile(Common.Profiles.profileTwo);
-			SetMenuState(GameSystem.GameMenuState.settings);
+			ChangeMenuState(GameSystem.GameMenuState.settings);
 			Assert.Equal(0.75f, controller.MusicVolume.value);
 			LoadProfile();
-			SetMenuState(GameSystem.GameMenuState.settings);
+			ChangeMenuState(GameSystem.GameMenuState.settings);
 			Assert.Equal(0.4f, controller.MusicVolume.value);
 			Assert.Equal(0.9f, controller.SFXVolume.value, 4);
 		}
@@ -218,8 +147,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void ToggleSoundFXFollowsTheBroadcast()
 		{
-			GameObject go = Make("Ambience");
-			go.SetActive(false);
+			GameObject go = Inactive("Ambience");
 			AudioSource source = go.AddComponent<AudioSource>();
 			go.AddComponent<ToggleSoundFX>();
 			go.SetActive(true);
@@ -236,7 +164,7 @@ namespace BrakeToWin.Tests
 		public void TutorialStepsThroughItsSlidesAndClosesToTheMainMenu()
 		{
 			TutorialController tutorial = MakeTutorial();
-			SetMenuState(GameSystem.GameMenuState.tutorial);
+			ChangeMenuState(GameSystem.GameMenuState.tutorial);
 			Assert.True(tutorial.gameObject.activeSelf);
 			Assert.True(tutorial.transform.Find("Quad").gameObject.activeSelf);
 			Assert.Equal(1f, tutorial.GetComponent<UIPanel>().alpha);
@@ -430,16 +358,15 @@ namespace BrakeToWin.Tests
 		public void CarSoundsAreMutedOutsideTheRace(bool racing)
 		{
 			AudioSource[] sources = MakeSoundContainer();
-			SetMenuState(racing ? GameSystem.GameMenuState.pauseMenu : GameSystem.GameMenuState.race);
-			SetMenuState(racing ? GameSystem.GameMenuState.race : GameSystem.GameMenuState.pauseMenu);
+			ChangeMenuState(racing ? GameSystem.GameMenuState.pauseMenu : GameSystem.GameMenuState.race);
+			ChangeMenuState(racing ? GameSystem.GameMenuState.race : GameSystem.GameMenuState.pauseMenu);
 			for (int i = 1; i <= 3; i++) Assert.Equal(!racing, sources[i].mute);
 		}
 
 		[Fact]
 		public void SimpleMusicSystemPlaysWhatItsMessagesSay()
 		{
-			GameObject go = Make("Music");
-			go.SetActive(false);
+			GameObject go = Inactive("Music");
 			AudioSource source = go.AddComponent<AudioSource>();
 			SimpleMusicSystem music = go.AddComponent<SimpleMusicSystem>();
 			music.songs = new[] { Clip("song") };
@@ -468,8 +395,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void CarBoostSoundFollowsTheBoost()
 		{
-			GameObject car = Make("Car");
-			car.SetActive(false);
+			GameObject car = Inactive("Car");
 			CarBoostSound boost = car.AddComponent<CarBoostSound>();
 			boost.boostSound = car.AddComponent<AudioSource>();
 			car.SetActive(true);

@@ -12,17 +12,15 @@ namespace BrakeToWin.Tests
 		{
 			GameObject kept = Make("Context");
 			Object.DontDestroyOnLoad(kept);
-			GameObject splash = Make("Splash");
-			splash.SetActive(false);
-			UISprite text = Make("Logo-Text", splash.transform).AddComponent<UISprite>();
+			GameObject splash = Inactive("Splash");
+			UISprite text = Part<UISprite>("Logo-Text", splash.transform);
 			text.transform.localPosition = new Vector3(-800, 0, 0);
-			UISprite cog = Make("Logo-Cog", splash.transform).AddComponent<UISprite>();
+			UISprite cog = Part<UISprite>("Logo-Cog", splash.transform);
 			splash.AddComponent<SplashController>();
 			splash.SetActive(true);
 
 			Seconds(1.2f);
-			GameSystem game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
-			Assert.Equal(GameSystem.GameMenuState.preProfile, game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.preProfile, Game.CurrentMenuState);
 			Assert.Equal(new Vector3(0.5f, 0.5f, 0.5f), cog.transform.localScale);
 			Seconds(0.3f);
 			Assert.Equal(Vector3.zero, text.transform.localPosition);

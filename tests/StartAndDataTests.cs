@@ -12,16 +12,10 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void BootKeepsContextAndDrivesTheUpdateTick()
 		{
-			GameObject root = Make("ContextLauncher");
-			root.SetActive(false);
-			LaunchContextBehaviour launcher = root.AddComponent<LaunchContextBehaviour>();
-			GoogleAnalyticsV3 analytics = root.AddComponent<GoogleAnalyticsV3>();
-			root.AddComponent<BTWGA>().googleAnalytics = analytics;
-			root.SetActive(true);
+			LaunchContextBehaviour launcher = MakeLauncher(true);
 
-			MessageSystem messages = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 			int ticks = 0;
-			messages.UpdateTick += (sender, e) => ticks++;
+			Messages.UpdateTick += (sender, e) => ticks++;
 			Frames(3);
 
 			Assert.Equal(30, Application.targetFrameRate);
@@ -29,7 +23,7 @@ namespace BrakeToWin.Tests
 			Assert.Equal(3, ticks);
 			CoroutineController coroutines = ModelLocator.GetModelInstance<CoroutineController>() as CoroutineController;
 			Assert.Same(launcher, coroutines.coroutineController);
-			Assert.NotNull(ModelLocator.GetModelInstance<GameSystem>());
+			Assert.NotNull(Game);
 
 			Application.LoadLevel(Common.MENU_SCENE_NAME);
 			Frames(1);
@@ -41,7 +35,7 @@ namespace BrakeToWin.Tests
 		[Fact]
 		public void GameSystemIsBuiltFromTheResources()
 		{
-			GameSystem game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
+			GameSystem game = Game;
 
 			List<CarDataModel> cars = game.GetAllExistingCarsAsAList();
 			Assert.Equal(Enum.GetValues(typeof(Common.CarType)).Length, cars.Count);

@@ -16,7 +16,7 @@ namespace UnityEngine
 	public class AndroidJavaObject
 	{
 		/// <summary>Always refuses: a bool check answers true (installation not valid), anything else default(T).</summary>
-		public T CallStatic<T>(string methodName, params object[] args)
+		public T CallStatic<T>(string methodName)
 		{
 			if (typeof(T) == typeof(bool)) return (T)(object)true;
 			return default(T);

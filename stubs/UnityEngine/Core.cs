@@ -84,14 +84,8 @@ namespace UnityEngine
 		/// <summary>Removes the object at the end of the frame.</summary>
 		public static void Destroy(Object obj)
 		{
-			Destroy(obj, 0f);
-		}
-
-		/// <summary>Removes the object at the end of the first frame at least t seconds from now.</summary>
-		public static void Destroy(Object obj, float t)
-		{
 			if (IsNull(obj)) return;
-			Engine.ScheduleDestroy(obj, t);
+			Engine.ScheduleDestroy(obj);
 		}
 
 		/// <summary>Keeps the object's root (a component's: its object's root) through level loads.</summary>
@@ -101,11 +95,6 @@ namespace UnityEngine
 			if (ReferenceEquals(go, null) && target is Component) go = ((Component)target).gameObject;
 			if (IsNull(go)) return;
 			go.transform.root.gameObject.m_keep = true;
-		}
-
-		public static Object Instantiate(Object original)
-		{
-			return Engine.Clone(original, false, default(Vector3), default(Quaternion));
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -120,13 +109,8 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			Object[] found = FindObjectsOfType(type);
-			return found.Length > 0 ? found[0] : null;
+			Object[] found = FindObjectsOfType(typeof(T));
+			return found.Length > 0 ? (T)found[0] : null;
 		}
 
 		/// <summary>
@@ -157,10 +141,6 @@ namespace UnityEngine
 		internal bool m_isAsset;
 		internal bool m_keep;
 		string m_tag = "Untagged";
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name)
 		{
@@ -210,9 +190,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public T AddComponent<T>() where T : Component
 		{
@@ -240,13 +217,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_components)
-				if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
-			return null;
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> found = new List<T>();
@@ -255,28 +225,21 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		/// <summary>The first on this object or below it, depth first, among active objects.</summary>
-		public T GetComponentInChildren<T>(bool includeInactive = false)
-		{
-			T[] found = GetComponentsInChildren<T>(includeInactive);
-			return found.Length > 0 ? found[0] : default(T);
-		}
-
-		/// <summary>Those on this object and below it, depth first; inactive objects only when asked.</summary>
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+		/// <summary>Those on this object and below it, depth first, among active objects.</summary>
+		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> found = new List<T>();
-			CollectInChildren(this, includeInactive, found);
+			CollectInChildren(this, found);
 			return found.ToArray();
 		}
 
-		static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> found)
+		static void CollectInChildren<T>(GameObject go, List<T> found)
 		{
-			if (!includeInactive && !go.ActiveChain) return;
+			if (!go.ActiveChain) return;
 			foreach (Component c in go.m_components)
 				if (!c.m_destroyed && c is T) found.Add((T)(object)c);
 			foreach (Transform child in go.m_transform.m_children)
-				CollectInChildren(child.gameObject, includeInactive, found);
+				CollectInChildren(child.gameObject, found);
 		}
 
 		/// <summary>Calls the named method on every MonoBehaviour of this object, whatever its visibility.</summary>
@@ -381,29 +344,14 @@ namespace UnityEngine
 			return ReferenceEquals(m_gameObject, null) ? default(T) : m_gameObject.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return ReferenceEquals(m_gameObject, null) ? null : m_gameObject.GetComponent(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return ReferenceEquals(m_gameObject, null) ? new T[0] : m_gameObject.GetComponents<T>();
 		}
 
-		public T GetComponentInChildren<T>(bool includeInactive = false)
+		public T[] GetComponentsInChildren<T>()
 		{
-			return ReferenceEquals(m_gameObject, null) ? default(T) : m_gameObject.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			return ReferenceEquals(m_gameObject, null) ? new T[0] : m_gameObject.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public void SendMessage(string methodName)
-		{
-			m_gameObject.SendMessage(methodName);
+			return ReferenceEquals(m_gameObject, null) ? new T[0] : m_gameObject.GetComponentsInChildren<T>();
 		}
 
 		public void SendMessage(string methodName, object value)

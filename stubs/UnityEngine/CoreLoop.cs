@@ -26,11 +26,6 @@ namespace UnityEngine
 			Engine.AddInvoke(this, methodName, time, repeatRate, true);
 		}
 
-		public void CancelInvoke()
-		{
-			Engine.CancelInvokes(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			if (methodName != null) Engine.CancelInvokes(this, methodName);
@@ -80,23 +75,14 @@ namespace UnityEngine
 			if (methodName != null) Engine.StopCoroutines(this, null, methodName);
 		}
 
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null, null);
-		}
-
 		public static void print(object message)
 		{
 			Debug.Log(message);
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
 	/// <summary>Resumes the coroutine once this many seconds of game time (Time.time) have passed.</summary>
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float m_seconds;
 
@@ -107,7 +93,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>Resumes the coroutine at the end of the frame, after LateUpdate.</summary>
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
 	}
 
@@ -115,7 +101,7 @@ namespace UnityEngine
 	/// A piece of work that finishes on a later frame; a coroutine that yields it resumes once isDone.
 	/// Subclasses set isDone and progress, or override them.
 	/// </summary>
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		public virtual bool isDone { get; protected set; }
 
@@ -123,7 +109,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>A running coroutine; yield it from another coroutine to wait until it ends.</summary>
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		enum Wait
 		{
@@ -368,12 +354,6 @@ namespace UnityEngine
 			internal bool cancelled;
 		}
 
-		sealed class PendingDestroy
-		{
-			internal Object target;
-			internal double due;
-		}
-
 		/// <summary>Every live game object of the scene (not assets), in creation order.</summary>
 		internal static readonly List<GameObject> s_gameObjects = new List<GameObject>();
 		/// <summary>Every live MonoBehaviour, in the order they were added.</summary>
@@ -381,7 +361,7 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> s_pendingStarts = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 		static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
-		static readonly List<PendingDestroy> s_pendingDestroys = new List<PendingDestroy>();
+		static readonly List<Object> s_pendingDestroys = new List<Object>();
 		static readonly List<LevelLoadOperation> s_levelLoads = new List<LevelLoadOperation>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_messages = new Dictionary<(Type, string), MethodInfo>();
 
@@ -686,29 +666,17 @@ namespace UnityEngine
 
 		// ---- Destruction ----
 
-		internal static void ScheduleDestroy(Object obj, float delay)
+		internal static void ScheduleDestroy(Object obj)
 		{
-			PendingDestroy p = new PendingDestroy();
-			p.target = obj;
-			p.due = Time.s_time + delay;
-			s_pendingDestroys.Add(p);
+			s_pendingDestroys.Add(obj);
 		}
 
 		internal static void ProcessDestroys()
 		{
-			for (int round = 0; round < 100; round++)
+			for (int round = 0; round < 100 && s_pendingDestroys.Count > 0; round++)
 			{
-				List<Object> due = new List<Object>();
-				for (int i = 0; i < s_pendingDestroys.Count; i++)
-				{
-					if (s_pendingDestroys[i].due <= Time.s_time + TimeEpsilon)
-					{
-						due.Add(s_pendingDestroys[i].target);
-						s_pendingDestroys.RemoveAt(i);
-						i--;
-					}
-				}
-				if (due.Count == 0) return;
+				Object[] due = s_pendingDestroys.ToArray();
+				s_pendingDestroys.Clear();
 				foreach (Object obj in due) DestroyNow(obj);
 			}
 		}

@@ -197,26 +197,11 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None,
-		Backspace,
-		Tab,
-		Return,
-		Escape,
 		Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow,
-		DownArrow,
-		RightArrow,
-		LeftArrow,
-		RightShift,
-		LeftShift,
+		L,
+		X,
 		RightControl,
-		LeftControl,
-		RightAlt,
-		LeftAlt,
-		Mouse0,
-		Mouse1
+		LeftControl
 	}
 
 	/// <summary>Keys and mouse as a host or a test sets them; nothing is read from a device.</summary>
@@ -224,14 +209,10 @@ namespace UnityEngine
 	{
 		static readonly HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> s_held = new HashSet<KeyCode>();
 
 		public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
 
 		public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
-
-		/// <summary>Held from SetKeyDown until SetKeyUp.</summary>
-		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
 
 		/// <summary>Settable (stand-in only): where the host or a test puts the mouse.</summary>
 		public static Vector3 mousePosition { get; set; }
@@ -240,14 +221,12 @@ namespace UnityEngine
 		public static void SetKeyDown(KeyCode key)
 		{
 			s_down.Add(key);
-			s_held.Add(key);
 		}
 
 		/// <summary>Stand-in only: the key comes up; GetKeyUp is true until the end of the next frame.</summary>
 		public static void SetKeyUp(KeyCode key)
 		{
 			s_up.Add(key);
-			s_held.Remove(key);
 		}
 
 		internal static void EndFrame()
@@ -259,7 +238,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			EndFrame();
-			s_held.Clear();
 			mousePosition = Vector3.zero;
 		}
 	}
@@ -327,16 +305,12 @@ namespace UnityEngine
 		static string s_folder;
 		static readonly Dictionary<string, float> s_floats = new Dictionary<string, float>();
 
+		/// <summary>The value kept under the key, else 0.</summary>
 		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
-		public static float GetFloat(string key, float defaultValue)
 		{
 			Load();
 			float value;
-			return s_floats.TryGetValue(key, out value) ? value : defaultValue;
+			return s_floats.TryGetValue(key, out value) ? value : 0f;
 		}
 
 		public static void SetFloat(string key, float value)
@@ -415,13 +389,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 }

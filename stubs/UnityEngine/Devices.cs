@@ -48,17 +48,15 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		float? m_aspect;
 		Rect? m_pixelRect;
 
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
+		public float fieldOfView { get; } = 60f;
+		public float nearClipPlane { get; } = 0.3f;
 
-		/// <summary>Width over height: the screen's until set.</summary>
+		/// <summary>Width over height: the screen's.</summary>
 		public float aspect
 		{
-			get { return m_aspect ?? (float)Screen.width / Screen.height; }
-			set { m_aspect = value; }
+			get { return (float)Screen.width / Screen.height; }
 		}
 
 		/// <summary>The part of the screen drawn on: the whole screen until set.</summary>
@@ -124,7 +122,6 @@ namespace UnityEngine
 				m_textures.TryGetValue("_MainTex", out texture);
 				return texture;
 			}
-			set { m_textures["_MainTex"] = value; }
 		}
 	}
 
@@ -217,10 +214,10 @@ namespace UnityEngine
 
 	public class WheelCollider : Collider
 	{
-		public Vector3 center { get; set; }
+		public Vector3 center { get; }
 		public float radius { get; set; }
-		public float rpm { get; set; }
-		public float steerAngle { get; set; }
+		public float rpm { get; }
+		public float steerAngle { get; }
 		public float suspensionDistance { get; set; }
 
 		/// <summary>
@@ -240,7 +237,7 @@ namespace UnityEngine
 	public struct WheelHit
 	{
 		public Collider collider { get; set; }
-		public float forwardSlip { get; set; }
+		public float forwardSlip { get; }
 		public float sidewaysSlip { get; set; }
 		public Vector3 normal { get; set; }
 		public Vector3 point { get; set; }
@@ -248,9 +245,9 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Collider collider { get; set; }
-		public float distance { get; set; }
-		public Vector3 point { get; set; }
+		public Collider collider { get; }
+		public float distance { get; }
+		public Vector3 point { get; }
 	}
 
 	/// <summary>What OnCollisionEnter receives; a host or a test that sends the message builds it.</summary>
@@ -360,7 +357,7 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public int fontSize { get; set; }
-		public GUIStyleState normal { get; set; } = new GUIStyleState();
+		public GUIStyleState normal { get; } = new GUIStyleState();
 	}
 
 	public static class GUI
@@ -380,12 +377,12 @@ namespace UnityEngine
 	// ---- Asset bundles and their download ----
 
 	/// <summary>
-	/// The download cache: bundles fetched by WWW.LoadFromCacheOrDownload, kept in memory by URL
-	/// and version.
+	/// The download cache: the URL and version of each bundle fetched by WWW.LoadFromCacheOrDownload,
+	/// kept in memory.
 	/// </summary>
 	public static class Caching
 	{
-		static readonly Dictionary<string, byte[]> s_stored = new Dictionary<string, byte[]>();
+		static readonly HashSet<string> s_stored = new HashSet<string>();
 
 		public static bool ready { get { return true; } }
 
@@ -395,16 +392,14 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static byte[] Find(string url, int version)
+		internal static bool Has(string url, int version)
 		{
-			byte[] bytes;
-			lock (s_stored) s_stored.TryGetValue(version + " " + url, out bytes);
-			return bytes;
+			lock (s_stored) return s_stored.Contains(version + " " + url);
 		}
 
-		internal static void Store(string url, int version, byte[] bytes)
+		internal static void Store(string url, int version)
 		{
-			lock (s_stored) s_stored[version + " " + url] = bytes;
+			lock (s_stored) s_stored.Add(version + " " + url);
 		}
 	}
 
@@ -418,7 +413,6 @@ namespace UnityEngine
 		volatile bool m_isDone;
 		volatile float m_progress;
 		volatile string m_error;
-		volatile byte[] m_bytes;
 		AssetBundle m_assetBundle;
 
 		/// <summary>
@@ -428,9 +422,8 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			WWW www = new WWW();
-			byte[] cached = Caching.Find(url, version);
-			if (cached != null)
-				www.Finish(cached, null);
+			if (Caching.Has(url, version))
+				www.Finish(null);
 			else
 				Task.Run(() => www.Download(url, version));
 			return www;
@@ -444,35 +437,33 @@ namespace UnityEngine
 				{
 					if (!response.IsSuccessStatusCode)
 					{
-						Finish(null, (int)response.StatusCode + " " + response.ReasonPhrase);
+						Finish((int)response.StatusCode + " " + response.ReasonPhrase);
 						return;
 					}
 					long? total = response.Content.Headers.ContentLength;
 					using (Stream stream = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
-					using (MemoryStream received = new MemoryStream())
 					{
 						byte[] buffer = new byte[81920];
+						long received = 0;
 						int read;
 						while ((read = await stream.ReadAsync(buffer, 0, buffer.Length).ConfigureAwait(false)) > 0)
 						{
-							received.Write(buffer, 0, read);
-							if (total > 0) m_progress = Math.Min(1f, (float)received.Length / total.Value);
+							received += read;
+							if (total > 0) m_progress = Math.Min(1f, (float)received / total.Value);
 						}
-						byte[] bytes = received.ToArray();
-						Caching.Store(url, version, bytes);
-						Finish(bytes, null);
+						Caching.Store(url, version);
+						Finish(null);
 					}
 				}
 			}
 			catch (Exception e)
 			{
-				Finish(null, e.Message);
+				Finish(e.Message);
 			}
 		}
 
-		void Finish(byte[] bytes, string error)
+		void Finish(string error)
 		{
-			m_bytes = bytes;
 			m_error = error;
 			m_progress = 1f;
 			m_isDone = true;
@@ -486,17 +477,14 @@ namespace UnityEngine
 		/// <summary>Null while downloading and on success; the failure or the HTTP status otherwise.</summary>
 		public string error { get { return m_error; } }
 
-		/// <summary>The downloaded bytes once done without error, else null.</summary>
-		public byte[] bytes { get { return m_bytes; } }
-
-		/// <summary>A bundle over the downloaded bytes once done without error, else null.</summary>
+		/// <summary>A bundle for the download once done without error, else null; none of its assets can be read.</summary>
 		public AssetBundle assetBundle
 		{
 			get
 			{
 				lock (this)
 				{
-					if (m_assetBundle == null && m_isDone && m_error == null) m_assetBundle = new AssetBundle(m_bytes);
+					if (m_assetBundle == null && m_isDone && m_error == null) m_assetBundle = new AssetBundle();
 					return m_assetBundle;
 				}
 			}
@@ -504,23 +492,16 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The engine's own bundle format is not read: a bundle holds the bytes it was made from and the
-	/// assets a host or a test adds to it by name.
+	/// The engine's own bundle format is not read: a bundle holds only the assets a host or a test
+	/// adds to it by name.
 	/// </summary>
 	public class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
-		readonly byte[] m_bytes;
 
 		/// <summary>Stand-in only: an empty bundle.</summary>
 		public AssetBundle()
 		{
-		}
-
-		/// <summary>Stand-in only: a bundle over downloaded bytes; none of its assets can be read.</summary>
-		public AssetBundle(byte[] bytes)
-		{
-			m_bytes = bytes;
 		}
 
 		/// <summary>Stand-in only: puts an asset in the bundle under a name.</summary>

@@ -81,18 +81,15 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>x and z are never read, so they are not kept.</summary>
 	public struct Vector4
 	{
-		public float x;
 		public float y;
-		public float z;
 		public float w;
 
 		public Vector4(float x, float y, float z, float w)
 		{
-			this.x = x;
 			this.y = y;
-			this.z = z;
 			this.w = w;
 		}
 	}
@@ -308,7 +305,7 @@ namespace UnityEngine
 			return value;
 		}
 
-		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+		internal static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
 		/// <summary>From a to b; t is clamped to 0..1.</summary>
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }

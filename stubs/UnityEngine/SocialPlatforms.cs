@@ -38,8 +38,8 @@ namespace UnityEngine.SocialPlatforms
 	/// <summary>The ranks to load: count entries from rank from (ranks start at 1).</summary>
 	public struct Range
 	{
-		public int from;
-		public int count;
+		internal int from;
+		internal int count;
 
 		public Range(int fromValue, int valueCount)
 		{
