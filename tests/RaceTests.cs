@@ -209,6 +209,41 @@ namespace BrakeToWin.Tests
 			Assert.Equal("Opponent2", panel.opponentIconSprite.spriteName);
 		}
 
+		/// <summary>TrackSelectGUI with a track card as its scene holds it: shown on trackSelect, cards unlocked, a card plays.</summary>
+		[Fact]
+		public void TrackSelectShowsUnlocksAndPlaysItsTracks()
+		{
+			Boot();
+			GameObject go = Inactive("Track Select");
+			UIPanel panel = go.AddComponent<UIPanel>();
+			TrackSelectGUI select = go.AddComponent<TrackSelectGUI>();
+			select.grid = Part<UIGrid>("Grid", go.transform);
+			select.springPanel = go.AddComponent<SpringPanel>();
+			select.centerOnChild = go.AddComponent<UICenterOnChild>();
+			Transform card = Make("Track Card", select.grid.transform).transform;
+			TrackGUIItem item = card.gameObject.AddComponent<TrackGUIItem>();
+			item.playTrackButton = Part<UIButton>("Play", card);
+			item.unlockMessage = item.bestRaceLabel = item.bestRaceResult = item.bestLapLabel = item.bestLapResult
+				= item.challengeProgress = item.careerProgress = Part<UILabel>("Labels", card);
+			item.unlockIcon = Part<UISprite>("Lock", card);
+			go.SetActive(true);
+			item.lockTrack();
+			Frames(2);
+			Assert.Equal(0f, panel.alpha);
+
+			ChangeMenuState(GameSystem.GameMenuState.trackSelect);
+			Send(Common.TRACKS_UNLOCKED, true);
+			Seconds(0.5f);
+
+			Assert.Equal(1f, panel.alpha);
+			Near(Vector3.zero, select.grid.transform.localPosition);
+			Assert.True(item.playTrackButton.isEnabled);
+			Assert.Equal(0f, item.unlockIcon.alpha);
+			item.PlayTrack();
+			Assert.Equal(GameSystem.GameMenuState.loadingForward, Game.CurrentMenuState);
+			Assert.Equal(GameSystem.GameMenuState.loadingForward, Sent(heard, Common.MENU_STATE_CHANGE)[1]);
+		}
+
 		// ---- Job 11 ----
 
 		[Fact]
