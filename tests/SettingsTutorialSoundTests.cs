@@ -96,10 +96,14 @@ namespace BrakeToWin.Tests
 			LoadProfile(Common.Profiles.profileTwo);
 			ChangeMenuState(GameSystem.GameMenuState.settings);
 			Assert.Equal(0.75f, controller.MusicVolume.value);
+			Assert.Equal(1f, sources[1].volume);
 			LoadProfile();
 			ChangeMenuState(GameSystem.GameMenuState.settings);
 			Assert.Equal(0.4f, controller.MusicVolume.value);
 			Assert.Equal(0.9f, controller.SFXVolume.value, 4);
+			// The car, boost and skid sources start at the profile's saved effects level.
+			foreach (AudioSource effects in new[] { sources[1], sources[2], sources[3] })
+				Assert.Equal(0.9f, effects.volume, 4);
 		}
 
 		[Theory]

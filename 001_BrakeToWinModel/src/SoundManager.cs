@@ -146,13 +146,14 @@ public class SoundManager : System.IDisposable
     }
     /// <summary>
     /// Volumes are read from settings before the menu list starts, so its first fade-in aims at the
-    /// saved music level.
+    /// saved music level; the effects sources take the saved effects level at once.
     /// </summary>
     private void StartMusic()
     {
         GameSettingsManager settings = ModelLocator.GetModelInstance<GameSettingsManager>() as GameSettingsManager;
         m_defaultMaster = settings.GetMusicVolume();
         m_defaultSoundFX = settings.GetSoundFXVolume();
+        m_audioSourceFX.volume = m_audioSourceBoost.volume = m_audioSourceCar.volume = m_audioSourceSkid.volume = m_defaultSoundFX;
         PlayMenuList();
     }
 
