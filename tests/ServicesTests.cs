@@ -260,6 +260,31 @@ namespace BrakeToWin.Tests
 		}
 
 		[Fact]
+		public void PreloadLoadsEveryAssetOfTheTableOfContents()
+		{
+			Boot();
+			BundleTOC toc = new BundleTOC();
+			toc.TOC = new[] { "Engine", "Skid" };
+			AssetBundle bundle = new AssetBundle();
+			bundle.Add(StreamingSystem.TOC_FILENAME_DEFAULT, toc);
+			AudioClip engine = new AudioClip(), skid = new AudioClip();
+			bundle.Add("Engine", engine);
+			bundle.Add("Skid", skid);
+			using (Server server = new Server(200, new byte[16]))
+			{
+				WWW.Serve(server.url, bundle);
+				server.release.Set();
+				(ModelLocator.GetModelInstance<StreamingSystem>() as StreamingSystem).PreLoadNextScene(server.url);
+				Assert.True(RunUntil(() => Sent(heard, StreamingSystem.ASSET_LOAD_COMPLETE).Count >= 2));
+			}
+			int ticks = 0;
+			(ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem).UpdateTick += (s, e) => ticks++;
+			Frames(3);
+			Assert.Equal(new object[] { engine, skid }, Sent(heard, StreamingSystem.ASSET_LOAD_COMPLETE));
+			Assert.Equal(3, ticks);
+		}
+
+		[Fact]
 		public void FailedDownloadThrowsFromTheTick()
 		{
 			exceptionsExpected = true;

@@ -409,7 +409,9 @@ namespace UnityEngine
 	public class WWW
 	{
 		static readonly HttpClient s_client = new HttpClient();
+		static readonly Dictionary<string, AssetBundle> s_served = new Dictionary<string, AssetBundle>();
 
+		string m_url;
 		volatile bool m_isDone;
 		volatile float m_progress;
 		volatile string m_error;
@@ -422,6 +424,7 @@ namespace UnityEngine
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			WWW www = new WWW();
+			www.m_url = url;
 			if (Caching.Has(url, version))
 				www.Finish(null);
 			else
@@ -477,14 +480,25 @@ namespace UnityEngine
 		/// <summary>Null while downloading and on success; the failure or the HTTP status otherwise.</summary>
 		public string error { get { return m_error; } }
 
-		/// <summary>A bundle for the download once done without error, else null; none of its assets can be read.</summary>
+		/// <summary>Stand-in only: the bundle that a download of url gives; the bytes are still fetched over HTTP.</summary>
+		public static void Serve(string url, AssetBundle bundle)
+		{
+			lock (s_served) s_served[url] = bundle;
+		}
+
+		/// <summary>A bundle for the download once done without error, else null: the one served for its URL, or an empty one.</summary>
 		public AssetBundle assetBundle
 		{
 			get
 			{
 				lock (this)
 				{
-					if (m_assetBundle == null && m_isDone && m_error == null) m_assetBundle = new AssetBundle();
+					if (m_assetBundle == null && m_isDone && m_error == null)
+					{
+						AssetBundle served;
+						lock (s_served) s_served.TryGetValue(m_url, out served);
+						m_assetBundle = served ?? new AssetBundle();
+					}
 					return m_assetBundle;
 				}
 			}

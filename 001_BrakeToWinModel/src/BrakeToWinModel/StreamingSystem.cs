@@ -46,14 +46,13 @@ namespace BrakeToWinModel
 		{
 			AssetDownLoader loader = sender as AssetDownLoader;
 
-			//fire up the asset loader
-			AssetLoader assetLoader = new AssetLoader();
-			assetLoader.AssetLoaded += new EventHandler(loader_AssetLoaded);
-
-			//preload all assets in the TOC
+			//preload all assets in the TOC, one asset loader each
 			if(loader.TableOfContents !=null){
-				foreach (string ass in loader.TableOfContents)
+				foreach (string ass in loader.TableOfContents){
+					AssetLoader assetLoader = new AssetLoader();
+					assetLoader.AssetLoaded += new EventHandler(loader_AssetLoaded);
 					assetLoader.Load(ass, loader.Bundle);
+				}
 			}
 
 		}
