@@ -78,8 +78,8 @@ namespace BrakeToWin.Tests
 			Assert.Contains(heard, m => m.token == Common.GHOST_PATH_GENERATED);
 			Near(new Vector3(-2, 0, -4), ghost.transform.position);
 			List<GhostModel> samples = ghost.GetGhostData();
-			Assert.Equal(5, samples.Count);
-			Assert.Equal(Game.CurrentRace.opponentGhostTime, samples[4].GetTime(), 3);
+			Assert.Equal(16, samples.Count);
+			Assert.Equal(Game.CurrentRace.opponentGhostTime, samples[15].GetTime(), 3);
 
 			StartFirstLap();
 			LapTimes.SetLapTime((samples[1].GetTime() + samples[2].GetTime()) / 2f);
@@ -88,6 +88,33 @@ namespace BrakeToWin.Tests
 			Near(new Vector3(25, 0, 50), ghost.transform.position);
 			Assert.Equal(135f, ghost.transform.eulerAngles.y, 0);
 			Assert.Equal(0.25f * 0.3333f, manager.GetActiveProcentageOnPath(), 2);
+		}
+
+		/// <summary>The recording is the opponent's whole race: three laps, each passing the start, and the progress bar ends full.</summary>
+		[Fact]
+		public void GhostDrivesThreeLapsInTheOpponentsTime()
+		{
+			GhostManager manager = GhostScene();
+			Send(Common.GAME_MODE_SET);
+			Transform ghost = GameObject.Find("GhostCar(Clone)").transform;
+			StartFirstLap();
+			int starts = 0;
+			bool away = false;
+			float progress = 0f;
+			for (float time = 0f; time < Game.CurrentRace.opponentGhostTime; time += 0.1f)
+			{
+				LapTimes.SetLapTime(time);
+				Frames(1);
+				progress = manager.GetActiveProcentageOnPath();
+				if (ghost.position.x > 40f && ghost.position.z > 40f) away = true;
+				if (away && ghost.position.x < 5f && ghost.position.z < 10f)
+				{
+					starts++;
+					away = false;
+				}
+			}
+			Assert.Equal(3, starts);
+			Assert.True(progress > 0.9f, "progress " + progress);
 		}
 
 		[Fact]
@@ -126,7 +153,7 @@ namespace BrakeToWin.Tests
 
 			Assert.Single(GameObject.FindObjectsOfType(typeof(GhostMovement)));
 			Assert.Contains(heard, m => m.token == Common.GHOST_UPDATED && (string)m.message == "Ghost_Race2");
-			Assert.Equal(Game.CurrentRace.opponentGhostTime, ghost.GetGhostData()[4].GetTime(), 3);
+			Assert.Equal(Game.CurrentRace.opponentGhostTime, ghost.GetGhostData()[15].GetTime(), 3);
 		}
 
 		[Fact]
