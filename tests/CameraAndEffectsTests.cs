@@ -267,10 +267,15 @@ namespace BrakeToWin.Tests
 			GameObject panel = Make("Panel");
 			UIAnchor anchor = Part<UIAnchor>("Anchor", panel.transform);
 			UIStretch stretch = Part<UIStretch>("Body/Background", panel.transform);
+			UIAnchor hiddenAnchor = Part<UIAnchor>("Hidden", panel.transform);
+			UIStretch hiddenStretch = Part<UIStretch>("Hidden", panel.transform);
+			hiddenAnchor.gameObject.SetActive(false);
 
 			GUIUtils.TurnOffExpensiveScripts(panel.transform);
 			Assert.False(anchor.enabled);
 			Assert.False(stretch.enabled);
+			Assert.False(hiddenAnchor.enabled);
+			Assert.False(hiddenStretch.enabled);
 		}
 	}
 }

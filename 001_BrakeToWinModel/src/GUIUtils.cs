@@ -8,8 +8,8 @@ public static class GUIUtils
     /// </summary>
     public static void TurnOffExpensiveScripts(Transform theTransform)
     {
-        var anchors = theTransform.GetComponentsInChildren<UIAnchor>();
-        var stretches = theTransform.GetComponentsInChildren<UIStretch>();
+        var anchors = theTransform.GetComponentsInChildren<UIAnchor>(true);
+        var stretches = theTransform.GetComponentsInChildren<UIStretch>(true);
 
         for (int i = 0; i < anchors.Length; i++)
         {

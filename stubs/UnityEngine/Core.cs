@@ -225,21 +225,21 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		/// <summary>Those on this object and below it, depth first, among active objects.</summary>
-		public T[] GetComponentsInChildren<T>()
+		/// <summary>Those on this object and below it, depth first, among active objects unless inactive ones are asked for too.</summary>
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> found = new List<T>();
-			CollectInChildren(this, found);
+			CollectInChildren(this, found, includeInactive);
 			return found.ToArray();
 		}
 
-		static void CollectInChildren<T>(GameObject go, List<T> found)
+		static void CollectInChildren<T>(GameObject go, List<T> found, bool includeInactive)
 		{
-			if (!go.ActiveChain) return;
+			if (!includeInactive && !go.ActiveChain) return;
 			foreach (Component c in go.m_components)
 				if (!c.m_destroyed && c is T) found.Add((T)(object)c);
 			foreach (Transform child in go.m_transform.m_children)
-				CollectInChildren(child.gameObject, found);
+				CollectInChildren(child.gameObject, found, includeInactive);
 		}
 
 		/// <summary>Calls the named method on every MonoBehaviour of this object, whatever its visibility.</summary>
@@ -349,9 +349,9 @@ namespace UnityEngine
 			return ReferenceEquals(m_gameObject, null) ? new T[0] : m_gameObject.GetComponents<T>();
 		}
 
-		public T[] GetComponentsInChildren<T>()
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
-			return ReferenceEquals(m_gameObject, null) ? new T[0] : m_gameObject.GetComponentsInChildren<T>();
+			return ReferenceEquals(m_gameObject, null) ? new T[0] : m_gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
 
 		public void SendMessage(string methodName, object value)
