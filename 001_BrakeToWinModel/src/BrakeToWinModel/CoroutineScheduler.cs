@@ -6,7 +6,7 @@ namespace BrakeToWinModel
 {
 	/// <summary>
 	/// Runs coroutines outside any MonoBehaviour. The owner calls UpdateAllCoroutines once per
-	/// tick. A fiber may yield null (next frame), a number of seconds, another IEnumerator (run as
+	/// tick. A fiber may yield null (next frame), a float of seconds, another IEnumerator (run as
 	/// its own coroutine and waited for) or an IYieldWrapper (waited for until finished).
 	/// </summary>
 	public class CoroutineScheduler
@@ -76,12 +76,8 @@ namespace BrakeToWinModel
 			}
 
 			object yielded = coroutine.fiber.Current;
-			if (yielded is int) {
-				coroutine.waitForTime = currentTime + (int)yielded;
-			} else if (yielded is float) {
+			if (yielded is float) {
 				coroutine.waitForTime = currentTime + (float)yielded;
-			} else if (yielded is double) {
-				coroutine.waitForTime = currentTime + (float)(double)yielded;
 			} else if (yielded is IEnumerator) {
 				coroutine.waitForCoroutine = StartCoroutine ((IEnumerator)yielded);
 			} else if (yielded is IYieldWrapper) {
