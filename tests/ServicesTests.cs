@@ -187,6 +187,20 @@ namespace BrakeToWin.Tests
 			Assert.Contains("category=Car action=Set Color label=" + colour.name + " ", log);
 		}
 
+		[Fact]
+		public void AnalyticsLeftUnattachedOnlyLogsTheError()
+		{
+			GameObject root = Inactive("ContextLauncher");
+			root.AddComponent<LaunchContextBehaviour>();
+			root.AddComponent<BTWGA>();
+			root.SetActive(true);
+			Frames(1);
+			Send(Common.SELECT_PROFILE, Common.Profiles.profileTwo);
+
+			Assert.Contains("Google Analytics Not Attached to Game System", errors.ToString());
+			Assert.DoesNotContain("Exception", errors.ToString());
+		}
+
 		// ---- Job 24: asset bundle download and preload ----
 
 		/// <summary>Serves one answer on 127.0.0.1: the body in two halves, the second once released.</summary>

@@ -49,16 +49,18 @@ public class BTWGA : MonoBehaviour {
                       (!(pluginClass.CallStatic<bool>("checkArrr"))).ToString());
 			// Logs the plugin's static result. The label and value carry its negation and the
 			// custom dimension carries the raw value.
-			m_ga.LogEvent(new EventHitBuilder()
-			              .SetEventCategory("Installation")
-			              .SetEventAction("Valid")
-			              .SetEventLabel((!(pluginClass.CallStatic<bool>("checkArrr"))).ToString())
-			              .SetEventValue(System.Convert.ToInt32(!(pluginClass.CallStatic<bool>("checkArrr"))))
-			              .SetCustomDimension(1, pluginClass.CallStatic<bool>("checkArrr").ToString()));
+			if(m_ga != null)
+				m_ga.LogEvent(new EventHitBuilder()
+				              .SetEventCategory("Installation")
+				              .SetEventAction("Valid")
+				              .SetEventLabel((!(pluginClass.CallStatic<bool>("checkArrr"))).ToString())
+				              .SetEventValue(System.Convert.ToInt32(!(pluginClass.CallStatic<bool>("checkArrr"))))
+				              .SetCustomDimension(1, pluginClass.CallStatic<bool>("checkArrr").ToString()));
         }
 		
-		// Application.genuine is read only when the check is available.
-		if (Application.genuineCheckAvailable)
+		// Application.genuine is read only when the check is available and there is analytics to
+		// log it to.
+		if (m_ga != null && Application.genuineCheckAvailable)
 		{
 			m_ga.LogEvent("Installation", "Genuine Check Available", "true", 0);
 			m_ga.LogEvent(new EventHitBuilder()
@@ -68,7 +70,7 @@ public class BTWGA : MonoBehaviour {
 			              .SetEventValue(System.Convert.ToInt32(Application.genuine))
 			              .SetCustomDimension(1, Application.genuine.ToString()));
 		}
-		else
+		else if (m_ga != null)
 		{
 			m_ga.LogEvent("Installation", "Genuine Check Available", "false", 0);
 		}
@@ -80,8 +82,8 @@ public class BTWGA : MonoBehaviour {
 	{
 		// Messages with a null payload are never logged.
 		if(message.message == null) return;
-		// Events are dropped while analytics is attached but not yet taken over in Awake.
-		if(googleAnalytics != null && m_ga == null) return;
+		// Events are dropped while no analytics object has been taken over in Awake.
+		if(m_ga == null) return;
 		string tempString = string.Empty;
 		
 		if(message.token == Common.MENU_STATE_CHANGE)
