@@ -313,6 +313,45 @@ namespace BrakeToWin.Tests
 		}
 
 		[Fact]
+		public void FailedDownloadThrowsOnlyOnce()
+		{
+			exceptionsExpected = true;
+			Boot();
+			using (Server server = new Server(404, new byte[0]))
+			{
+				server.release.Set();
+				(ModelLocator.GetModelInstance<StreamingSystem>() as StreamingSystem).PreLoadNextScene(server.url);
+				Assert.True(RunUntil(() => errors.ToString().Contains("WWW download had an error:404")));
+			}
+			Frames(3);
+			Assert.Equal(2, errors.ToString().Split("WWW download had an error:404").Length);
+		}
+
+		[Fact]
+		public void SecondPreloadLoadsEachAssetOnce()
+		{
+			Boot();
+			BundleTOC toc = new BundleTOC();
+			toc.TOC = new[] { "Engine" };
+			AssetBundle bundle = new AssetBundle();
+			bundle.Add(StreamingSystem.TOC_FILENAME_DEFAULT, toc);
+			bundle.Add("Engine", new AudioClip());
+			StreamingSystem streamer = ModelLocator.GetModelInstance<StreamingSystem>() as StreamingSystem;
+			for (int preload = 1; preload <= 2; preload++)
+			{
+				using (Server server = new Server(200, new byte[16]))
+				{
+					WWW.Serve(server.url, bundle);
+					server.release.Set();
+					streamer.PreLoadNextScene(server.url);
+					Assert.True(RunUntil(() => Sent(heard, StreamingSystem.ASSET_DOWNLOAD_COMPLETE).Count == preload));
+				}
+			}
+			Frames(3);
+			Assert.Equal(2, Sent(heard, StreamingSystem.ASSET_LOAD_COMPLETE).Count);
+		}
+
+		[Fact]
 		public void AssetLoaderLoadsTheNamedAssetFromABundle()
 		{
 			Boot();

@@ -72,8 +72,9 @@ namespace BrakeToWinModel
 		{
 			MessageSystem messaging = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 
-			// An error throws from inside the tick handler, and the handler stays subscribed.
+			// An error unsubscribes the tick handler and then throws from inside it, once.
 			if (m_www.error != null) {
+				messaging.UpdateTick -= new MessageSystem.TickHandler(messaging_UpdateTick);
 				throw(new Exception("WWW download had an error:" + m_www.error));
 			}
 			

@@ -26,8 +26,8 @@ namespace BrakeToWinModel
 
 		public void PreLoadNextScene(string path){
 			if (!m_AssetDownLoader.LoadingInProgress) {
-				// Adds the handler on every call that passes the check, so repeated preloads
-				// invoke it more than once.
+				// Removes the handler a former preload added, so each download invokes it once.
+				m_AssetDownLoader.AllAssetsDownloaded -= new EventHandler (m_AssetDownLoader_AllAssetsDownloaded);
 				m_AssetDownLoader.AllAssetsDownloaded += new EventHandler (m_AssetDownLoader_AllAssetsDownloaded);
 				Debug.Log (path);
 				// Version 0 is always passed, and the cache has just been cleared, so the bundle
