@@ -146,7 +146,7 @@ namespace BrakeToWin.Tests
 
 			Assert.Single(track.topRanks);
 			Assert.Equal(1, track.topRanks[0].place);
-			Assert.Equal(83f, track.topRanks[0].score);
+			Assert.Equal(83.97f, track.topRanks[0].score);
 			Assert.Single(track.lowRanks);
 		}
 

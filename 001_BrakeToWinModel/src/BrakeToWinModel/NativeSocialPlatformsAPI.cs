@@ -36,6 +36,8 @@ namespace BrakeToWinModel
 
 		//Cache for the leaderboards.
 		Dictionary<Guid, ILeaderboard> m_LeaderboardCache = new Dictionary<Guid, ILeaderboard>();
+		//Cache for the low rank leaderboards, so a top rank load does not reconfigure them.
+		Dictionary<Guid, ILeaderboard> m_LowRanksLeaderboardCache = new Dictionary<Guid, ILeaderboard>();
 
 
 
@@ -52,8 +54,8 @@ namespace BrakeToWinModel
 			{
 				return;
 			}
-			Social.localUser.Authenticate(ProcessAuthentication);
 			m_status = InitialisationStatus.initialising;
+			Social.localUser.Authenticate(ProcessAuthentication);
 				
 		}
 
@@ -84,8 +86,8 @@ namespace BrakeToWinModel
 			//Make sure there is an empty leaderboard available
 			if (!m_LeaderboardCache.ContainsKey(forTrack.modelID))
 			{
-				// Leaderboards are cached per track ID and reused. Top and low rank requests for
-				// one track share this object, and each call overwrites its id and range.
+				// Leaderboards are cached per track ID and reused; low rank requests keep their
+				// own, so each call overwrites only its own id and range.
 				m_LeaderboardCache[forTrack.modelID] = Social.CreateLeaderboard();
 			}
 			ILeaderboard cachedLeaderboard = m_LeaderboardCache[forTrack.modelID];
@@ -106,7 +108,7 @@ namespace BrakeToWinModel
 					
 					rankingData.name = backingScore.userID;
 					rankingData.place = backingScore.rank;
-					rankingData.score = backingScore.value;
+					rankingData.score = Utilities.LongToFloat(backingScore.value);
 					
 					rankings.Add(rankingData);				
 				}
@@ -124,15 +126,17 @@ namespace BrakeToWinModel
 		public void GetLowRanks(ref TrackDataModel forTrack,int numberToGet)
 		{
 			//Make sure there is an empty leaderboard available
-			if (!m_LeaderboardCache.ContainsKey(forTrack.modelID))
+			if (!m_LowRanksLeaderboardCache.ContainsKey(forTrack.modelID))
 			{
-				m_LeaderboardCache[forTrack.modelID] = Social.CreateLeaderboard();
+				m_LowRanksLeaderboardCache[forTrack.modelID] = Social.CreateLeaderboard();
 			}
-			ILeaderboard cachedLeaderboard = m_LeaderboardCache[forTrack.modelID];
+			ILeaderboard cachedLeaderboard = m_LowRanksLeaderboardCache[forTrack.modelID];
 			
 			//Reset it to default
 			cachedLeaderboard.id = forTrack.name;
-			cachedLeaderboard.range = new Range(0,numberToGet);
+			// Loads the whole leaderboard, up to its maximum length; the callback keeps the last
+			// numberToGet entries.
+			cachedLeaderboard.range = new Range(0,MaximumLeaderboardLength);
 			List<RankingDataModel> rankings = new List<RankingDataModel>();
 			
 			//Load scores with lambda call back process. Grim syntax!
@@ -144,10 +148,11 @@ namespace BrakeToWinModel
 					
 					rankingData.name = backingScore.userID;
 					rankingData.place = backingScore.rank;
-					rankingData.score = backingScore.value;
+					rankingData.score = Utilities.LongToFloat(backingScore.value);
 					
 					rankings.Add(rankingData);				
 				}
+				rankings.RemoveRange(0, Math.Max(0, rankings.Count - numberToGet));
 			}); 
 			// As with topRanks, entries appear only when the load callback runs.
 			forTrack.lowRanks = rankings;
@@ -165,9 +170,9 @@ namespace BrakeToWinModel
 		{
 			//Just use track name to make things easy
 			String id = forTrack.name;
-			// The cast drops the fraction, so a time of 83.97 seconds is reported as 83. The
-			// report's success flag is ignored.
-			Social.ReportScore((long)raceTime,id,(bool success) => 
+			// Reported in hundredths of a second, as the game's other leaderboards are, so a time
+			// of 83.97 seconds is reported as 8397. The report's success flag is ignored.
+			Social.ReportScore(Utilities.FloatToLong(raceTime),id,(bool success) => 
 			                   {
 									//Do nothing when done reporting
 			});
