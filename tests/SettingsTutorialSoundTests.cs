@@ -453,6 +453,24 @@ namespace BrakeToWin.Tests
 			Assert.Equal(0.02f, source.volume, 4);
 		}
 
+		/// <summary>A pause holds the track; after resuming, the tracks move on once per track.</summary>
+		[Fact]
+		public void NativeMusicSystemHoldsTheTrackWhilePaused()
+		{
+			NativeAPIMusicSystem music = MakeNativeMusic();
+			music.Play();
+			AudioSource source = music.Target.GetComponent<AudioSource>();
+			Seconds(1f);
+			music.TogglePause();
+			Seconds(2f);
+			Assert.Equal(tracks[0], source.clip.name);
+			music.TogglePause();
+			Seconds(2.5f);
+			Assert.Equal(tracks[1], source.clip.name);
+			Seconds(2f);
+			Assert.Equal(tracks[2], source.clip.name);
+		}
+
 		[Fact]
 		public void NativeMusicSystemShufflesEveryTrackAwayAndWrapsBackwards()
 		{

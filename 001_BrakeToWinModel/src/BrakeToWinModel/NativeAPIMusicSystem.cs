@@ -20,6 +20,7 @@ namespace BrakeToWinModel
         bool             m_isPaused;
         float            m_masterVolume =1.0f;
         float            m_fadingIncrement = 0.01f;
+        int              m_trackCheck;
 
         CoroutineScheduler m_scheduler = new CoroutineScheduler();
 
@@ -73,9 +74,10 @@ namespace BrakeToWinModel
 
             if (!m_isPlaying || m_isPaused)
             {
-                // Each new Play starts another end-of-track coroutine.
+                // Each new Play starts the end-of-track coroutine afresh; an older one ends at its
+                // wait without moving on.
                 m_audio.Play() ;
-                m_scheduler.StartCoroutine(checkIfCurrentTrackEnded());
+                m_scheduler.StartCoroutine(checkIfCurrentTrackEnded(++m_trackCheck));
                 m_isPlaying = true;
                 m_isPaused = false;
             }
@@ -140,11 +142,13 @@ namespace BrakeToWinModel
             }
         }
 
-        IEnumerator checkIfCurrentTrackEnded()
+        IEnumerator checkIfCurrentTrackEnded(int trackCheck)
         {
             do
             {
                 yield return m_audio.clip.length;
+                // Paused, stopped or started again meanwhile: the next Play waits anew.
+                if (trackCheck != m_trackCheck || !m_isPlaying) yield break;
                 NextTrack();
             } while (m_isPlaying);
         }
