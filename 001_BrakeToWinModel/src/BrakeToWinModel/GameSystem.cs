@@ -686,7 +686,7 @@ namespace BrakeToWinModel
             MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
             if (message.token == StreamingSystem.LEVEL_LOAD_COMPLETE)
             {
-                // Any level other than the menu scene, the end game scene included, sets
+                // The end game scene sets endGameState; any other level but the menu scene sets
                 // gameState.
                 string level = (message.sender as BackgroundLevelLoader).levelName;
                 if (level == Common.MENU_SCENE_NAME)
@@ -696,7 +696,7 @@ namespace BrakeToWinModel
                 }
                 else
                 {
-                    CurrentState = GameSystemState.gameState;
+                    CurrentState = (level == Common.END_GAME_SCENE_NAME) ? GameSystemState.endGameState : GameSystemState.gameState;
                     messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
                 }
             }
