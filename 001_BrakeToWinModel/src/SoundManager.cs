@@ -547,7 +547,8 @@ public class SoundManager : System.IDisposable
         {
             if (soundName == m_parent.soundsInGame[child].audioClip.name)
             {
-                m_audioSourceFX.PlayOneShot(m_parent.soundsInGame[child].audioClip, m_defaultSoundFX);
+                // The source's volume already holds the effects level, so the one-shot scale is 1.
+                m_audioSourceFX.PlayOneShot(m_parent.soundsInGame[child].audioClip, 1f);
                 break;
             }
         }
