@@ -158,13 +158,13 @@ public class CarGUIItem : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Charges the current price only when the player can afford it, then raises the level and
-	/// shows the price of the next level. Levels index cashRange, which has ten entries, so level
-	/// 10 has no next price.
+	/// Charges the current price only when the player can afford it and the stat is below its
+	/// list's last level, as the upgrade controllers do, then raises the level and shows the price
+	/// of the next level.
 	/// </summary>
 	public void AddAccel(GameObject go){
 		PlayerResourceManager pResourceManager = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
-		if(pResourceManager.GetCash() >= accelPrice){
+		if(model.accelerationLevel < model.accelerationList.Count && pResourceManager.GetCash() >= accelPrice){
 			model.accelerationLevel++;
 			pResourceManager.RemoveCash(accelPrice);
 			accelSlider.value = model.accelerationLevel * .1f;
@@ -175,7 +175,7 @@ public class CarGUIItem : MonoBehaviour {
 	
 	public void AddTopSpeed(GameObject go){
 		PlayerResourceManager pResourceManager = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
-		if(pResourceManager.GetCash() >= topSpeedPrice){
+		if(model.topSpeedLevel < model.topSpeedList.Count && pResourceManager.GetCash() >= topSpeedPrice){
 			model.topSpeedLevel++;
 			pResourceManager.RemoveCash(topSpeedPrice);
 			topSpeedSlider.value = model.topSpeedLevel * .1f;
@@ -186,7 +186,7 @@ public class CarGUIItem : MonoBehaviour {
 	
 	public void AddGrip(GameObject go){
 		PlayerResourceManager pResourceManager = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
-		if(pResourceManager.GetCash() >= gripPrice){
+		if(model.gripLevel < model.gripList.Count && pResourceManager.GetCash() >= gripPrice){
 			model.gripLevel++;
 			pResourceManager.RemoveCash(gripPrice);
 			gripSlider.value = model.gripLevel * .1f;
@@ -197,7 +197,7 @@ public class CarGUIItem : MonoBehaviour {
 	
 	public void AddBrakes(GameObject go){
 		PlayerResourceManager pResourceManager = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
-		if(pResourceManager.GetCash() >= brakesPrice){
+		if(model.brakeLevel < model.brakeList.Count && pResourceManager.GetCash() >= brakesPrice){
 			model.brakeLevel++;
 			pResourceManager.RemoveCash(brakesPrice);
 			brakeSlider.value = model.brakeLevel * .1f;
