@@ -110,9 +110,8 @@ public class UpgradePipManager : MonoBehaviour {
 	
 	private UISprite CreateEmptyPip( string _name, bool owned){
 		GameObject piece = UnityEngine.Object.Instantiate( pipPrefab ) as GameObject;
-		// Pips are made children of this object, not of grid, so the loop above only clears grid's
-		// own children.
-		piece.transform.parent = transform;
+		// Pips are made children of grid, which clears and lays them out.
+		piece.transform.parent = grid.transform;
 		
 		piece.name = _name;
 		UISprite sprite = piece.transform.GetComponent<UISprite>();
