@@ -57,7 +57,7 @@ public class Carousel : MonoBehaviour {
 		}
 		
 		int previous = current;	
-		int next = items.Count - current - 1;
+		int next = -1;
 		
 		float leftPosition = -xAmount;
 		float rightPosition = -leftPosition;
@@ -91,8 +91,10 @@ public class Carousel : MonoBehaviour {
 			}
 			if(i > current)
 			{
-				next--;
-				items[i].transform.GetComponent<UISprite>().depth = i;
+				// Counts out from the centre like the left side: the nearest item is one step out and
+				// drawn above the ones further out.
+				next++;
+				items[i].transform.GetComponent<UISprite>().depth = items.Count - i;
 				
 				scale = 1 - ((next + 1) * scaleIncrement);
 				items[i].transform.localScale = new Vector3(scale, scale, 1);
