@@ -104,6 +104,7 @@ public class ModalPopup : MonoBehaviour {
 		default:
 			titleLabel.text = "connection failure";
 			icon.spriteName = "error-icon";
+			icon.alpha = 1;
 			background.alpha = 1;
 			xLabel.alpha = 0;
 			processingIcon.alpha = 0;
@@ -115,6 +116,7 @@ public class ModalPopup : MonoBehaviour {
 		case ModalType.purchaseError:
 			titleLabel.text = "purchase failure";
 			icon.spriteName = "error-icon";
+			icon.alpha = 1;
 			background.alpha = 1;
 			xLabel.alpha = 0;
 			processingIcon.alpha = 0;
@@ -136,6 +138,7 @@ public class ModalPopup : MonoBehaviour {
 		case ModalType.purchaseSuccess:
 			titleLabel.text = "purchase success";
 			icon.spriteName = "tick-icon";
+			icon.alpha = 1;
 			background.alpha = 1;
 			xLabel.alpha = 1;
 			processingIcon.alpha = 0;
