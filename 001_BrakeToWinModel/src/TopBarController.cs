@@ -135,6 +135,10 @@ public class TopBarController : MonoBehaviour
                     // GUI is refreshed.
                     if(!thisGameObject.activeSelf) thisGameObject.SetActive(true);
                     
+                    // The pause menu and the results screen hide the back button, so it is shown
+                    // again here.
+                    backButton.alpha = 1;
+                    backButton.enabled = true;
                     SetupGUI();
                     ShowBar();
                     break;
