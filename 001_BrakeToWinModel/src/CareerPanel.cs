@@ -2,7 +2,7 @@ using UnityEngine;
 using BrakeToWinModel;
 
 /// <summary>
-/// Starts a career race by moving the menu to preRace and setting the race game mode.
+/// Starts a career race by setting the race game mode and moving the menu to preRace.
 /// </summary>
 public class CareerPanel : MonoBehaviour {
 
@@ -19,9 +19,11 @@ public class CareerPanel : MonoBehaviour {
 	public void Race() {
 	  GameSystem game = ModelLocator.GetModelInstance<GameSystem>() as GameSystem;
 
+		// The game mode is sent before the menu state changes, so listeners reacting to preRace
+		// already see the race mode.
+		Message(GameGUIController.SET_GAME_MODE, this, Common.GAME_MODE_RACE);
 		game.CurrentMenuState = GameSystem.GameMenuState.preRace;
 		Message(Common.MENU_STATE_CHANGE, this, game.CurrentMenuState);
-		Message(GameGUIController.SET_GAME_MODE, this, Common.GAME_MODE_RACE);
 	}
 	
 	private void Message(string token, object sender, object message) 
