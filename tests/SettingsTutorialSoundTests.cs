@@ -149,6 +149,23 @@ namespace BrakeToWin.Tests
 		}
 
 		[Fact]
+		public void MuteTogglesShowTheSoundOff()
+		{
+			SettingsController controller = MakeSettings();
+			Frames(1);
+			LoadProfile();
+			ChangeMenuState(GameSystem.GameMenuState.settings);
+			Assert.True(controller.MusicToggle.value);
+			Assert.True(controller.SoundFXToggle.value);
+
+			controller.ToggleMuteMusic();
+			controller.ToggleMuteSFX();
+
+			Assert.False(controller.MusicToggle.value);
+			Assert.False(controller.SoundFXToggle.value);
+		}
+
+		[Fact]
 		public void ToggleSoundFXFollowsTheBroadcast()
 		{
 			GameObject go = Inactive("Ambience");

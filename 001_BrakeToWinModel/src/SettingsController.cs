@@ -187,11 +187,11 @@ public class SettingsController : MonoBehaviour
 		if(settings.IsMusicMute()) {	
 			// Unmuting restores the slider to half volume, not the previous level.
 			MusicVolume.value = 0.5f;
-			MusicToggle.value = false;
+			MusicToggle.value = true;
 		} else {	
 			settings.MuteMusic();	
 			MusicVolume.value = 0;
-			MusicToggle.value = true;		
+			MusicToggle.value = false;		
 		}
 	}
 	
@@ -200,11 +200,11 @@ public class SettingsController : MonoBehaviour
 		GameSettingsManager settings = ModelLocator.GetModelInstance<GameSettingsManager>() as GameSettingsManager;
 		if(settings.IsSoundFXMute()) {	
 			SFXVolume.value = 0.5f;
-			SoundFXToggle.value = false;
+			SoundFXToggle.value = true;
 		} else {	
 			settings.MuteFX();	
 			SFXVolume.value = 0;
-			SoundFXToggle.value = true;		
+			SoundFXToggle.value = false;		
 		}
 	}
 	
