@@ -267,10 +267,9 @@ namespace BrakeToWin.Tests
 			Assert.False(curtain.activeSelf);
 		}
 
-		[Fact]
-		public void ModalPopupShowsTheTypeAskedAndHides()
+		/// <summary>The pop-up as the menu scene holds it, hidden by its own start.</summary>
+		static ModalPopup MakeModal()
 		{
-			LoadPlayer();
 			GameObject go = Inactive("Modal");
 			go.AddComponent<UIPanel>();
 			ModalPopup popup = go.AddComponent<ModalPopup>();
@@ -286,6 +285,15 @@ namespace BrakeToWin.Tests
 			Part<UIButtonMessage>("Close", go.transform);
 			go.SetActive(true);
 			Frames(1);
+			return popup;
+		}
+
+		[Fact]
+		public void ModalPopupShowsTheTypeAskedAndHides()
+		{
+			LoadPlayer();
+			ModalPopup popup = MakeModal();
+			GameObject go = popup.gameObject;
 			Assert.False(go.activeSelf);
 
 			Send(ModalPopup.SHOW_MODAL, (int)ModalPopup.ModalType.purchaseSuccess);
@@ -299,6 +307,70 @@ namespace BrakeToWin.Tests
 			Send(ModalPopup.HIDE_MODAL);
 			Assert.False(go.activeSelf);
 			Assert.Equal("", popup.descriptionLabel.text);
+		}
+
+		[Fact]
+		public void ModalIconShowsAgainAfterProcessing()
+		{
+			LoadPlayer();
+			ModalPopup popup = MakeModal();
+			Send(ModalPopup.SHOW_MODAL, (int)ModalPopup.ModalType.purchaseProcessing);
+			Assert.Equal(0f, popup.icon.alpha);
+
+			Send(ModalPopup.SHOW_MODAL, (int)ModalPopup.ModalType.purchaseSuccess);
+
+			Assert.Equal(1f, popup.icon.alpha);
+		}
+
+		[Fact]
+		public void BackButtonComesBackWithTheMainMenu()
+		{
+			LoadPlayer();
+			TopBarController bar = MakeTopBar();
+			Frames(1);
+			ChangeMenuState(GameSystem.GameMenuState.pauseMenu);
+			Assert.Equal(0f, bar.backButton.alpha);
+
+			ChangeMenuState(GameSystem.GameMenuState.mainMenu);
+
+			Assert.Equal(1f, bar.backButton.alpha);
+			Assert.True(bar.backButton.enabled);
+		}
+
+		[Fact]
+		public void CareerRaceSetsTheRaceModeBeforePreRace()
+		{
+			LoadPlayer();
+			CareerPanel career = Make("Career Panel").AddComponent<CareerPanel>();
+			List<Message> heard = Listen();
+
+			career.Race();
+
+			List<string> tokens = heard.ConvertAll(m => m.token);
+			Assert.Equal(GameSystem.GameMenuState.preRace, Game.CurrentMenuState);
+			Assert.True(tokens.IndexOf(GameGUIController.SET_GAME_MODE) < tokens.IndexOf(Common.MENU_STATE_CHANGE));
+		}
+
+		[Fact]
+		public void CarouselShrinksItemsOutwardOnBothSides()
+		{
+			GameObject card = Make("Card");
+			card.AddComponent<UISprite>();
+			Carousel carousel = Make("Carousel").AddComponent<Carousel>();
+			carousel.prefab = card;
+			carousel.current = 1;
+
+			carousel.PopulateList(new[] { "a", "b", "c", "d", "e" });
+
+			Transform t = carousel.transform;
+			Assert.Equal(t.GetChild(0).localScale, t.GetChild(2).localScale);
+			Assert.Equal(-t.GetChild(0).localPosition.x, t.GetChild(2).localPosition.x);
+			for (int i = 3; i < 5; i++)
+			{
+				Assert.True(t.GetChild(i).localScale.x < t.GetChild(i - 1).localScale.x);
+				Assert.True(t.GetChild(i).localPosition.x > t.GetChild(i - 1).localPosition.x);
+				Assert.True(t.GetChild(i).GetComponent<UISprite>().depth < t.GetChild(i - 1).GetComponent<UISprite>().depth);
+			}
 		}
 
 		[Fact]
@@ -451,6 +523,64 @@ namespace BrakeToWin.Tests
 
 			Assert.Equal(left, PlayerResources.GetCash());
 			Assert.Equal(car.boostList.Count, car.boostLevel);
+		}
+
+		[Fact]
+		public void PipsAreRedrawnInTheirGrid()
+		{
+			LoadPlayer();
+			BuildGarage();
+			UpgradePipManager pips = garage.transform.Find("Upgrades/Acceleration/Pips").GetComponent<UpgradePipManager>();
+			pips.grid = Part<UIGrid>("Upgrades/Acceleration/Pips/Grid", garage.transform);
+			OpenGarage();
+
+			Send(UpgradePipManager.UPDATE_PIPS, Common.UpgradeTypes.acceleration);
+			Seconds(0.1f);
+
+			Transform grid = pips.grid.transform;
+			Assert.Equal(5, grid.childCount);
+			for (int i = 1; i < 5; i++)
+				Assert.True(grid.GetChild(i).localPosition.x > grid.GetChild(i - 1).localPosition.x);
+		}
+
+		static UIButton PointButton(Transform parent, string name)
+		{
+			Part<UILabel>(name + "/Label", parent);
+			return Part<UIButton>(name, parent);
+		}
+
+		[Fact]
+		public void CarListItemSellsNoLevelPastTheLast()
+		{
+			LoadPlayer(cash: 10000);
+			CarDataModel car = CarFactory.GetCarDataModel(Game.CurrentCar);
+			int top = car.accelerationList.Count;
+			car.accelerationLevel = car.topSpeedLevel = car.gripLevel = car.brakeLevel = top - 1;
+			GameObject go = Make("Car Item");
+			CarGUIItem item = go.AddComponent<CarGUIItem>();
+			item.nameLabel = Part<UILabel>("Name", go.transform);
+			item.icon = Part<UISprite>("Icon", go.transform);
+			item.accelSlider = Part<UISlider>("Accel", go.transform);
+			item.topSpeedSlider = Part<UISlider>("Top Speed", go.transform);
+			item.gripSlider = Part<UISlider>("Grip", go.transform);
+			item.brakeSlider = Part<UISlider>("Brakes", go.transform);
+			item.addAccelPoint = PointButton(go.transform, "Add Accel");
+			item.addTopSpeedPoint = PointButton(go.transform, "Add Top Speed");
+			item.addGripPoint = PointButton(go.transform, "Add Grip");
+			item.addBrakesPoint = PointButton(go.transform, "Add Brakes");
+			item.SetItemData(car);
+			int price = int.Parse(Text(item, "Add Accel/Label"));
+
+			for (int buy = 0; buy < 2; buy++)
+			{
+				item.AddAccel(null);
+				item.AddTopSpeed(null);
+				item.AddGrip(null);
+				item.AddBrakes(null);
+			}
+
+			Assert.Equal(new[] { top, top, top, top }, new[] { car.accelerationLevel, car.topSpeedLevel, car.gripLevel, car.brakeLevel });
+			Assert.Equal(10000 - 4 * price, PlayerResources.GetCash());
 		}
 
 		[Fact]
