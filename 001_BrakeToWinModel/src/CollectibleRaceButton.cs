@@ -42,10 +42,11 @@ public class CollectibleRaceButton : MonoBehaviour {
 	
 	/// <summary>
 	/// Counts down ten one-second ticks, then calls EnabledMode. Calling it again while running
-	/// adds a second repeating timer.
+	/// starts the count again on the one timer.
 	/// </summary>
 	private void DisabledMode(){
 		timeNow = 10;
+		CancelInvoke("ATimer");
 		InvokeRepeating("ATimer", 1f, 1f);
 	}
 	
