@@ -41,11 +41,11 @@ public class NextRacePanel : MonoBehaviour {
 		
 		for (int i=0; i<game.CurrentCup.races.Count;i++){
 			race = RaceFactory.GetRaceDataModel(game.CurrentCup.races[i]);
-			// If the first race is locked, i-1 is -1 and indexing fails. If none is locked, the
-			// last race is kept.
+			// If the first race is locked, that first race is shown. If none is locked, the last
+			// race is kept.
 			if (race.isLocked) {
 				// get last race that's unlocked (should be CurrentRace)
-				race = RaceFactory.GetRaceDataModel(game.CurrentCup.races[i-1]);
+				race = RaceFactory.GetRaceDataModel(game.CurrentCup.races[(i > 0) ? i-1 : 0]);
 				break;
 			}
 		}
