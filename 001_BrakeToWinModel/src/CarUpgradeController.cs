@@ -241,8 +241,8 @@ public class CarUpgradeController : MonoBehaviour{
 		int maxPrice = carData.salesData.cashRangeMax;
 		// Integer division runs before the multiply, so the step is truncated: min 100, max 1000,
 		// 4 levels gives 900/3=300 per level, and level 2 prices at 100+600=700. A one-entry list
-		// divides by zero.
-		float rangeX = ((maxPrice - startPrice) / (limit-1) * current);
+		// has no step and shows the min.
+		float rangeX = (limit > 1) ? ((maxPrice - startPrice) / (limit-1) * current) : 0;
 		priceData.x = startPrice + rangeX;
 		
 		PlayerResourceManager prm = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
