@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using BrakeToWinModel;
 using UnityEngine;
 using Xunit;
@@ -259,6 +262,15 @@ namespace BrakeToWin.Tests
 			Input.SetKeyDown(KeyCode.L);
 			Frames(1);
 			Assert.Contains("Warning: Screenshot saved: " + Application.dataPath + "/screenshots/screen_", errors.ToString());
+		}
+
+		[Fact]
+		public void ShuffleKeepsTheItemsOfAListLongerThanAByteCounts()
+		{
+			List<int> list = new List<int>(Enumerable.Range(0, 300));
+			Assert.True(Task.Run(() => list.Shuffle()).Wait(5000));
+			list.Sort();
+			Assert.Equal(Enumerable.Range(0, 300), list);
 		}
 
 		[Fact]

@@ -19,12 +19,12 @@ public static class ListExtension
 		
 		while (n > 1)
 		{
-			byte[] box = new byte[1];
-			// Rejecting high bytes keeps % n unbiased. For n = 10, only bytes below 250 are kept.
+			byte[] box = new byte[4];
+			// Rejecting high values keeps % n unbiased. For n = 10, only values below 4294967290 are kept.
 			do provider.GetBytes(box);
-			while (!(box[0] < n * (byte.MaxValue / n)));
+			while (!(System.BitConverter.ToUInt32(box, 0) < n * (uint.MaxValue / n)));
 			
-			int k = (box[0] % n);
+			int k = (int)(System.BitConverter.ToUInt32(box, 0) % n);
 			n--;
 			
 			T value = list[k];
