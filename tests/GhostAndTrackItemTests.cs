@@ -362,6 +362,15 @@ namespace BrakeToWin.Tests
 		}
 
 		[Fact]
+		public void EachCoinValueKeepsExactlyItsShareOfTheActiveCoins()
+		{
+			StandardItemPAlgorithm coins = Coins(20);
+			coins.activeCoins = 15;
+			Send(StandardItemPAlgorithm.RESET_COLLECTIBLES);
+			Assert.Equal(new[] { 6, 4, 3, 1 }, Array.ConvertAll(CoinValues, value => Active(coins, value)));
+		}
+
+		[Fact]
 		public void RaceEndClosesTheCoinsAndResetStartsThemOver()
 		{
 			StandardItemPAlgorithm coins = Coins(20);

@@ -148,7 +148,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
 
                     // The frequency is a percentage of activeCoins, and the result is truncated.
                     // For example, 30 coins at 25 gives (int)7.5, which is 7.
-                    activeStandard_10Number = (int)(activeCoins * (0.01f * coinDataModel.frequency));
+                    activeStandard_10Number = (int)(activeCoins * coinDataModel.frequency / 100);
                 }
                 standard_10List.Add(pickup);
             }
@@ -160,7 +160,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
                     Guid collectibleGUID = new Guid(Common.COIN_25_GUID);
                     CoinDataModel coinDataModel = BrakeToWinModel.CoinFactory.GetCoinDataModel(collectibleGUID);
                     
-                    activeStandard_25Number = (int)(activeCoins * (0.01f * coinDataModel.frequency));
+                    activeStandard_25Number = (int)(activeCoins * coinDataModel.frequency / 100);
                 }
                 standard_25List.Add(pickup);
             }
@@ -171,7 +171,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
                     Guid collectibleGUID = new Guid(Common.COIN_50_GUID);
                     CoinDataModel coinDataModel = BrakeToWinModel.CoinFactory.GetCoinDataModel(collectibleGUID);
 
-                    activeStandard_50Number = (int)(activeCoins * (0.01f * coinDataModel.frequency));
+                    activeStandard_50Number = (int)(activeCoins * coinDataModel.frequency / 100);
                 }
                 standard_50List.Add(pickup);
             }
@@ -182,7 +182,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
                     Guid collectibleGUID = new Guid(Common.COIN_100_GUID);
                     CoinDataModel coinDataModel = BrakeToWinModel.CoinFactory.GetCoinDataModel(collectibleGUID);
 
-                    activeStandard_100Number = (int)(activeCoins * (0.01f * coinDataModel.frequency));
+                    activeStandard_100Number = (int)(activeCoins * coinDataModel.frequency / 100);
                 }
                 standard_100List.Add(pickup);
             }
@@ -205,9 +205,9 @@ public class StandardItemPAlgorithm : MonoBehaviour {
                 activeStandard_10Number = standard_10List.Count;
             }
 
-            // Pickups with indexes from 0 to the count stay enabled. That keeps count+1 pickups,
-            // for example indexes 0 to 7 when the count is 7.
-            for (int i = (activeStandard_10Number + 1); i < standard_10List.Count; i++) 
+            // Pickups with indexes below the count stay enabled, for example indexes 0 to 6 when
+            // the count is 7.
+            for (int i = activeStandard_10Number; i < standard_10List.Count; i++) 
             {
                 standard_10List[i].DisableGameObject();
             }
@@ -223,7 +223,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
                 activeStandard_25Number = standard_25List.Count;
             }
 
-            for (int i = (activeStandard_25Number + 1); i < standard_25List.Count; i++) 
+            for (int i = activeStandard_25Number; i < standard_25List.Count; i++) 
             {
                 standard_25List[i].DisableGameObject();
             }
@@ -239,7 +239,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
                 activeStandard_50Number = standard_50List.Count;
             }
 
-            for (int i = (activeStandard_50Number + 1); i < standard_50List.Count; i++) 
+            for (int i = activeStandard_50Number; i < standard_50List.Count; i++) 
             {
                 standard_50List[i].DisableGameObject();
             }
@@ -255,7 +255,7 @@ public class StandardItemPAlgorithm : MonoBehaviour {
                 activeStandard_100Number = standard_100List.Count;
             }
 
-            for (int i = (activeStandard_100Number + 1); i < standard_100List.Count; i++) 
+            for (int i = activeStandard_100Number; i < standard_100List.Count; i++) 
             {
                 standard_100List[i].DisableGameObject();
             }
