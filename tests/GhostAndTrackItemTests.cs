@@ -436,6 +436,25 @@ namespace BrakeToWin.Tests
 		}
 
 		[Fact]
+		public void CactusResetSoonAfterTheHitStaysOnTheTrack()
+		{
+			GameObject cactus = Inactive("Cactus");
+			cactus.AddComponent<AudioSource>();
+			cactus.AddComponent<CactusRagBehaviour>();
+			cactus.SetActive(true);
+			GameObject managerObject = Inactive("Destructibles");
+			managerObject.AddComponent<DestructibleManager>().cactuses = new[] { cactus };
+			managerObject.SetActive(true);
+			Frames(1);
+
+			cactus.SendMessage("OnTriggerEnter", CarBody());
+			Seconds(5f);
+			EventManagerGameGUI.BroadcastResetDestructible();
+			Seconds(6f);
+			Assert.True(cactus.activeSelf);
+		}
+
+		[Fact]
 		public void CrateSoundsWhenHitAndIsRestoredHiddenAndShownThroughTheGuiEvents()
 		{
 			GameObject crate = Inactive("Crate");

@@ -75,6 +75,8 @@ public class CactusRagBehaviour : MonoBehaviour {
     // make them all kinematic again and then set them back to their initial positions
     public void ResetCactus() {
 
+        CancelInvoke("DisableCactus");
+
         foreach (Rigidbody rig in childrens) {
             // Pieces are made kinematic before being moved, so physics does not keep pushing them
             // after they are placed back.
