@@ -391,6 +391,19 @@ namespace BrakeToWin.Tests
 			Assert.Equal(controls.skidAmount * 0.008f * 0.825f, screen.boostBarAmountBG.fillAmount, 5);
 		}
 
+		[Fact]
+		public void DisabledRaceControlsIgnoreTheButtonsUntilEnabledAgain()
+		{
+			Boot();
+			RaceControls controls = Make("GUI").AddComponent<RaceControls>();
+			controls.enabled = false;
+			Send(RaceControls.BOOST_DOWN);
+			Assert.False(controls.boostDown);
+			controls.enabled = true;
+			Send(RaceControls.BOOST_DOWN);
+			Assert.True(controls.boostDown);
+		}
+
 		/// <summary>The start line sends LAP_END once until re-armed; the reset button and a crash put the car back on it.</summary>
 		[Fact]
 		public void StartLineSendsOneLapEndUntilReArmedAndResetsReturnTheCarToIt()

@@ -61,6 +61,9 @@ public class RaceControls : MonoBehaviour
 		
 	private void OnDisable()
 	{
+		MessageSystem ms = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		ms.OnGenericMessage -= new MessageSystem.MessageHandler(HandleMessagingOnGenericMessage);
+
 		EventManagerJavaScript.onSkidding -= OnSkid;
 		EventManagerJavaScript.onBoostEfficiency -= OnBoostEfficiencyCar;
 		EventManagerJavaScript.onBoostRefill -= OnBoostRefillCar;
