@@ -404,6 +404,26 @@ namespace BrakeToWin.Tests
 			Assert.True(controls.boostDown);
 		}
 
+		[Fact]
+		public void MinimapFollowsThePlayerInCollectibleModeWithoutAnOpponent()
+		{
+			Boot();
+			Game.CurrentGameMode = GameSystem.GameMode.collectible;
+			GameObject map = Inactive("MinimapCamera");
+			map.AddComponent<Camera>();
+			MinimapCamera minimap = map.AddComponent<MinimapCamera>();
+			minimap.track = Make("Track").AddComponent<MeshRenderer>().transform;
+			minimap.playerIcon = Make("PlayerIcon").AddComponent<MeshRenderer>().transform;
+			minimap.opponentIcon = Make("OpponentIcon").AddComponent<MeshRenderer>().transform;
+			map.SetActive(true);
+			Frames(1);
+			Make(CarFactory.GetCarDataModel(Game.GetCurrentCar()).prefabName + "(Clone)").transform.position = new Vector3(300, 0, 500);
+
+			Send(GameGUIController.START_RACE);
+			Frames(1);
+			Assert.Equal(3f, map.transform.localPosition.x, 3);
+		}
+
 		/// <summary>The start line sends LAP_END once until re-armed; the reset button and a crash put the car back on it.</summary>
 		[Fact]
 		public void StartLineSendsOneLapEndUntilReArmedAndResetsReturnTheCarToIt()

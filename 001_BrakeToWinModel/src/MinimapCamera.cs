@@ -82,9 +82,10 @@ public class MinimapCamera : MonoBehaviour {
 			break;
 		}
 		
-		// Find returns null when no object matches, so .transform throws here if the name is not
-		// found.
-		opponentCar = GameObject.Find(opponentName).transform;
+		// Find returns null when no object matches, as with the empty name, and then there is no
+		// opponent to follow.
+		GameObject opponent = GameObject.Find(opponentName);
+		opponentCar = (opponent != null) ? opponent.transform : null;
 		
 		SetVisible(track, 0.5f);
 		SetVisible(playerIcon, 1);
