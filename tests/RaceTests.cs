@@ -590,6 +590,24 @@ namespace BrakeToWin.Tests
 			Assert.Equal(65.5f, PlayerPrefs.GetFloat("BestLap"), 1);
 		}
 
+		[Fact]
+		public void ALapNumberShownASecondAfterTheLastStaysVisible()
+		{
+			Boot();
+			GameObject go = Inactive("Announcement");
+			UIPanel panel = go.AddComponent<UIPanel>();
+			go.AddComponent<AnnouncementGUI>().lapNumberSprite = Part<UISprite>("Number", go.transform);
+			go.SetActive(true);
+			Frames(1);
+
+			Send(AnnouncementGUI.SHOW_ANNOUNCEMENT, 2);
+			Seconds(1.05f);
+			Send(AnnouncementGUI.SHOW_ANNOUNCEMENT, 3);
+			Seconds(0.3f);
+			Assert.True(panel.enabled);
+			Assert.Equal(1f, panel.alpha);
+		}
+
 		// ---- Job 17 ----
 
 		GameObject PauseScene(out OptionsController options)

@@ -108,7 +108,10 @@ public class AnnouncementGUI : MonoBehaviour {
 
 		panel.alpha = spriteVisible;
 		// The number stays fully visible for 0.5 seconds, then fades over 0.5 seconds; the panel
-		// is disabled 0.1 seconds after the fade ends.
+		// is disabled 0.1 seconds after the fade ends. What is still pending from the previous
+		// number is cancelled first, so it cannot cut this one short.
+		CancelInvoke("HideAnnouncement");
+		CancelInvoke("HidePanel");
 		Invoke("HideAnnouncement",timeVisible);
 
 
