@@ -13,8 +13,9 @@ public class HiResScreenShotV2 : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.L))
 		{
 			// Resolution multiplies each side: with 3, a 1920x1080 screen saves as 5760x3240.
-			Application.CaptureScreenshot(ScreenShotName(), resolution);
-			Debug.LogWarning("Screenshot saved: " + ScreenShotName());
+			string fileName = ScreenShotName();
+			Application.CaptureScreenshot(fileName, resolution);
+			Debug.LogWarning("Screenshot saved: " + fileName);
 		}
 	}
 }
