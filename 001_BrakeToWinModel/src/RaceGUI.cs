@@ -235,8 +235,8 @@ public class RaceGUI : MonoBehaviour
 			SetCheckpoint(message.message);
 		}
 		
-		// Pausing always disables the boost button. Unpausing re-enables it only if boost is not
-		// negative, via ToggleBoost.
+		// Pausing always disables the boost button. Unpausing re-enables it only if boost is above
+		// 0, via ToggleBoost.
 		if(message.token == GameGUIController.PAUSE_GAME) 
 		{	
 			BoostEnable(false);
@@ -310,9 +310,8 @@ public class RaceGUI : MonoBehaviour
 	{
 		bool isDown = (bool) ob;		
 		if(isDown) {
-			// A boost value of exactly 0 still enables the button. Only a negative value disables
-			// it.
-			if(currentBoostValue >= 0) {
+			// Only a boost value above 0 enables the button, as in SetBoost.
+			if(currentBoostValue > 0) {
 				BoostEnable(true);
 			} else {
 				BoostEnable(false);
