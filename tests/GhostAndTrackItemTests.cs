@@ -362,6 +362,15 @@ namespace BrakeToWin.Tests
 		}
 
 		[Fact]
+		public void EachCoinValueKeepsExactlyItsShareOfTheActiveCoins()
+		{
+			StandardItemPAlgorithm coins = Coins(20);
+			coins.activeCoins = 15;
+			Send(StandardItemPAlgorithm.RESET_COLLECTIBLES);
+			Assert.Equal(new[] { 6, 4, 3, 1 }, Array.ConvertAll(CoinValues, value => Active(coins, value)));
+		}
+
+		[Fact]
 		public void RaceEndClosesTheCoinsAndResetStartsThemOver()
 		{
 			StandardItemPAlgorithm coins = Coins(20);
@@ -424,6 +433,25 @@ namespace BrakeToWin.Tests
 			Assert.Equal(new Vector3(10, 0, 10), cactus.transform.position);
 			Assert.Equal(new Vector3(10, 2, 10), piece.transform.position);
 			Assert.True(piece.rigidbody.isKinematic);
+		}
+
+		[Fact]
+		public void CactusResetSoonAfterTheHitStaysOnTheTrack()
+		{
+			GameObject cactus = Inactive("Cactus");
+			cactus.AddComponent<AudioSource>();
+			cactus.AddComponent<CactusRagBehaviour>();
+			cactus.SetActive(true);
+			GameObject managerObject = Inactive("Destructibles");
+			managerObject.AddComponent<DestructibleManager>().cactuses = new[] { cactus };
+			managerObject.SetActive(true);
+			Frames(1);
+
+			cactus.SendMessage("OnTriggerEnter", CarBody());
+			Seconds(5f);
+			EventManagerGameGUI.BroadcastResetDestructible();
+			Seconds(6f);
+			Assert.True(cactus.activeSelf);
 		}
 
 		[Fact]

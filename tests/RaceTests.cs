@@ -391,6 +391,39 @@ namespace BrakeToWin.Tests
 			Assert.Equal(controls.skidAmount * 0.008f * 0.825f, screen.boostBarAmountBG.fillAmount, 5);
 		}
 
+		[Fact]
+		public void DisabledRaceControlsIgnoreTheButtonsUntilEnabledAgain()
+		{
+			Boot();
+			RaceControls controls = Make("GUI").AddComponent<RaceControls>();
+			controls.enabled = false;
+			Send(RaceControls.BOOST_DOWN);
+			Assert.False(controls.boostDown);
+			controls.enabled = true;
+			Send(RaceControls.BOOST_DOWN);
+			Assert.True(controls.boostDown);
+		}
+
+		[Fact]
+		public void MinimapFollowsThePlayerInCollectibleModeWithoutAnOpponent()
+		{
+			Boot();
+			Game.CurrentGameMode = GameSystem.GameMode.collectible;
+			GameObject map = Inactive("MinimapCamera");
+			map.AddComponent<Camera>();
+			MinimapCamera minimap = map.AddComponent<MinimapCamera>();
+			minimap.track = Make("Track").AddComponent<MeshRenderer>().transform;
+			minimap.playerIcon = Make("PlayerIcon").AddComponent<MeshRenderer>().transform;
+			minimap.opponentIcon = Make("OpponentIcon").AddComponent<MeshRenderer>().transform;
+			map.SetActive(true);
+			Frames(1);
+			Make(CarFactory.GetCarDataModel(Game.GetCurrentCar()).prefabName + "(Clone)").transform.position = new Vector3(300, 0, 500);
+
+			Send(GameGUIController.START_RACE);
+			Frames(1);
+			Assert.Equal(3f, map.transform.localPosition.x, 3);
+		}
+
 		/// <summary>The start line sends LAP_END once until re-armed; the reset button and a crash put the car back on it.</summary>
 		[Fact]
 		public void StartLineSendsOneLapEndUntilReArmedAndResetsReturnTheCarToIt()
@@ -555,6 +588,24 @@ namespace BrakeToWin.Tests
 			Assert.Equal("Lap Time: 01:05:50", text.text);
 			timer.CheckTimer();
 			Assert.Equal(65.5f, PlayerPrefs.GetFloat("BestLap"), 1);
+		}
+
+		[Fact]
+		public void ALapNumberShownASecondAfterTheLastStaysVisible()
+		{
+			Boot();
+			GameObject go = Inactive("Announcement");
+			UIPanel panel = go.AddComponent<UIPanel>();
+			go.AddComponent<AnnouncementGUI>().lapNumberSprite = Part<UISprite>("Number", go.transform);
+			go.SetActive(true);
+			Frames(1);
+
+			Send(AnnouncementGUI.SHOW_ANNOUNCEMENT, 2);
+			Seconds(1.05f);
+			Send(AnnouncementGUI.SHOW_ANNOUNCEMENT, 3);
+			Seconds(0.3f);
+			Assert.True(panel.enabled);
+			Assert.Equal(1f, panel.alpha);
 		}
 
 		// ---- Job 17 ----
