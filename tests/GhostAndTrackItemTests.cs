@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using BrakeToWinModel;
 using BriteNex;
@@ -203,6 +204,60 @@ namespace BrakeToWin.Tests
 				Directory.SetCurrentDirectory(workingDirectory);
 			}
 			AssertSameSamples(lap, back);
+		}
+
+		static readonly List<GhostModel> OddLap = new List<GhostModel> { new GhostModel(1.25f, 0.5f, -3.0625f, 0f, 0.38268343f, 0f, 0.9238795f, 0.35f) };
+
+		/// <summary>The lap file keeps each number whole, not rounded to one decimal.</summary>
+		[Fact]
+		public void LapFileKeepsPositionsAndRotationsWhole()
+		{
+			CarDataUtility.WriteToFile("lap.txt", OddLap);
+			List<GhostModel> back;
+			CarDataUtility.ReadFromFile("lap.txt", out back);
+
+			AssertSameSamples(OddLap, back);
+		}
+
+		/// <summary>The same for a lap written into the project's resources, read back from there.</summary>
+		[Fact]
+		public void LapWrittenIntoResourcesKeepsPositionsAndRotationsWhole()
+		{
+			string workingDirectory = Directory.GetCurrentDirectory();
+			try
+			{
+				Directory.SetCurrentDirectory(dataPath);
+				Directory.CreateDirectory("Assets/Resources/GhostRecordings");
+				CarDataUtility.WriteToFileInResources("Ghost_Test", OddLap);
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(workingDirectory);
+			}
+			List<GhostModel> back;
+			CarDataUtility.ReadFromFile("Assets/Resources/GhostRecordings/Ghost_Test.txt", out back);
+
+			AssertSameSamples(OddLap, back);
+		}
+
+		/// <summary>The shipped recording reads the same on a device whose numbers use a decimal comma.</summary>
+		[Fact]
+		public void BundledLapReadsTheSameUnderACommaDecimalLocale()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			List<GhostModel> back;
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				CarDataUtility.ReadFromFileInResources("Ghost_Race1", out back);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+
+			Assert.Equal(0.7f, back[1].GetRotationY());
+			Assert.Equal(5.8f, back[1].GetTime());
 		}
 
 		static void AssertSameSamples(List<GhostModel> expected, List<GhostModel> actual)

@@ -1,5 +1,6 @@
 #region Using
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 #endregion
@@ -25,11 +26,9 @@ namespace BriteNex
 			{
 				Vector3 pos = new Vector3(list[i].GetPositionX(), list[i].GetPositionY(), list[i].GetPositionZ());
 				Quaternion rotation = new Quaternion(list[i].GetRotationX(), list[i].GetRotationY(), list[i].GetRotationZ(), list[i].GetRotationW());
-				// Vector3.ToString rounds each part to one decimal, so the saved positions lose
-				// precision.
-				writer.WriteLine("{0}", pos);
-				writer.WriteLine("{0}", rotation);
-				writer.WriteLine("{0}", list[i].GetTime());
+				writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R})", pos.x, pos.y, pos.z));
+				writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R}, {3:R})", rotation.x, rotation.y, rotation.z, rotation.w));
+				writer.WriteLine(list[i].GetTime().ToString("R", CultureInfo.InvariantCulture));
 			}
 			
 			writer.Close();
@@ -46,9 +45,9 @@ namespace BriteNex
 			{
 				Vector3 pos = new Vector3(list[i].GetPositionX(), list[i].GetPositionY(), list[i].GetPositionZ());
 				Quaternion rotation = new Quaternion(list[i].GetRotationX(), list[i].GetRotationY(), list[i].GetRotationZ(), list[i].GetRotationW());
-				writer.WriteLine("{0}", pos);
-				writer.WriteLine("{0}", rotation);
-				writer.WriteLine("{0}", list[i].GetTime());
+				writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R})", pos.x, pos.y, pos.z));
+				writer.WriteLine(string.Format(CultureInfo.InvariantCulture, "({0:R}, {1:R}, {2:R}, {3:R})", rotation.x, rotation.y, rotation.z, rotation.w));
+				writer.WriteLine(list[i].GetTime().ToString("R", CultureInfo.InvariantCulture));
 			}
 			
 			writer.Close();
@@ -92,30 +91,28 @@ namespace BriteNex
 							switch(i)
 							{
 							case 0:
-								// float.Parse uses the current culture, so a comma-decimal locale
-								// reads these numbers differently.
-								pos.x = float.Parse(word);
+								pos.x = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							case 1:
-								pos.y = float.Parse(word);
+								pos.y = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							case 2:
-								pos.z = float.Parse(word);
+								pos.z = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							case 3:
-								rotation.x = float.Parse(word);
+								rotation.x = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							case 4:
-								rotation.y = float.Parse(word);
+								rotation.y = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							case 5:
-								rotation.z = float.Parse(word);
+								rotation.z = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							case 6:
-								rotation.w = float.Parse(word);
+								rotation.w = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							case 7:
-								time = float.Parse(word);
+								time = float.Parse(word, CultureInfo.InvariantCulture);
 								break;
 							}	
 							i++;
@@ -184,35 +181,35 @@ namespace BriteNex
 							switch(i)
 							{
 							case 0:
-								pos.x = float.Parse(word);
+								pos.x = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							case 1:
-								pos.y = float.Parse(word);
+								pos.y = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							case 2:
-								pos.z = float.Parse(word);
+								pos.z = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							case 3:
-								rotation.x = float.Parse(word);
+								rotation.x = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							case 4:
-								rotation.y = float.Parse(word);
+								rotation.y = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							case 5:
-								rotation.z = float.Parse(word);
+								rotation.z = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							case 6:
-								rotation.w = float.Parse(word);
+								rotation.w = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							case 7:
-								time = float.Parse(word);
+								time = float.Parse(word, CultureInfo.InvariantCulture);
 								i++;
 								break;
 							}	
