@@ -260,6 +260,23 @@ namespace BrakeToWin.Tests
 			Assert.Equal(5.8f, back[1].GetTime());
 		}
 
+		/// <summary>Each enable of the ghost builds a minimap helper; the one of an earlier enable stops listening.</summary>
+		[Fact]
+		public void ReenabledGhostLeavesOneMinimapHelperListening()
+		{
+			GhostScene();
+			Send(Common.GAME_MODE_SET);
+			GameObject ghost = GameObject.Find("GhostCar(Clone)");
+			ghost.SetActive(false);
+			Game.UnlockNextRace();
+			Game.NextRace();
+			List<Message> heard = Listen();
+
+			ghost.SetActive(true);
+
+			Assert.Single(Sent(heard, Common.GHOST_PATH_GENERATED));
+		}
+
 		static void AssertSameSamples(List<GhostModel> expected, List<GhostModel> actual)
 		{
 			Assert.Equal(expected.Count, actual.Count);

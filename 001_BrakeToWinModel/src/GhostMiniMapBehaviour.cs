@@ -45,7 +45,7 @@ public class GhostMiniMapBehaviour
 		m_ghostMovementScript = parentScript;
 	}
 
-	~GhostMiniMapBehaviour() {
+	public void Release() {
 		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		messageSystem.OnGenericMessage -= new MessageSystem.MessageHandler(HandleMessagingOnGenericMessage);
 	}

@@ -93,6 +93,7 @@ public class GhostMovement : MonoBehaviour
     {
         MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
         messageSystem.OnGenericMessage -= new MessageSystem.MessageHandler(HandleMessagingOnGenericMessage);
+        m_ghostMiniMap.Release();
 
         EventManagerJavaScript.onPause -= HandlePause;
     } 
