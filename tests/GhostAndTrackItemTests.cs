@@ -311,6 +311,43 @@ namespace BrakeToWin.Tests
 			Near(car.transform.position, GameObject.Find("Rabbit").transform.position, 3f);
 		}
 
+		/// <summary>A point 4 off the line between two path samples is 4 from the racing line.</summary>
+		[Theory]
+		[InlineData(typeof(RabbitBehaviour))]
+		[InlineData(typeof(RabbitChaserOnPath))]
+		public void RabbitMeasuresTheCarsDistanceFromTheRacingLine(Type rabbitType)
+		{
+			Component rabbit = Track(rabbitType);
+
+			float distance = (float)rabbitType.GetMethod("ShortestDistancePointToLine3D").Invoke(rabbit, new object[] { Vector3.zero, new Vector3(0, 0, 10), new Vector3(4, 0, 5) });
+
+			Assert.Equal(4f, distance, 3);
+		}
+
+		/// <summary>While the car holds still before a corner, the camera keeps turning toward the look-ahead point round it.</summary>
+		[Theory]
+		[InlineData(typeof(RabbitBehaviour))]
+		[InlineData(typeof(RabbitChaserOnPath))]
+		public void CameraKeepsLookingAheadWhileTheCarHoldsStill(Type rabbitType)
+		{
+			GameObject car = Car(Vector3.zero);
+			Component rabbit = Track(rabbitType);
+			Frames(1);
+			float turn = 0f;
+			EventManagerJavaScript.setTurnAngle += angle => turn = angle;
+			for (int step = 1; step <= 60; step++)
+			{
+				car.transform.position = iTween.PointOnPathMELREMEX(Lap, 0.22f * step / 60f);
+				Frames(1);
+			}
+
+			Frames(120);
+
+			float share = (float)rabbitType.GetMethod("GetPathProcentage").Invoke(rabbit, null);
+			Vector3 toLookAhead = iTween.PointOnPathMELREMEX(Lap, share + 10f / 160f) - GameObject.Find("Rabbit").transform.position;
+			Assert.Equal(toLookAhead.x / Vector3.Magnitude(toLookAhead) * 40f, turn, 0.1f);
+		}
+
 		[Fact]
 		public void PathTweenMovesItsObjectToAndFroAlongItsPath()
 		{

@@ -42,6 +42,7 @@ public class RabbitBehaviour : MonoBehaviour {
     private bool			m_isGamePaused = false;
     
     private Vector3 	m_point;
+    private Vector3 	m_cameraPoint;
     
     private Vector3 u = Vector3.zero;
     private Vector3 pq = Vector3.zero;
@@ -221,8 +222,8 @@ public class RabbitBehaviour : MonoBehaviour {
         if( i < 1f ){ i = 1f; }
         
         
-        // Runs after CalculateCameraAngle, which also writes m_point. If progress is unchanged,
-        // m_point keeps last frame's steering point and both look-ats use it.
+        // If progress is unchanged, m_point keeps last frame's steering point, as the camera keeps
+        // its look-ahead point.
         if( m_pathProcentage != m_oldPathProcentage ) 
         {
             
@@ -280,9 +281,9 @@ public class RabbitBehaviour : MonoBehaviour {
             
             //calculate ahead rabbit
         
-            m_point = iTween.PointOnPathMELREMEX( m_path, procToLookAhead );
+            m_cameraPoint = iTween.PointOnPathMELREMEX( m_path, procToLookAhead );
         }
-        m_rabbitTransform.LookAt(m_point);
+        m_rabbitTransform.LookAt(m_cameraPoint);
         
          // With 5 at 60 fps, the angle covers about 8% of the gap per frame.
          sAngToLook = Mathf.Lerp( sAngToLook, Vector3.Dot( m_rabbitTransform.forward, m_activeCar.right), smoothCamAng * Time.deltaTime);
@@ -291,7 +292,7 @@ public class RabbitBehaviour : MonoBehaviour {
     }
     
     /// <summary>
-    /// Returns the square root of the perpendicular distance: a point 4 units off the line gives 2.
+    /// Returns the perpendicular distance: a point 4 units off the line gives 4.
     /// If both points coincide, 0/0 gives NaN. Writes into the shared fields u and pq.
     /// </summary>
     public float ShortestDistancePointToLine3D(Vector3 point1OnTheLine, Vector3 point2OnTheLine, Vector3 point)
@@ -304,7 +305,7 @@ public class RabbitBehaviour : MonoBehaviour {
         pq.y = point.y - point1OnTheLine.y;
         pq.z = point.z - point1OnTheLine.z;
         
-        return  Mathf.Sqrt( Vector3.Magnitude(Vector3.Cross(pq,u)) ) / Mathf.Sqrt(Vector3.Magnitude(u));
+        return  Vector3.Magnitude(Vector3.Cross(pq,u)) / Vector3.Magnitude(u);
         
     }
     
@@ -434,9 +435,11 @@ public class RabbitBehaviour : MonoBehaviour {
         }
         
         EventManagerJavaScript.BroadcastPathSet( m_path );
-        // Places the rabbit and aims it one sample ahead before the first Update.
+        // Places the rabbit, aims it one sample ahead and sets the camera's look-ahead point before
+        // the first Update.
         iTween.PutOnPathMELREMEX( m_rabbit, m_path, m_pathProcentage );
         m_point = iTween.PointOnPathMELREMEX( m_path, ( m_pathProcentage + m_trackIncrement) );
+        m_cameraPoint = iTween.PointOnPathMELREMEX( m_path, ( m_pathProcentage + cameraSeeFarAhead * m_trackIncrement) );
     }
     
     /// <summary>

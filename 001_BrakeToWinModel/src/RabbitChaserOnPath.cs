@@ -42,6 +42,7 @@ public class RabbitChaserOnPath : MonoBehaviour {
 	private bool			m_isGamePaused = false;
 	
 	private Vector3 	m_point;
+	private Vector3 	m_cameraPoint;
 	
 	private Vector3 u = Vector3.zero;
 	private Vector3 pq = Vector3.zero;
@@ -236,9 +237,9 @@ public class RabbitChaserOnPath : MonoBehaviour {
 			
 			//calculate ahead rabbit
 			
-			m_point = iTween.PointOnPathMELREMEX( m_path, procToLookAhead );
+			m_cameraPoint = iTween.PointOnPathMELREMEX( m_path, procToLookAhead );
 		}
-		m_rabbitTransform.LookAt(m_point);
+		m_rabbitTransform.LookAt(m_cameraPoint);
 		
 		// Smoothed from the last broadcast value, since sAngToLook is zeroed after each use.
 		sAngToLook = Mathf.Lerp( m_lastAngToLook, Vector3.Dot( m_rabbitTransform.forward, m_activeCar.right), smoothCamAng * Time.deltaTime);
@@ -259,7 +260,7 @@ public class RabbitChaserOnPath : MonoBehaviour {
 		pq.y = point.y - point1OnTheLine.y;
 		pq.z = point.z - point1OnTheLine.z;
 		
-		return  Mathf.Sqrt( Vector3.Magnitude(Vector3.Cross(pq,u)) ) / Mathf.Sqrt(Vector3.Magnitude(u));
+		return  Vector3.Magnitude(Vector3.Cross(pq,u)) / Vector3.Magnitude(u);
 		
 	}
 	
