@@ -33,9 +33,16 @@ namespace BrakeToWinModel
             string load_path = "Assets/Resources/GhotstRecordings/" + fileName + ".bytes";
             Stream output = File.Open(load_path, FileMode.Open);
             System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
-            List<GhostModel> deserializedData = (List<GhostModel>)(new BinaryFormatter() { 
-                Binder = new VersionDeserializationBinder()}).Deserialize(output);
-            output.Close();
+            List<GhostModel> deserializedData;
+            try
+            {
+                deserializedData = (List<GhostModel>)(new BinaryFormatter() { 
+                    Binder = new VersionDeserializationBinder()}).Deserialize(output);
+            }
+            finally
+            {
+                output.Close();
+            }
             return deserializedData;
         }
 

@@ -41,9 +41,15 @@ namespace BrakeToWinModel
             {
                 Binder = new VersionDeserializationBinder()
             };
-            ISerializable result = (ISerializable)formatter.Deserialize(stream);
-
-            stream.Close();
+            ISerializable result;
+            try
+            {
+                result = (ISerializable)formatter.Deserialize(stream);
+            }
+            finally
+            {
+                stream.Close();
+            }
 
             return result;
         }
