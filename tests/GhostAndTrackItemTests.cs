@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using BrakeToWinModel;
 using BriteNex;
@@ -205,6 +206,77 @@ namespace BrakeToWin.Tests
 			AssertSameSamples(lap, back);
 		}
 
+		static readonly List<GhostModel> OddLap = new List<GhostModel> { new GhostModel(1.25f, 0.5f, -3.0625f, 0f, 0.38268343f, 0f, 0.9238795f, 0.35f) };
+
+		/// <summary>The lap file keeps each number whole, not rounded to one decimal.</summary>
+		[Fact]
+		public void LapFileKeepsPositionsAndRotationsWhole()
+		{
+			CarDataUtility.WriteToFile("lap.txt", OddLap);
+			List<GhostModel> back;
+			CarDataUtility.ReadFromFile("lap.txt", out back);
+
+			AssertSameSamples(OddLap, back);
+		}
+
+		/// <summary>The same for a lap written into the project's resources, read back from there.</summary>
+		[Fact]
+		public void LapWrittenIntoResourcesKeepsPositionsAndRotationsWhole()
+		{
+			string workingDirectory = Directory.GetCurrentDirectory();
+			try
+			{
+				Directory.SetCurrentDirectory(dataPath);
+				Directory.CreateDirectory("Assets/Resources/GhostRecordings");
+				CarDataUtility.WriteToFileInResources("Ghost_Test", OddLap);
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(workingDirectory);
+			}
+			List<GhostModel> back;
+			CarDataUtility.ReadFromFile("Assets/Resources/GhostRecordings/Ghost_Test.txt", out back);
+
+			AssertSameSamples(OddLap, back);
+		}
+
+		/// <summary>The shipped recording reads the same on a device whose numbers use a decimal comma.</summary>
+		[Fact]
+		public void BundledLapReadsTheSameUnderACommaDecimalLocale()
+		{
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			List<GhostModel> back;
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				CarDataUtility.ReadFromFileInResources("Ghost_Race1", out back);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
+
+			Assert.Equal(0.7f, back[1].GetRotationY());
+			Assert.Equal(5.8f, back[1].GetTime());
+		}
+
+		/// <summary>Each enable of the ghost builds a minimap helper; the one of an earlier enable stops listening.</summary>
+		[Fact]
+		public void ReenabledGhostLeavesOneMinimapHelperListening()
+		{
+			GhostScene();
+			Send(Common.GAME_MODE_SET);
+			GameObject ghost = GameObject.Find("GhostCar(Clone)");
+			ghost.SetActive(false);
+			Game.UnlockNextRace();
+			Game.NextRace();
+			List<Message> heard = Listen();
+
+			ghost.SetActive(true);
+
+			Assert.Single(Sent(heard, Common.GHOST_PATH_GENERATED));
+		}
+
 		static void AssertSameSamples(List<GhostModel> expected, List<GhostModel> actual)
 		{
 			Assert.Equal(expected.Count, actual.Count);
@@ -237,6 +309,43 @@ namespace BrakeToWin.Tests
 			Assert.Equal(160, (int)rabbitType.GetMethod("GetTrackPartition").Invoke(rabbit, null));
 			Assert.Contains(heard, m => m.token == Common.ACTIVATE_FINISH_LINE && m.sender == (object)rabbit);
 			Near(car.transform.position, GameObject.Find("Rabbit").transform.position, 3f);
+		}
+
+		/// <summary>A point 4 off the line between two path samples is 4 from the racing line.</summary>
+		[Theory]
+		[InlineData(typeof(RabbitBehaviour))]
+		[InlineData(typeof(RabbitChaserOnPath))]
+		public void RabbitMeasuresTheCarsDistanceFromTheRacingLine(Type rabbitType)
+		{
+			Component rabbit = Track(rabbitType);
+
+			float distance = (float)rabbitType.GetMethod("ShortestDistancePointToLine3D").Invoke(rabbit, new object[] { Vector3.zero, new Vector3(0, 0, 10), new Vector3(4, 0, 5) });
+
+			Assert.Equal(4f, distance, 3);
+		}
+
+		/// <summary>While the car holds still before a corner, the camera keeps turning toward the look-ahead point round it.</summary>
+		[Theory]
+		[InlineData(typeof(RabbitBehaviour))]
+		[InlineData(typeof(RabbitChaserOnPath))]
+		public void CameraKeepsLookingAheadWhileTheCarHoldsStill(Type rabbitType)
+		{
+			GameObject car = Car(Vector3.zero);
+			Component rabbit = Track(rabbitType);
+			Frames(1);
+			float turn = 0f;
+			EventManagerJavaScript.setTurnAngle += angle => turn = angle;
+			for (int step = 1; step <= 60; step++)
+			{
+				car.transform.position = iTween.PointOnPathMELREMEX(Lap, 0.22f * step / 60f);
+				Frames(1);
+			}
+
+			Frames(120);
+
+			float share = (float)rabbitType.GetMethod("GetPathProcentage").Invoke(rabbit, null);
+			Vector3 toLookAhead = iTween.PointOnPathMELREMEX(Lap, share + 10f / 160f) - GameObject.Find("Rabbit").transform.position;
+			Assert.Equal(toLookAhead.x / Vector3.Magnitude(toLookAhead) * 40f, turn, 0.1f);
 		}
 
 		[Fact]
