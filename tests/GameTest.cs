@@ -47,6 +47,9 @@ namespace BrakeToWin.Tests
 
 		public virtual void Dispose()
 		{
+			// Finalizers that reach the game's models run now, not on their own thread during the next test.
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
 			FrameLoop.Reset();
 			Console.SetError(standardError);
 			try { Directory.Delete(dataPath, true); } catch (IOException) { }
