@@ -166,7 +166,7 @@ namespace BrakeToWin.Tests
 			for (int i = 1; i <= 4; i++)
 			{
 				if (i == 4) recorder.Record(false);
-				car.transform.position = new Vector3(i + 0.5f, 0.5f, -i * 2f);
+				car.transform.position = new Vector3(i + 0.25f, 0.5f, -i * 2f);
 				LapTimes.SetLapTime(i * 0.25f);
 				for (int frame = 0; frame < 10; frame++)
 				{
@@ -176,7 +176,7 @@ namespace BrakeToWin.Tests
 			}
 			List<GhostModel> recorded = recorder.GetRecordedList();
 			Assert.Equal(3, recorded.Count);
-			Assert.Equal(3.5f, recorded[2].GetPositionX());
+			Assert.Equal(3.25f, recorded[2].GetPositionX());
 			Assert.Equal(0.75f, recorded[2].GetTime());
 
 			CarDataUtility.WriteToFile("lap.txt", recorded);
@@ -208,18 +208,7 @@ namespace BrakeToWin.Tests
 
 		static readonly List<GhostModel> OddLap = new List<GhostModel> { new GhostModel(1.25f, 0.5f, -3.0625f, 0f, 0.38268343f, 0f, 0.9238795f, 0.35f) };
 
-		/// <summary>The lap file keeps each number whole, not rounded to one decimal.</summary>
-		[Fact]
-		public void LapFileKeepsPositionsAndRotationsWhole()
-		{
-			CarDataUtility.WriteToFile("lap.txt", OddLap);
-			List<GhostModel> back;
-			CarDataUtility.ReadFromFile("lap.txt", out back);
-
-			AssertSameSamples(OddLap, back);
-		}
-
-		/// <summary>The same for a lap written into the project's resources, read back from there.</summary>
+		/// <summary>A lap written into the project's resources keeps each number whole, not rounded to one decimal.</summary>
 		[Fact]
 		public void LapWrittenIntoResourcesKeepsPositionsAndRotationsWhole()
 		{

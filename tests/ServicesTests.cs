@@ -309,22 +309,9 @@ namespace BrakeToWin.Tests
 				(ModelLocator.GetModelInstance<StreamingSystem>() as StreamingSystem).PreLoadNextScene(server.url);
 				Assert.True(RunUntil(() => errors.ToString().Contains("WWW download had an error:404")));
 			}
-			Assert.Empty(Sent(heard, StreamingSystem.ASSET_DOWNLOAD_COMPLETE));
-		}
-
-		[Fact]
-		public void FailedDownloadThrowsOnlyOnce()
-		{
-			exceptionsExpected = true;
-			Boot();
-			using (Server server = new Server(404, new byte[0]))
-			{
-				server.release.Set();
-				(ModelLocator.GetModelInstance<StreamingSystem>() as StreamingSystem).PreLoadNextScene(server.url);
-				Assert.True(RunUntil(() => errors.ToString().Contains("WWW download had an error:404")));
-			}
 			Frames(3);
 			Assert.Equal(2, errors.ToString().Split("WWW download had an error:404").Length);
+			Assert.Empty(Sent(heard, StreamingSystem.ASSET_DOWNLOAD_COMPLETE));
 		}
 
 		[Fact]
