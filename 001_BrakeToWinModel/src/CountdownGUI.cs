@@ -149,12 +149,12 @@ public class CountdownGUI : MonoBehaviour {
 		// The fade targets alpha 0; the 255 channel values are clamped to 1 because Color uses 0
 		// to 1.
 		TweenColor.Begin(numberSprite.gameObject,0.75f,new Color(255,255,255,0));
-		panel.enabled = false;
 		
 		// START_RACE is sent 3.25 seconds after the countdown starts, before the fade finishes.
 		Message (GameGUIController.START_RACE,this,this);
 		
 		yield return new WaitForSeconds(0.75f);
+		panel.enabled = false;
 		
 		
 		HideCountdown();
