@@ -55,7 +55,7 @@ namespace BrakeToWinModel
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			info.AddValue("modelID", modelID);
-			info.AddValue ("isOwned", (bool)isOwned);
+			info.AddValue ("isOwned", isOwned);
 		}
 	}
 }
