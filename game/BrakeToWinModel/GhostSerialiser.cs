@@ -24,24 +24,23 @@ namespace BrakeToWinModel
                 Binder = new VersionDeserializationBinder() }.Serialize(output, dataModel);
             output.Close();
             // Always returns an empty string; the data goes only to the file.
-            string newString = string.Empty;
-            return newString;
+            return string.Empty;
         }
 
         public static List<GhostModel> DeserialisFromString(string frozenData, string fileName)
         {
             string load_path = "Assets/Resources/GhotstRecordings/" + fileName + ".bytes";
-            Stream output = File.Open(load_path, FileMode.Open);
+            Stream input = File.Open(load_path, FileMode.Open);
             System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
             List<GhostModel> deserializedData;
             try
             {
                 deserializedData = (List<GhostModel>)(new BinaryFormatter() { 
-                    Binder = new VersionDeserializationBinder()}).Deserialize(output);
+                    Binder = new VersionDeserializationBinder()}).Deserialize(input);
             }
             finally
             {
-                output.Close();
+                input.Close();
             }
             return deserializedData;
         }
