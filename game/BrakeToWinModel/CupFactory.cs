@@ -24,7 +24,7 @@ namespace BrakeToWinModel
 				{
 				case Common.CupType.desert:
 				default:
-					dataModel = CreateRaceDataModel();
+					dataModel = CreateCupDataModel();
 					break;
 				}
 
@@ -42,10 +42,9 @@ namespace BrakeToWinModel
 
 		/**********      CREATOR METHODS      **********/
 
-		private static CupDataModel CreateRaceDataModel()
+		private static CupDataModel CreateCupDataModel()
 		{
-			Guid theID = new Guid(Common.CUP_ONE_GUID);
-			CupDataModel dataModel = new CupDataModel(theID);
+			CupDataModel dataModel = new CupDataModel(new Guid(Common.CUP_ONE_GUID));
 
 			IGameXMLParser parser = ModelLocator.GetModelInstance<MelremexXMLParser>() as IGameXMLParser;
 
