@@ -286,8 +286,7 @@ namespace BrakeToWinModel
 
         public List<CupDataModel> GetAllExistingCupsAsAList()
         {
-            List<CupDataModel> allCupsListThatExist = m_player.totalCupsList;
-            return allCupsListThatExist;
+            return m_player.totalCupsList;
         }
 
 		public bool HasFinishedCareer()
@@ -310,9 +309,7 @@ namespace BrakeToWinModel
         /// <returns></returns>
         public int GetNumberOfExistingCups()
         {
-            int numberOfCups = m_player.totalCupsList.Count;
-
-            return numberOfCups;
+            return m_player.totalCupsList.Count;
         }
 
         /// <summary>
@@ -375,9 +372,7 @@ namespace BrakeToWinModel
         /// <returns></returns>
         public int GetNumberOfExistingCars()
         {
-            int numberOfCars = m_player.totalCarList.Count;
-
-            return numberOfCars;
+            return m_player.totalCarList.Count;
         }//end of GetNumberOfExistingCars
 
         public int GetCurrentCarIndex()
@@ -420,8 +415,7 @@ namespace BrakeToWinModel
         /// <returns></returns>
         public List<ColourDataModel> GetAllExistingColoursAsAList()
         {
-            List<ColourDataModel> arrayOfAllColours = m_player.totalColoursList;
-            return arrayOfAllColours;
+            return m_player.totalColoursList;
         }
 
         public ColourDataModel GetColourFromGuid(System.Guid guid)
@@ -629,9 +623,7 @@ namespace BrakeToWinModel
         {
             CupGUIData data = new CupGUIData();
 
-            CupDataModel mCupDataModel = CupFactory.GetCupDataModel(cup);
-
-            data.name = mCupDataModel.name;
+            data.name = CupFactory.GetCupDataModel(cup).name;
 
             return data;
         }//end of GetCupGUIDetails
@@ -662,7 +654,7 @@ namespace BrakeToWinModel
         /// </summary>
         public void ThawPlayerData()
         {
-            MessageSystem message = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+            MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
             //load the mem data
             try
             {
@@ -672,7 +664,7 @@ namespace BrakeToWinModel
             }
             catch (System.Exception e)
             {
-                message.DispatchMessage(Common.PLAYER_PREFS_NOT_FOUND, this, null);
+                messageSystem.DispatchMessage(Common.PLAYER_PREFS_NOT_FOUND, this, null);
                 Debug.Log("Can't find the original playerDataModel" + e.Message.ToString());
             }
         }//end of ThawPlayerData
@@ -708,8 +700,7 @@ namespace BrakeToWinModel
             }
             if (message.token == Common.BEST_RACE_TIME_UPDATED)
             {
-                float newTime = (float)message.message;
-                m_player.currentRace.bestRaceMS = newTime;
+                m_player.currentRace.bestRaceMS = (float)message.message;
             }
         }
 
@@ -751,8 +742,7 @@ namespace BrakeToWinModel
             CacheAllTutorials();
 
             //coins
-            Guid guid2 = new Guid(Common.COINS_GUID);
-            m_coins = new CoinsDataModel(guid2);
+            m_coins = new CoinsDataModel(new Guid(Common.COINS_GUID));
             xmlParser.PopulateCoinsModel(ref m_coins);
             CacheAllCoins(m_coins);
 
