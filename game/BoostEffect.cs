@@ -55,7 +55,6 @@ public class BoostEffect : MonoBehaviour {
     private IEnumerator AnimateBoost() {
 
         int i       = 0;
-        i           = 0;
         // The first numberOfFramesForInitialAnimation textures play once per boost. texture must
         // hold more entries than that, or the loop below indexes past the end.
         while (i < numberOfFramesForInitialAnimation) {
