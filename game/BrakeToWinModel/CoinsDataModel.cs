@@ -19,7 +19,7 @@ namespace BrakeToWinModel
 		{
 		}
 
-		public CoinDataModel (Guid articyID) : base (articyID)
+		public CoinDataModel (Guid modelID) : base (modelID)
 		{
 		}
 

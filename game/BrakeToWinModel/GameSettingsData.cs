@@ -65,7 +65,7 @@ namespace BrakeToWinModel
 			}
 		}
 		//	Constructor used when building.
-		public GameSettingsData(Guid articyID) : base(articyID) { }
+		public GameSettingsData(Guid modelID) : base(modelID) { }
 		
 		//	Implements the manual serialize to save the state of a model
 		public void GetObjectData(SerializationInfo info, StreamingContext context)
