@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public class CactusRagBehaviour : MonoBehaviour {
 
-    private Vector3[]           chlidPositions;
-    private Quaternion[]        chlidRotations;
-    private Rigidbody[]         childrens;
+    private Vector3[]           childPositions;
+    private Quaternion[]        childRotations;
+    private Rigidbody[]         childRigidbodies;
 
 
     void OnEnable() {
@@ -33,16 +33,16 @@ public class CactusRagBehaviour : MonoBehaviour {
 
         // Poses are indexed by direct child, so the child order must not change between Start and
         // a reset.
-        chlidPositions      = new Vector3[transform.childCount];
-        chlidRotations      = new Quaternion[transform.childCount];
+        childPositions      = new Vector3[transform.childCount];
+        childRotations      = new Quaternion[transform.childCount];
 
         // Rigidbodies are collected from every level below, plus this object's own Rigidbody if it
         // has one.
-        childrens           = GetComponentsInChildren<Rigidbody>();
+        childRigidbodies    = GetComponentsInChildren<Rigidbody>();
 
         for (int i = 0; i < transform.childCount; ++i) {
-            chlidPositions[i]   = transform.GetChild(i).transform.position;
-            chlidRotations[i]   = transform.GetChild(i).transform.rotation;
+            childPositions[i]   = transform.GetChild(i).transform.position;
+            childRotations[i]   = transform.GetChild(i).transform.rotation;
         }
     }
 
@@ -54,7 +54,7 @@ public class CactusRagBehaviour : MonoBehaviour {
 
         if (other.tag == "Player") {
 
-            foreach (Rigidbody rig in childrens) {
+            foreach (Rigidbody rig in childRigidbodies) {
                 rig.isKinematic = false;
             }
             audio.Play();
@@ -77,15 +77,15 @@ public class CactusRagBehaviour : MonoBehaviour {
 
         CancelInvoke("DisableCactus");
 
-        foreach (Rigidbody rig in childrens) {
+        foreach (Rigidbody rig in childRigidbodies) {
             // Pieces are made kinematic before being moved, so physics does not keep pushing them
             // after they are placed back.
             rig.isKinematic = true;
         }
 
         for (int i = 0; i < transform.childCount; ++i) {
-            transform.GetChild(i).transform.position   = chlidPositions[i];        
-            transform.GetChild(i).transform.rotation    = chlidRotations[i];        
+            transform.GetChild(i).transform.position   = childPositions[i];        
+            transform.GetChild(i).transform.rotation    = childRotations[i];        
         }
     }
 
