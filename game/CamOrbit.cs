@@ -123,7 +123,7 @@ public class CamOrbit : MonoBehaviour
 			CalculateDesiredPosition();
 			count++;
 		}
-		while ( CheckIfOcculded(count) );
+		while ( CheckIfOccluded(count) );
 	
 		
 		UpdatePosition();
@@ -227,9 +227,9 @@ public class CamOrbit : MonoBehaviour
 	}
 
 
-	bool CheckIfOcculded(int count)
+	bool CheckIfOccluded(int count)
 	{
-		bool isOcculded = false;
+		bool isOccluded = false;
 
 		float occlusionCheck = CheckCameraPoints(target.position, desiredPosition);
 
@@ -237,7 +237,7 @@ public class CamOrbit : MonoBehaviour
 		{
 			if ( count < MaxOcclusionChecks )
 			{
-				isOcculded = true;
+				isOccluded = true;
 				Distance -= OcclusionDistanceStep;
 
 				if ( Distance < distMinLimit )
@@ -254,7 +254,7 @@ public class CamOrbit : MonoBehaviour
 			distanceSmooth = DistanceResumeSmooth;
 		}
 
-		return isOcculded;
+		return isOccluded;
 	}
 
 	void UpdatePosition()
