@@ -16,7 +16,7 @@ public class CameraMenuBehaviour : MonoBehaviour {
     /// The flag only changes when a clip actually plays, so repeated open or close messages do not
     /// replay it.
     /// </summary>
-    bool                garrageIsOpen   = false;
+    bool                garageIsOpen    = false;
 
 
     void OnEnable() {
@@ -41,19 +41,19 @@ public class CameraMenuBehaviour : MonoBehaviour {
 
         if (message.token == Common.CAR_MENU_OPENED)
         {
-            if (garrageIsOpen)
+            if (garageIsOpen)
                 return;
             AnimationExtensions.PlayFromBeginning(mainAnimation, carSetup);
-            garrageIsOpen = true;
+            garageIsOpen = true;
         }
 
         if (message.token == Common.CAR_MENU_CLOSED)
         {
-            if (!garrageIsOpen)
+            if (!garageIsOpen)
                 return;
             // Closing plays the same car setup clip backwards from its end.
             AnimationExtensions.PlayFromEnd(mainAnimation, carSetup);
-            garrageIsOpen = false;
+            garageIsOpen = false;
         }
 
         if (message.token == Common.MENU_STATE_CHANGE) {
