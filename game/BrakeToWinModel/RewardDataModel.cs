@@ -30,16 +30,16 @@ namespace BrakeToWinModel
 	public static class RewardFactory
 	{
 		private static System.Collections.Generic.Dictionary<Guid, RewardDataModel> cache = new System.Collections.Generic.Dictionary<Guid, RewardDataModel>();
-		public static RewardDataModel GetCupDataModel( Guid forGuid ) 
+		public static RewardDataModel GetRewardDataModel( Guid forGuid ) 
 		{
 			// The parser runs only on a cache miss, so later changes to the XML data are not
 			// picked up for ids already cached.
 			if( !cache.ContainsKey( forGuid ) )
 			{
-				RewardDataModel newTerritory = new RewardDataModel( forGuid );
+				RewardDataModel newReward = new RewardDataModel( forGuid );
 				IGameXMLParser parser = ModelLocator.GetModelInstance<MelremexXMLParser>() as IGameXMLParser;
-				parser.PopulateRewardModel( ref newTerritory );
-				cache[forGuid] = newTerritory;
+				parser.PopulateRewardModel( ref newReward );
+				cache[forGuid] = newReward;
 			}
 			return cache[forGuid];
 		}
