@@ -48,10 +48,10 @@ namespace BrakeToWinModel
 
 			//preload all assets in the TOC, one asset loader each
 			if(loader.TableOfContents !=null){
-				foreach (string ass in loader.TableOfContents){
+				foreach (string assetName in loader.TableOfContents){
 					AssetLoader assetLoader = new AssetLoader();
 					assetLoader.AssetLoaded += new EventHandler(loader_AssetLoaded);
-					assetLoader.Load(ass, loader.Bundle);
+					assetLoader.Load(assetName, loader.Bundle);
 				}
 			}
 
