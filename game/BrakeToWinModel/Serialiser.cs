@@ -31,9 +31,9 @@ namespace BrakeToWinModel
 
 
         //Deserialisation from a local disk location
-        public static ISerializable DeserialisFromString(string frozenData)
+        public static ISerializable DeserialisFromString(string path)
         {
-            Stream stream = File.Open(frozenData, FileMode.Open);
+            Stream stream = File.Open(path, FileMode.Open);
             Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
 
             //Binary formatter coupled with my non-abstract namespace extension version approach 
