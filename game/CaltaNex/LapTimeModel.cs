@@ -266,8 +266,7 @@ namespace CaltaNex{
 		}
 		
 		public string GetTimeMinutesAndSecondsCombinedAsString(){
-			string timeString = SecondsToMinutesConverter.ConvertSecondsToMinutes(m_rawTimeSeconds);
-			return timeString;
+			return SecondsToMinutesConverter.ConvertSecondsToMinutes(m_rawTimeSeconds);
 		}
 		
 		public bool IsTimerRunning(){
