@@ -96,8 +96,7 @@ namespace BrakeToWinModel
                 profileInstance.pathToSaveTo = savePath;
                 cache[profileType] = profileInstance;              
             }
-            ProfileGameDataModel profile = cache[profileType];
-            return profile;
+            return cache[profileType];
         }
     }
 }
