@@ -156,8 +156,7 @@ namespace BrakeToWinModel
         void updateVolumeEnvelope()
         {
             // Example: a step of 0.01 per tick gives a full fade from 1.0 in 100 ticks.
-            float targetVolume =m_audio.volume + (m_isPlaying?m_fadingIncrement:-m_fadingIncrement);
-            m_audio.volume = targetVolume;
+            m_audio.volume = m_audio.volume + (m_isPlaying?m_fadingIncrement:-m_fadingIncrement);
             if (m_audio.volume > m_masterVolume) m_audio.volume = m_masterVolume;
             if (m_audio.volume < 0.0f) m_audio.volume = 0.0f;
 
