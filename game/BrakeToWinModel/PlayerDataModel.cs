@@ -86,8 +86,7 @@ namespace BrakeToWinModel
             // Every new player starts with empty saved data and settings under the fixed settings
             // id.
             playerSavedData = new PlayerSavedData();
-            Guid guid = new Guid(Common.GAME_SETTINGS_GUID);
-            gameSettingsData = new GameSettingsData(guid);
+            gameSettingsData = new GameSettingsData(new Guid(Common.GAME_SETTINGS_GUID));
         }//end of: PlayerDataModel()
 
         //add iserialiseable custom class
