@@ -71,11 +71,11 @@ namespace BriteNex
 			switch (game.CurrentGameMode) {
 				case GameSystem.GameMode.race:
 				RaceDataModel race = game.CurrentRace;
-				string opponentName = race.opponentGhostFile;
+				string ghostFileName = race.opponentGhostFile;
 				// Comparing names skips reparsing the same file when the mode is set again.
-				if(m_oldGhostFileName != opponentName){
-					CarDataUtility.ReadFromFileInResources(opponentName, out m_ghostLapList);
-					m_oldGhostFileName = opponentName;
+				if(m_oldGhostFileName != ghostFileName){
+					CarDataUtility.ReadFromFileInResources(ghostFileName, out m_ghostLapList);
+					m_oldGhostFileName = ghostFileName;
 				}
 				break;
 			}
