@@ -6,9 +6,6 @@ public class CarVariables : MonoBehaviour {
 	public float grip;
 	public float brakes;
 	public float motorPeakMinimum;
-	/// <summary>
-	/// Name kept as is; read by other car scripts.
-	/// </summary>
 	public float motorPeakMaxMimimum;
 	
 	public float boostMax;
