@@ -30,17 +30,17 @@ public class Destructible : MonoBehaviour {
 		oldRot = transform.rotation;
 	}
 	
-	private void OnHideDestructible(bool isHidden)
+	private void OnHideDestructible(bool isEnabled)
 	{
 		// Despite the name, true makes the object visible and solid again.
-		rigidbody.useGravity = isHidden;	
-		renderer.enabled = isHidden;
-		collider.enabled = isHidden;
+		rigidbody.useGravity = isEnabled;	
+		renderer.enabled = isEnabled;
+		collider.enabled = isEnabled;
 	}
 	
-	private void OnShowDestructible(bool isHidden)
+	private void OnShowDestructible(bool isEnabled)
 	{
-		gameObject.SetActive(isHidden);	
+		gameObject.SetActive(isEnabled);	
 	}
 	
 	private void OnResetDestructible()
