@@ -376,17 +376,17 @@ public class GarageController : MonoBehaviour
 			// (4000 / 4) * 2 = 3000. A list with a single entry has no step and shows the min.
 			var multiplier = (limit > 1) ? (max - min) / (limit - 1) * current : 0;
 			prices.x += multiplier;
-			PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+			PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
 			// Both branches give 1, so the y component is always 1 whatever the player's cash. The
 			// colour buy panel sends 2 in the same slot.
-			prices.y = (config.GetCash () < (int)prices.x) ? 1f : 1f;
+			prices.y = (playerResources.GetCash () < (int)prices.x) ? 1f : 1f;
 			Message (BuyPanel.SET_BUYPANEL_PRICES, this, prices);
 			// Stored so BuyUpgradeCash charges the same figure the panel showed.
 			currentPriceCash = (int)prices.x;
 				
 			// True is sent to the buy panel when the player cannot afford the price, false when
 			// they can.
-			if (config.GetCash () < currentPriceCash) {	
+			if (playerResources.GetCash () < currentPriceCash) {	
 				Message (BuyPanel.SET_BUYPANEL_BUTTONS, this, true);
 			} else {
 				Message (BuyPanel.SET_BUYPANEL_BUTTONS, this, false);
@@ -398,8 +398,8 @@ public class GarageController : MonoBehaviour
 	{
 		upgradeType = Common.UpgradeTypes.acceleration;
 		if (carData != null) {
-			PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
-			if (config.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
+			PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+			if (playerResources.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
 				DisplayPrices (carData.accelerationList.Count, carData.accelerationLevel);
 			}
 		}
@@ -409,8 +409,8 @@ public class GarageController : MonoBehaviour
 	{
 		upgradeType = Common.UpgradeTypes.topspeed;
 		if (carData != null) {
-			PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
-			if (config.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
+			PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+			if (playerResources.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
 				DisplayPrices (carData.topSpeedList.Count, carData.topSpeedLevel);
 			}
 		}
@@ -420,8 +420,8 @@ public class GarageController : MonoBehaviour
 	{
 		upgradeType = Common.UpgradeTypes.brakes;
 		if (carData != null) {
-			PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
-			if (config.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
+			PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+			if (playerResources.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
 				DisplayPrices (carData.brakeList.Count, carData.brakeLevel);
 			}
 		}
@@ -431,8 +431,8 @@ public class GarageController : MonoBehaviour
 	{
 		upgradeType = Common.UpgradeTypes.grip;
 		if (carData != null) {
-			PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
-			if (config.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
+			PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+			if (playerResources.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
 				DisplayPrices (carData.gripList.Count, carData.gripLevel);
 			}
 		}
@@ -442,8 +442,8 @@ public class GarageController : MonoBehaviour
 	{
 		upgradeType = Common.UpgradeTypes.boost;
 		if (carData != null) {
-			PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
-			if (config.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
+			PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+			if (playerResources.GetPlayerLevel () >= carData.salesData.xpToUnlock) {
 				DisplayPrices (carData.boostList.Count, carData.boostLevel);
 			}
 		}
@@ -454,15 +454,15 @@ public class GarageController : MonoBehaviour
 		if (buyModeIsUpgrades == false) {
 			return;
 		}
-		PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+		PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
  
-		if (carData.salesData.xpToUnlock > config.GetPlayerLevel ()) {
+		if (carData.salesData.xpToUnlock > playerResources.GetPlayerLevel ()) {
 			return;
 		}
 		// The car data is fetched again before charging, so the level checks below read the
 		// factory's current model for the selected car, not the one cached when the screen opened.
 		carData = CarFactory.GetCarDataModel (selectedCar); 
-		if (config.GetCash () < currentPriceCash) {					
+		if (playerResources.GetCash () < currentPriceCash) {					
 			return;
 		}
 		switch (upgradeType) {
@@ -500,7 +500,7 @@ public class GarageController : MonoBehaviour
 		}
 		// Cash is taken before DoUpgrade raises the level. DoUpgrade can still return early
 		// without refunding, so the max-level checks above must match its own.
-		config.RemoveCash (currentPriceCash);
+		playerResources.RemoveCash (currentPriceCash);
 		Message (Common.ANIMATE_CASH, this, null);
 		DoUpgrade ();
 	}
@@ -580,9 +580,9 @@ public class GarageController : MonoBehaviour
 		buyModeIsUpgrades = false;
 		Message (BuyPanel.HIDE_BUYPANEL, this, this);
 		Message (ColourGUI.SHOW_COLOURS_TAB, this, this);
-		PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+		PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
 		bool lockGroup = false;
-		if (carData.salesData.xpToUnlock > config.GetPlayerLevel ()) {
+		if (carData.salesData.xpToUnlock > playerResources.GetPlayerLevel ()) {
 			lockGroup = true;
 		}
 		// The colour items are built only the first time the tab opens. After that, the existing
@@ -638,9 +638,9 @@ public class GarageController : MonoBehaviour
 		if (buyModeIsUpgrades == true) {
 			return;
 		}
-		PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+		PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
  
-		if (carData.salesData.xpToUnlock > config.GetPlayerLevel ()) {
+		if (carData.salesData.xpToUnlock > playerResources.GetPlayerLevel ()) {
 			return;
 		}
 		if (tempColourItem == null) {
@@ -649,10 +649,10 @@ public class GarageController : MonoBehaviour
 		// The price is read again from the colour model instead of reusing the figure shown in the
 		// panel.
 		currentPriceCash = game.GetColourFromGuid (new Guid (tempColourItem.guid)).priceCash;
-		if (config.GetCash () < currentPriceCash) {					
+		if (playerResources.GetCash () < currentPriceCash) {					
 			return;
 		}
-		config.RemoveCash (currentPriceCash);
+		playerResources.RemoveCash (currentPriceCash);
 		tempColourItem.SetToUseColour ();
 		tempColourItem.UseColour ();
 		Message (Common.ANIMATE_CASH, this, null);
@@ -687,9 +687,9 @@ public class GarageController : MonoBehaviour
 		prices.x = model.priceCash;
 		// A y value of 2 marks this buy panel as a colour purchase. The upgrade path sends 1.
 		prices.y = 2f;
-		PlayerResourceManager config = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
+		PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
 		// The flag is true when the player cannot afford the colour.
-		if (config.GetCash () < model.priceCash) {	
+		if (playerResources.GetCash () < model.priceCash) {	
 			Message (BuyPanel.SET_BUYPANEL_BUTTONS, this, true);
 		} else {
 			Message (BuyPanel.SET_BUYPANEL_BUTTONS, this, false);
