@@ -475,8 +475,7 @@ public class GarageController : MonoBehaviour
 			
 			break;
 		case Common.UpgradeTypes.boost:
-			int tempBoostLevel = carData.boostLevel;
-			if (tempBoostLevel == carData.boostList.Count) {
+			if (carData.boostLevel == carData.boostList.Count) {
 				return;
 			}
 			break;
