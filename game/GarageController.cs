@@ -374,8 +374,8 @@ public class GarageController : MonoBehaviour
 			// Integer maths: the step is (max - min) / (limit - 1), truncated, then times the
 			// current level. With min 1000, max 5000 and 5 upgrade levels, level 2 costs 1000 +
 			// (4000 / 4) * 2 = 3000. A list with a single entry has no step and shows the min.
-			var multiplier = (limit > 1) ? (max - min) / (limit - 1) * current : 0;
-			prices.x += multiplier;
+			var priceIncrease = (limit > 1) ? (max - min) / (limit - 1) * current : 0;
+			prices.x += priceIncrease;
 			PlayerResourceManager playerResources = ModelLocator.GetModelInstance<PlayerResourceManager> () as PlayerResourceManager;
 			// Both branches give 1, so the y component is always 1 whatever the player's cash. The
 			// colour buy panel sends 2 in the same slot.
