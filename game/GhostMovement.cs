@@ -199,7 +199,7 @@ public class GhostMovement : MonoBehaviour
     {
         increaseTime = CalculateTimeDifference();
         // With a single sample this divides by zero; a zero difference leaves the times unchanged.
-        m_deltaTime = increaseTime / (float)(m_ghostValues.Count - 1);
+        m_deltaTime = increaseTime / (m_ghostValues.Count - 1);
         if (m_deltaTime == 0.0f)
         {
             return;
@@ -209,7 +209,7 @@ public class GhostMovement : MonoBehaviour
         // stretches them twice.
         for (int i = 0; i < m_ghostValues.Count; i++)
         {
-            m_ghostValues[i].m_time += (float)i * m_deltaTime;
+            m_ghostValues[i].m_time += i * m_deltaTime;
         }
     }
 
