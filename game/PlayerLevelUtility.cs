@@ -55,7 +55,7 @@ public class PlayerLevelUtility
         else
         {
             // Example: thresholds 100 and 250 with 175 XP gives 75/150, so 50%.
-            float f = (float)new_xp / (float)(nextThreshold - oldThreshold);
+            float f = (float)new_xp / (nextThreshold - oldThreshold);
             playerData.procentageCompletedThisLevel = (int)(f * 100);
         }
 
