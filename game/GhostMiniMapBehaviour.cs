@@ -37,7 +37,7 @@ public class GhostMiniMapBehaviour
 
 	private int numberOfLoops;
 
-	private float tempObject;
+	private float samplePathProcent;
 
 	public GhostMiniMapBehaviour(GhostMovement parentScript) {
 		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
@@ -96,11 +96,11 @@ public class GhostMiniMapBehaviour
 		for(int i = 0; i < m_ghostList.Count; i++){
 			if(i == 0){
 				// The first sample is pinned to 0 so the ghost starts at the path start.
-				tempObject = 0;
+				samplePathProcent = 0;
 			} else {
-				tempObject = GetPathProcentage(new Vector3(m_ghostList[i].GetPositionX(), m_ghostList[i].GetPositionY(), m_ghostList[i].GetPositionZ()));
+				samplePathProcent = GetPathProcentage(new Vector3(m_ghostList[i].GetPositionX(), m_ghostList[i].GetPositionY(), m_ghostList[i].GetPositionZ()));
 			}
-			miniMapGhost.Add(tempObject);
+			miniMapGhost.Add(samplePathProcent);
 		}
 	}
 	
@@ -116,8 +116,8 @@ public class GhostMiniMapBehaviour
 
 		foundLowestValue = false;
 		foundHigherValue = false;
-		Vector3 path =	iTween.PointOnPath(m_path, Mathf.Clamp(pathStep,0,1));
-		float lowest = (path - point).sqrMagnitude;
+		Vector3 pathPoint =	iTween.PointOnPath(m_path, Mathf.Clamp(pathStep,0,1));
+		float lowest = (pathPoint - point).sqrMagnitude;
 		stepPosition = pathStep;
 		float newLow;
 		while(!foundHigherValue) {
@@ -127,8 +127,8 @@ public class GhostMiniMapBehaviour
 				pathStep = 0;
 			}
 			pathStep += step;
-			path =	iTween.PointOnPath(m_path, Mathf.Clamp(pathStep,0,1));
-			newLow = (path - point).sqrMagnitude;
+			pathPoint =	iTween.PointOnPath(m_path, Mathf.Clamp(pathStep,0,1));
+			newLow = (pathPoint - point).sqrMagnitude;
 			if(newLow < lowest){
 				stepPosition = pathStep;
 				lowest = newLow;
@@ -145,8 +145,8 @@ public class GhostMiniMapBehaviour
 				pathStep = 1;
 			}
 			pathStep -= step;
-			path =	iTween.PointOnPath(m_path, Mathf.Clamp(pathStep,0,1));
-			newLow = (path - point).sqrMagnitude;
+			pathPoint =	iTween.PointOnPath(m_path, Mathf.Clamp(pathStep,0,1));
+			newLow = (pathPoint - point).sqrMagnitude;
 			if(newLow < lowest){
 				stepPosition = pathStep;
 				lowest = newLow;
