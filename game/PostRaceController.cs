@@ -141,24 +141,24 @@ public class PostRaceController : MonoBehaviour
 					case GameSystem.GameMenuState.postRace:
 					{
 						// clear leftover splats and deaths
-						GameObject[] obj = GameObject.FindGameObjectsWithTag("Splat");
-						GameObject[] obj1 = GameObject.FindGameObjectsWithTag("Death");
+						GameObject[] splats = GameObject.FindGameObjectsWithTag("Splat");
+						GameObject[] deaths = GameObject.FindGameObjectsWithTag("Death");
 						
 						// Leftover splat and death objects from the race are removed once the
 						// screen switches to post-race.
-						if(obj.Length > 0)
+						if(splats.Length > 0)
 						{
-							for(int i = 0; i < obj.Length; i++)
+							for(int i = 0; i < splats.Length; i++)
 							{
-								Destroy(obj[i].gameObject ); 
+								Destroy(splats[i].gameObject ); 
 							}
 						}
 						
-						if(obj1.Length > 0)
+						if(deaths.Length > 0)
 						{
-							for(int i = 0; i < obj1.Length; i++)
+							for(int i = 0; i < deaths.Length; i++)
 							{
-								Destroy(obj1[i].gameObject ); 
+								Destroy(deaths[i].gameObject ); 
 							}
 						}
 						break;
