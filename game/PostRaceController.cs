@@ -283,9 +283,7 @@ public class PostRaceController : MonoBehaviour
 
 		// If there are no bonus cards, the reward animations start right away. Otherwise they wait
 		// until the last card is confirmed.
-		bool status = StartRewardBonuses();
-		 
-		 if(!status)
+		 if(!StartRewardBonuses())
 		 	StartResultsAnimations();	
 		
 		// Touch is off for 0.5 s so a tap left over from the race can't skip the first card.
