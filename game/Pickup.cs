@@ -12,18 +12,18 @@ public class Pickup : MonoBehaviour
 	
 	private void Awake()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		
 		// Listen to messages from the message system.
-		m_messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
 	}
 	
 	private void OnDestroy()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 
 		// Stop listening to messages from the message system.
-		m_messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
 	}
 	
 	private void Start()
@@ -77,8 +77,8 @@ public class Pickup : MonoBehaviour
 		{	
 			// The type goes out boxed as CollectibleType.
 			Message (StandardItemPAlgorithm.ITEM_COLLECTED, this, collectibleType);
-			SoundManager m_soundManager = ModelLocator.GetModelInstance <SoundManager>() as SoundManager;
-			m_soundManager.PlaySoundOnce("collect_sound");
+			SoundManager soundManager = ModelLocator.GetModelInstance <SoundManager>() as SoundManager;
+			soundManager.PlaySoundOnce("collect_sound");
 			
 			// Lets just hide it now?
 			// The checks for the item spawning/respawning stuff will activate
@@ -89,9 +89,9 @@ public class Pickup : MonoBehaviour
 	
 	private void Message(string token, object sender, object message)
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		
 		// Send any -gameplay- related messages.
-		m_messageSystem.DispatchMessage(token, sender, message);
+		messageSystem.DispatchMessage(token, sender, message);
 	}
 }
