@@ -80,8 +80,7 @@ public class ModalPopup : MonoBehaviour {
 	}
 	
 	void SetDescription(object ob){
-		string desc = (string)ob;
-		descriptionLabel.text = desc;
+		descriptionLabel.text = (string)ob;
 	}
 	
 	public void ShowModal(object ob){
