@@ -51,8 +51,7 @@ public class NextRacePanel : MonoBehaviour {
 		}
 
 		if (race != null) {
-			string _iconName = race.opponentIcon;			
-			opponentIconSprite.spriteName = _iconName;
+			opponentIconSprite.spriteName = race.opponentIcon;
 			opponentIconSprite.MakePixelPerfect();
 			opponentNameLabel.text = race.opponentName;
 			cashPrizeLabel.text = "$" + race.winCash.ToString();
