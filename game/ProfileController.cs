@@ -62,9 +62,7 @@ public class ProfileController : MonoBehaviour {
 			if(message.token == Common.MENU_STATE_CHANGE){
 				
 				// The new state is read from the game, not from the message payload.
-				GameSystem.GameMenuState _state = game.CurrentMenuState;
-				
-				switch (_state)
+				switch (game.CurrentMenuState)
 				{
 				case GameSystem.GameMenuState.profile:
 					ShowPanel();
