@@ -250,8 +250,7 @@ public class RaceGUI : MonoBehaviour
 	
 	private void SetCheckpoint(object ob)
 	{	
-		bool b = (bool) ob;	
-		isOverCheckPoint = b;
+		isOverCheckPoint = (bool) ob;
 	}
 	
 	private void ShowRace ()
