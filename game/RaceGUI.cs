@@ -429,7 +429,7 @@ public class RaceGUI : MonoBehaviour
 			lapTimeLabel1.alignment = NGUIText.Alignment.Left;	
 	        // Entering lap 2 fills label 1 with lap 1's time. Entering lap 3 fills label 2 with
 	        // lap 2's time.
-	        lapTimeLabel1.text = SecondsToMinutesConverter.GetTimeStampFromSeconds(lapTimeModel.GetLap1()).ToString();
+	        lapTimeLabel1.text = SecondsToMinutesConverter.GetTimeStampFromSeconds(lapTimeModel.GetLap1());
         }		
 		
 		// Third Lap
@@ -444,7 +444,7 @@ public class RaceGUI : MonoBehaviour
 			lapTimeLabelText3.color = currentLapColour;		
 			
 			lapTimeLabel2.alignment = NGUIText.Alignment.Left;			
-            lapTimeLabel2.text = SecondsToMinutesConverter.GetTimeStampFromSeconds(lapTimeModel.GetLap2()).ToString();
+            lapTimeLabel2.text = SecondsToMinutesConverter.GetTimeStampFromSeconds(lapTimeModel.GetLap2());
         }		
 	}
 			
