@@ -195,19 +195,19 @@ public class RaceSelectGUI : MonoBehaviour {
 
 		private void AddRace(object ob){
 
-			RaceDataModel _consumable = (RaceDataModel) ob;
+			RaceDataModel _race = (RaceDataModel) ob;
 
 			GameObject _racegui = NGUITools.AddChild(grid.gameObject,raceGUIPrefab);
 
 
 			itemData = _racegui.GetComponent<RaceGUIItem>();
 
-			itemData.raceID = _consumable.modelID;
-			itemData.raceName.text = _consumable.opponentName;
+			itemData.raceID = _race.modelID;
+			itemData.raceName.text = _race.opponentName;
 
 			// The current race gets its own button sprites; the other cards keep the prefab's
 			// sprites.
-			if(_consumable.modelID == game.CurrentRace.modelID){
+			if(_race.modelID == game.CurrentRace.modelID){
 				itemData.playRaceButton.pressedSprite = "current-button-DOWN";
 				itemData.playRaceButton.normalSprite = "current-button-UP";
 				itemData.playRaceButton.hoverSprite = "current-button-DOWN";
@@ -216,7 +216,7 @@ public class RaceSelectGUI : MonoBehaviour {
 			// Unknown scene names fall back to the first desert track image.
 			string trackName = "track-oasis-retreat";
 
-			switch (_consumable.sceneName) {
+			switch (_race.sceneName) {
 				case "Desert_01":
 					trackName = "track-oasis-retreat";
 					break;
@@ -242,7 +242,7 @@ public class RaceSelectGUI : MonoBehaviour {
 					break;
 			}
 
-			if(_consumable.isLocked == true){
+			if(_race.isLocked == true){
 				itemData.lockRace();
 				
 				itemData.unlockMessage.text = "Beat the previous track to unlock!";
@@ -251,22 +251,22 @@ public class RaceSelectGUI : MonoBehaviour {
 			}else{
 				itemData.unlockRace();
 
-				itemData.opponentImage.spriteName = _consumable.opponentIcon;
+				itemData.opponentImage.spriteName = _race.opponentIcon;
 				itemData.trackImage.spriteName = trackName;
 
-				if(_consumable.bestRaceMS <= 0){
+				if(_race.bestRaceMS <= 0){
 					itemData.bestRaceResult.text  = "--:--:--";
 				}else{
 					// Counts completed races only when a card is created; locked races are never
 					// counted here.
 					racesComplete++;
-					itemData.bestRaceResult.text = SecondsToMinutesConverter.ConvertSecondsToMinutes(_consumable.bestRaceMS);
+					itemData.bestRaceResult.text = SecondsToMinutesConverter.ConvertSecondsToMinutes(_race.bestRaceMS);
 				}
 
-				if(_consumable.bestLapMS <= 0){
+				if(_race.bestLapMS <= 0){
 					itemData.bestLapResult.text  = "--:--:--";
 				}else{
-					itemData.bestLapResult.text = SecondsToMinutesConverter.ConvertSecondsToMinutes(_consumable.bestLapMS);
+					itemData.bestLapResult.text = SecondsToMinutesConverter.ConvertSecondsToMinutes(_race.bestLapMS);
 				}
 
 
