@@ -40,16 +40,16 @@ public class WheelAlignment : MonoBehaviour
 		m_wheelOffsetZ = wheelCollider.transform.position.z + wheelCollider.center.z - transform.position.z;
 		m_wheelOffsetX = wheelCollider.transform.position.x + wheelCollider.center.x - transform.position.x;
 
-		BrakeToWinModel.MessageSystem m_messageSystem = BrakeToWinModel.ModelLocator.GetModelInstance<BrakeToWinModel.MessageSystem>() as BrakeToWinModel.MessageSystem;
-		m_messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
+		BrakeToWinModel.MessageSystem messageSystem = BrakeToWinModel.ModelLocator.GetModelInstance<BrakeToWinModel.MessageSystem>() as BrakeToWinModel.MessageSystem;
+		messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
 	}
 
 	void OnDisable()
 	{
-		BrakeToWinModel.MessageSystem m_messageSystem = BrakeToWinModel.ModelLocator.GetModelInstance<BrakeToWinModel.MessageSystem>() as BrakeToWinModel.MessageSystem;
+		BrakeToWinModel.MessageSystem messageSystem = BrakeToWinModel.ModelLocator.GetModelInstance<BrakeToWinModel.MessageSystem>() as BrakeToWinModel.MessageSystem;
 
 		// Stop listening to messages from the message system.
-		m_messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
 	}
 	
 	void HandleMessagingOnGenericMessage (BrakeToWinModel.Message message)
@@ -120,14 +120,14 @@ public class WheelAlignment : MonoBehaviour
 			slipPrefab.emit = false;
 
 		// New Skidmarks
-		SoundManager m_soundManager = BrakeToWinModel.ModelLocator.GetModelInstance <SoundManager>() as SoundManager;
+		SoundManager soundManager = BrakeToWinModel.ModelLocator.GetModelInstance <SoundManager>() as SoundManager;
 		if(absSidewaysSlip > 10f)
 		{
 			EventManagerJavaScript.BroadcastSkidding ();
 			
 			if(isOnRoad)
 			{
-				m_soundManager.PlaySoundSkid("skid_01", wheelID);
+				soundManager.PlaySoundSkid("skid_01", wheelID);
 				
 				if( m_skidmarks == null)
 				{
@@ -143,7 +143,7 @@ public class WheelAlignment : MonoBehaviour
 		}
 		else
 		{
-			m_soundManager.StopSoundSkid(wheelID);
+			soundManager.StopSoundSkid(wheelID);
 		}
 	}
 	
@@ -160,8 +160,8 @@ public class WheelAlignment : MonoBehaviour
 	
 	private void Message(string token, object sender, object message)
 	{
-		BrakeToWinModel.MessageSystem m_messageSystem = BrakeToWinModel.ModelLocator.GetModelInstance<BrakeToWinModel.MessageSystem>() as BrakeToWinModel.MessageSystem;
+		BrakeToWinModel.MessageSystem messageSystem = BrakeToWinModel.ModelLocator.GetModelInstance<BrakeToWinModel.MessageSystem>() as BrakeToWinModel.MessageSystem;
 		// Send any -gameplay- related messages.
-		m_messageSystem.DispatchMessage(token, sender, message);
+		messageSystem.DispatchMessage(token, sender, message);
 	}
 }
