@@ -108,10 +108,10 @@ public class TrackSelectGUI : MonoBehaviour {
     /// </summary>
     void RefreshTracks()
     {
-        TrackGUIItem[] t = grid.gameObject.GetComponentsInChildren<TrackGUIItem>();
-        foreach (TrackGUIItem i in t)
+        TrackGUIItem[] trackItems = grid.gameObject.GetComponentsInChildren<TrackGUIItem>();
+        foreach (TrackGUIItem trackItem in trackItems)
         {
-            i.unlockTrack();
+            trackItem.unlockTrack();
         }
     }
 
@@ -181,8 +181,8 @@ public class TrackSelectGUI : MonoBehaviour {
     /// </summary>
     void SetLastBoss(object ob)
     {
-        string s = (string)ob;
-        itemData.unlockMessage.text = "Beat\n" + s + "\nto unlock";
+        string bossName = (string)ob;
+        itemData.unlockMessage.text = "Beat\n" + bossName + "\nto unlock";
     }
 
     IEnumerator Reposition()
