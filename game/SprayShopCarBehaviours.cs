@@ -20,7 +20,7 @@ public class SprayShopCarBehaviours : MonoBehaviour {
 	Renderer[] renderers;
 	Material[] materials;
 	
-	float newPos;
+	float newHeading;
 	Vector3 newRot = Vector3.zero;
 	
 	
@@ -85,8 +85,8 @@ public class SprayShopCarBehaviours : MonoBehaviour {
 	void Update () {
 		if(playerControlledRotate){
 			// Dragging 100 pixels left turns the car 35 degrees from its starting heading.
-			newPos = origRot + ((initialMousePos - Input.mousePosition.x) * .35f);
-			newRot = new Vector3(transform.eulerAngles.x, newPos, transform.eulerAngles.z);
+			newHeading = origRot + ((initialMousePos - Input.mousePosition.x) * .35f);
+			newRot = new Vector3(transform.eulerAngles.x, newHeading, transform.eulerAngles.z);
 			transform.eulerAngles = newRot;
 		} else {
 			rigidbody.AddTorque(0, .6f, 0);
