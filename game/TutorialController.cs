@@ -58,9 +58,7 @@ public class TutorialController : MonoBehaviour
 		if (message.message == null) return;
 
 		if (message.token == Common.MENU_STATE_CHANGE) {
-			GameSystem.GameMenuState gameState = game.CurrentMenuState;
-			
-			switch (gameState) {
+			switch (game.CurrentMenuState) {
 			    case GameSystem.GameMenuState.tutorial:
 				    Show();
 				    break;
