@@ -40,6 +40,6 @@ public class SplashController : MonoBehaviour {
 
     private void ShowMenu()
     {
-        Application.LoadLevel("MenuScene2");
+        Application.LoadLevel(Common.MENU_SCENE_NAME);
     }
 }
