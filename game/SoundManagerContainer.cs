@@ -60,7 +60,7 @@ public class SoundManagerContainer : MonoBehaviour
 
     private IEnumerator RunCurrentCoroutine()
     {
-        while ((true))
+        while (true)
         {
             // Steps the current list enumerator once per frame. Once that enumerator is finished,
             // it just idles until SetCurrentCoroutine is given another.
