@@ -81,7 +81,7 @@ namespace BrakeToWinModel
         public List<CarDataModel> totalCarList;
         public RaceDataModel currentRace;
 
-        public PlayerDataModel(Guid articyID) : base(articyID)
+        public PlayerDataModel(Guid modelID) : base(modelID)
         {
             // Every new player starts with empty saved data and settings under the fixed settings
             // id.

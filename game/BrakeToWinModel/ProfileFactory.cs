@@ -7,8 +7,8 @@ namespace BrakeToWinModel
     [Serializable]
     public class ProfileGameDataModel : AbstractDataDrivenModel, System.Runtime.Serialization.ISerializable
     {
-        public ProfileGameDataModel(System.Guid articyID)
-            : base(articyID)
+        public ProfileGameDataModel(System.Guid modelID)
+            : base(modelID)
         {
         }
 

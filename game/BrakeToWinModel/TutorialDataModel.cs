@@ -33,7 +33,7 @@ namespace BrakeToWinModel
 			}
 		}
 		
-		public TutorialDataModel (Guid articyID) : base( articyID )
+		public TutorialDataModel (Guid modelID) : base( modelID )
 		{
 		
 		}
