@@ -24,7 +24,7 @@ public class GameGUIController : MonoBehaviour {
 	private float oldSpeed = 0;
 	public float convertToKMH = 3.6f;
 	
-	private GhostManager miniMapGhostBehaviourScript;
+	private GhostManager ghostManager;
 	
 	public int testTime = 0;
 	
@@ -161,8 +161,8 @@ public class GameGUIController : MonoBehaviour {
 		}
 		
 		if (message.token == Common.GHOST_GENERATED) {
-			if (miniMapGhostBehaviourScript == null) {
-				miniMapGhostBehaviourScript = GameObject.FindGameObjectWithTag("ghostManager").GetComponent<GhostManager>();
+			if (ghostManager == null) {
+				ghostManager = GameObject.FindGameObjectWithTag("ghostManager").GetComponent<GhostManager>();
 			}
 		}
 	}

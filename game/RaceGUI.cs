@@ -61,7 +61,7 @@ public class RaceGUI : MonoBehaviour
 
 	private RabbitBehaviour path;
 	private LapTimeModel lapTimeModel;
-	private GhostManager miniMapGhostBehaviourScript;
+	private GhostManager ghostManager;
 	
 	private GameSystem game;
 	
@@ -108,8 +108,8 @@ public class RaceGUI : MonoBehaviour
 		
 		path = GameObject.Find("Path").transform.GetComponent<RabbitBehaviour>();
 		// The ghost manager is looked up by tag only when no reference is set yet.
-		if (miniMapGhostBehaviourScript == null) {
-			miniMapGhostBehaviourScript = GameObject.FindGameObjectWithTag("ghostManager").GetComponent<GhostManager>();
+		if (ghostManager == null) {
+			ghostManager = GameObject.FindGameObjectWithTag("ghostManager").GetComponent<GhostManager>();
 		}	
 	}
 	
@@ -120,7 +120,7 @@ public class RaceGUI : MonoBehaviour
 			// the current lap are scaled by 0.334, so lap 2 at 50% gives (2 - 1 + 0.5) * 0.334 =
 			// 0.501. The end of lap 3 reaches about 1.002.
 			playerSlider.value = (lapTimeModel.GetLapNumber() - 1 + path.GetPathProcentage()) * 0.334f;	
-			opponentSlider.value = miniMapGhostBehaviourScript.GetActiveProcentageOnPath();
+			opponentSlider.value = ghostManager.GetActiveProcentageOnPath();
 			float place1 =  playerSlider.value;
 			float place2 = opponentSlider.value;
 			SetRaceTime();
