@@ -27,14 +27,14 @@ public class LapTime : MonoBehaviour {
 		
 		//collectible mode on
 		if (mode == GameSystem.GameMode.collectible) {
-			m_handleTimer.SetCoundDownMode (true);
+			m_handleTimer.SetCountDownMode (true);
 			// Collectible mode counts down from 30 seconds.
 			m_handleTimer.ResetTimerToValue(30f);
 	    }
 
 		//normal race mode on
 		else {
-			m_handleTimer.SetCoundDownMode (false);
+			m_handleTimer.SetCountDownMode (false);
 		}
 
 		//model - some stuff related to the UI timer
@@ -89,12 +89,12 @@ public class LapTime : MonoBehaviour {
 			
 			//collectible mode on
 			if (gameMode == Common.GAME_MODE_COLLECTIBLE) {
-				m_handleTimer.SetCoundDownMode (true);
+				m_handleTimer.SetCountDownMode (true);
 				m_handleTimer.ResetTimerToValue(30f);
 			}
 			//normal race mode on
 			else {
-				m_handleTimer.SetCoundDownMode (false);
+				m_handleTimer.SetCountDownMode (false);
 				// Race mode counts up from zero.
 				m_handleTimer.ResetTimerToValue(0f);
 			}

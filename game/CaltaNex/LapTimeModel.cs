@@ -233,7 +233,7 @@ namespace CaltaNex{
 			}
 		}
 
-		public void SetCoundDownMode(bool countDownMode){
+		public void SetCountDownMode(bool countDownMode){
 			m_isCountDown = countDownMode;
 		}
 
