@@ -458,7 +458,7 @@ namespace BrakeToWinModel
             ModelLocator.DeleteObject<PlayerResourceManager>();
             ModelLocator.DeleteObject<GameSettingsManager>();
             PlayerResourceManager playerResourceManager = ModelLocator.GetModelInstance<PlayerResourceManager>() as PlayerResourceManager;
-            playerResourceManager.SetGameAndPlayer(m_player.playerSavedData);
+            playerResourceManager.SetPlayer(m_player.playerSavedData);
 			GameSettingsManager gsm = ModelLocator.GetModelInstance<GameSettingsManager>() as GameSettingsManager;
             gsm.InitialiseManager(m_player.gameSettingsData);
 

@@ -25,7 +25,7 @@ namespace BrakeToWinModel
         /// Sets the player
         /// @param _player is a reference to the player's saved data
         /// </summary> 
-        public void SetGameAndPlayer(PlayerSavedData _player)
+        public void SetPlayer(PlayerSavedData _player)
         {
             player = _player;
 
@@ -37,7 +37,7 @@ namespace BrakeToWinModel
             // Recomputes the level for the loaded data so the level and percentage match the
             // stored XP.
             playerLevelUtility.CheckPlayerLevel(ref player,true);
-        }//end function SetGameAndPlayer
+        }//end function SetPlayer
         
         /// <summary>
         /// Adds xp to the player and checks
