@@ -57,7 +57,7 @@ public class PostRaceController : MonoBehaviour
 	private UISprite mainBackgroundPanelSprite;
 	private UISprite RaceTimeHolder;
 	private UISprite LapTimeHolder;
-	private UISprite CashRewardHaolder;
+	private UISprite CashRewardHolder;
 	private UISprite XPRewardHolder;
 	
 	void OnDestroy()
@@ -114,7 +114,7 @@ public class PostRaceController : MonoBehaviour
 		LapTimeHolder = transform.Find("Lap Time").GetComponent<UISprite>();
 		// This is the same object as rewardCashSprite, and XPRewardHolder is the same as
 		// rewardXPSprite, so SetAlphasOnRaceResults also drives those alphas.
-		CashRewardHaolder = transform.Find("Cash Reward").GetComponent<UISprite>();
+		CashRewardHolder = transform.Find("Cash Reward").GetComponent<UISprite>();
 		XPRewardHolder = transform.Find("XP Reward").GetComponent<UISprite>();
 		
 		SetAlphasOnRaceResults(0.0f);
@@ -446,7 +446,7 @@ public class PostRaceController : MonoBehaviour
 		RaceTimeHolder.alpha = newAlpha;
 		LapTimeHolder.alpha = newAlpha;
 		
-		CashRewardHaolder.alpha = newAlpha;
+		CashRewardHolder.alpha = newAlpha;
 		XPRewardHolder.alpha = newAlpha;
 		
 		mainBackgroundPanelSprite.alpha = newAlpha;
