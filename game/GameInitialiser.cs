@@ -31,7 +31,7 @@ public class GameInitialiser
         // factory values.
         try
         {
-            profileGameCached = Serialiser.DeserialisFromString(filepath) as ProfileGameModel;
+            profileGameCached = Serialiser.DeserialiseFromFile(filepath) as ProfileGameModel;
         }
         catch (System.Exception ex)
         {

@@ -9,7 +9,7 @@ public static class SerialiseDataBehaviour{
 
 		string path = ProfileFactory.GetProfileDataModel(profileGameModel.currentProfile).pathToSaveTo;
 
-		PlayerDataModel playerModelDM = Serialiser.DeserialisFromString(path) as PlayerDataModel;
+		PlayerDataModel playerModelDM = Serialiser.DeserialiseFromFile(path) as PlayerDataModel;
 
 		if ( playerModelDM != null )
 		{

@@ -196,8 +196,8 @@ namespace BrakeToWin.Tests
 			{
 				Directory.SetCurrentDirectory(dataPath);
 				Directory.CreateDirectory("Assets/Resources/GhotstRecordings");
-				GhostSerialiser.SerialiseToString(lap, "Ghost_Test");
-				back = GhostSerialiser.DeserialisFromString(string.Empty, "Ghost_Test");
+				GhostSerialiser.SerialiseToFile(lap, "Ghost_Test");
+				back = GhostSerialiser.DeserialiseFromFile(string.Empty, "Ghost_Test");
 			}
 			finally
 			{

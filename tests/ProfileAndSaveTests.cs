@@ -79,7 +79,7 @@ namespace BrakeToWin.Tests
 			Seconds(0.5f);
 			Assert.True(File.Exists(SavePath(Common.GAME_PROFILE_TWO_PATH)));
 			Assert.False(File.Exists(SavePath(Common.GAME_PROFILE_ONE_PATH)));
-			ProfileGameModel stored = Serialiser.DeserialisFromString(SavePath(Common.GAME_PROFILE_ALL_PATH)) as ProfileGameModel;
+			ProfileGameModel stored = Serialiser.DeserialiseFromFile(SavePath(Common.GAME_PROFILE_ALL_PATH)) as ProfileGameModel;
 			Assert.Equal(Profiles.profileTwo, stored.currentProfile);
 			Assert.Equal(new[] { "New Game", "Profile Two", "New Game" }, stored.gameProfileList.ConvertAll(p => p.buttonName));
 		}
@@ -158,7 +158,7 @@ namespace BrakeToWin.Tests
 			Assert.False(File.Exists(SavePath(Common.GAME_PROFILE_ONE_PATH)));
 			Assert.Equal("New Profile", Label(Profiles.profileOne, "Profile Button/Label"));
 			Assert.Equal(0, Player(Game).playerSavedData.ownedGameCurrency);
-			ProfileGameModel stored = Serialiser.DeserialisFromString(SavePath(Common.GAME_PROFILE_ALL_PATH)) as ProfileGameModel;
+			ProfileGameModel stored = Serialiser.DeserialiseFromFile(SavePath(Common.GAME_PROFILE_ALL_PATH)) as ProfileGameModel;
 			Assert.Equal("New Game", stored.gameProfileList[0].buttonName);
 			Assert.Equal(0, stored.gameProfileList[0].playerCash);
 			Assert.Equal(0, stored.gameProfileList[0].playerLevel);

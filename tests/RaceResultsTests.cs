@@ -32,7 +32,7 @@ namespace BrakeToWin.Tests
 		static PlayerDataModel Saved()
 		{
 			ProfileGameModel profiles = ModelLocator.GetModelInstance<ProfileGameModel>() as ProfileGameModel;
-			return Serialiser.DeserialisFromString(ProfileFactory.GetProfileDataModel(profiles.currentProfile).pathToSaveTo) as PlayerDataModel;
+			return Serialiser.DeserialiseFromFile(ProfileFactory.GetProfileDataModel(profiles.currentProfile).pathToSaveTo) as PlayerDataModel;
 		}
 
 		/// <summary>The race scene's GUI root and its results panel, with the children the controllers look up.</summary>

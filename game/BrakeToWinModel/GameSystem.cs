@@ -645,7 +645,7 @@ namespace BrakeToWinModel
 
 
             //save the game data
-            Serialiser.SerialiseToString(m_player, ProfileFactory.GetProfileDataModel(profileGame.currentProfile).pathToSaveTo);
+            Serialiser.SerialiseToFile(m_player, ProfileFactory.GetProfileDataModel(profileGame.currentProfile).pathToSaveTo);
 
         }//end of FreezePlayerData
 

@@ -11,7 +11,7 @@ namespace BrakeToWinModel
     /// </summary>
     public static class GhostSerialiser
     {
-        public static string SerialiseToString(List<GhostModel> dataModel, string fileName)
+        public static string SerialiseToFile(List<GhostModel> dataModel, string fileName)
         {
             // The path is relative to the working directory, so it only points at the project
             // assets when run from the project root.
@@ -27,7 +27,7 @@ namespace BrakeToWinModel
             return string.Empty;
         }
 
-        public static List<GhostModel> DeserialisFromString(string frozenData, string fileName)
+        public static List<GhostModel> DeserialiseFromFile(string frozenData, string fileName)
         {
             string load_path = "Assets/Resources/GhotstRecordings/" + fileName + ".bytes";
             Stream input = File.Open(load_path, FileMode.Open);

@@ -32,7 +32,7 @@ namespace BrakeToWinModel
 			string profilePath = UnityEngine.Application.persistentDataPath + Common.GAME_PROFILE_ALL_PATH;
 			// Writes the whole model, every profile plus the selected one, to one file under the
 			// persistent data path.
-			Serialiser.SerialiseToString(this, profilePath);
+			Serialiser.SerialiseToFile(this, profilePath);
 		}
 
 		public void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context){

@@ -12,7 +12,7 @@ namespace BrakeToWinModel
     {
         //Saving And Loading Data
         //This is a general function to serialise object data to a disk location
-        public static string SerialiseToString(ISerializable dataModel, string path)
+        public static string SerialiseToFile(ISerializable dataModel, string path)
         {
             Stream stream = File.Open(path, FileMode.Create);
             Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
@@ -31,7 +31,7 @@ namespace BrakeToWinModel
 
 
         //Deserialisation from a local disk location
-        public static ISerializable DeserialisFromString(string path)
+        public static ISerializable DeserialiseFromFile(string path)
         {
             Stream stream = File.Open(path, FileMode.Open);
             Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
