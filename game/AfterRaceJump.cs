@@ -14,18 +14,18 @@ public class AfterRaceJump : MonoBehaviour {
 	// Use this for initialization
 	void OnEnable()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		
 		// Listen to messages from the message system.
-		m_messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
 	}
 
 	void OnDisable()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 
 		// Stop listening to messages from the message system.
-		m_messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
 	}
 	
 	void HandleMessagingOnGenericMessage (Message message)

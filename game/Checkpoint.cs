@@ -23,18 +23,18 @@ public class Checkpoint : MonoBehaviour
 	
 	void OnEnable()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		
 		// Listen to messages from the message system.
-		m_messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
 	}
 	
 	void OnDisable()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		
 		// Stop listening to messages from the message system.
-		m_messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
 	}
 	
 	void HandleMessagingOnGenericMessage (Message message)
@@ -64,10 +64,10 @@ public class Checkpoint : MonoBehaviour
 		
 		if(transform.tag == "startline" && other.gameObject.name == "MainBodyCollider" && activateFinishLine)
 		{
-			MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+			MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 			// Let everyone know the lap has ended.
-			m_messageSystem.DispatchMessage(BrakeToWinModel.Common.LAP_END, this, this);
-			m_messageSystem.DispatchMessage(RaceGUI.SET_CHECKPOINT, this, true);
+			messageSystem.DispatchMessage(BrakeToWinModel.Common.LAP_END, this, this);
+			messageSystem.DispatchMessage(RaceGUI.SET_CHECKPOINT, this, true);
 			activateFinishLine = false;
 		}
 	}
@@ -76,9 +76,9 @@ public class Checkpoint : MonoBehaviour
 	{
 		if(transform.tag == "startline" && other.gameObject.name == "MainBodyCollider")
 		{
-			MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+			MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 			// Tells the GUI the car has left the start line.
-			m_messageSystem.DispatchMessage(RaceGUI.SET_CHECKPOINT, this, false);
+			messageSystem.DispatchMessage(RaceGUI.SET_CHECKPOINT, this, false);
 		}
 	}
 	

@@ -13,18 +13,18 @@ public class CollectibleManager : MonoBehaviour
 	
 	private void OnEnable()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 		
 		// Listen to messages from the message system.
-		m_messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage += HandleMessagingOnGenericMessage;
 	}
 	
 	private void OnDisable()
 	{
-		MessageSystem m_messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
+		MessageSystem messageSystem = ModelLocator.GetModelInstance<MessageSystem>() as MessageSystem;
 
 		// Stop listening to messages from the message system.
-		m_messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
+		messageSystem.OnGenericMessage -= HandleMessagingOnGenericMessage;
 	}
 	
 	private void HandleMessagingOnGenericMessage (Message message)
