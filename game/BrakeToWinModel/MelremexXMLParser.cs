@@ -36,13 +36,13 @@ namespace BrakeToWinModel{
 		
 		private void ExtractXMLData<T>(ref T param, string fromFile){
 			// The name is a path under a Resources folder, given without extension.
-			TextAsset resourcePlist = Resources.Load (fromFile, typeof(TextAsset)) as TextAsset;
-			if(resourcePlist == null)
+			TextAsset xmlAsset = Resources.Load (fromFile, typeof(TextAsset)) as TextAsset;
+			if(xmlAsset == null)
 			{
 				throw new Exception(fromFile+ "could not be loaded");
 			}
 			// The loaded container replaces whatever param held.
-			param = ISSXMLUtility.LoadFromText<T>(resourcePlist.text);
+			param = ISSXMLUtility.LoadFromText<T>(xmlAsset.text);
 		}
 		
 		
